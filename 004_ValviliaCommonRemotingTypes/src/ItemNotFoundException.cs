@@ -1,0 +1,16 @@
+using System;
+
+namespace Valvilia.Common.RemotingTypes
+{
+    /// <summary>
+    /// Marked serializable so the exception can be thrown across the remoting channel to the
+    /// caller.
+    /// </summary>
+    [Serializable]
+    public sealed class ItemNotFoundException : Exception
+    {
+        public ItemNotFoundException()
+        {
+        }
+    }
+}

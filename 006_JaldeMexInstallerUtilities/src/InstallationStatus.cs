@@ -1,0 +1,12 @@
+namespace JaldeMex.Installer.Utilities
+{
+    /// <summary>
+    /// Explicit numbers keep each value fixed even if members are reordered.
+    /// </summary>
+    public enum InstallationStatus
+    {
+        Installed = 0,
+        PartiallyInstalled = 1,
+        NotInstalled = 2
+    }
+}

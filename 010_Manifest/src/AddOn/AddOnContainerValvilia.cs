@@ -1,0 +1,17 @@
+namespace Manifest.AddOn
+{
+    using System.CodeDom.Compiler;
+    using System.Xml.Serialization;
+
+    /// <summary>
+    /// Pairs the container package manifest with the file it is packaged in.
+    /// </summary>
+    public class AddOnContainerValvilia
+    {
+        [XmlElement("ValviliaPackage")]
+        public ValviliaPackage.ValviliaPackage Manifest { get; set; }
+
+        [XmlElement("ValviliaFile")]
+        public ValviliaPackage.ValviliaFile File { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Manifest.AddOn
+{
+    /// <summary>
+    /// Refers to an add-on list file through the members of ElementWithFile.
+    /// </summary>
+    public class AddOnListElement : ElementWithFile
+    {    
+    }
+}

@@ -1,0 +1,14 @@
+using System.CodeDom.Compiler;
+
+namespace Manifest.AddOn
+{
+    /// <summary>
+    /// Names the file holding an AddOnSpecification document for one version.
+    /// </summary>
+    public class AddOnSpecificationFile : ElementWithFile
+    {    
+        public AddOnSpecificationFile()
+        {
+        }
+    }
+}

@@ -1,0 +1,17 @@
+namespace Manifest.AddOn
+{
+    using System.CodeDom.Compiler;
+    using System.Xml.Serialization;
+
+    public class AddOnVersion : ProductVersionInformation
+    {    
+        [XmlElement("AddOnSpecificationFile")]
+        public AddOnSpecificationFile AddOnSpecificationFile { get; set; }
+
+        /// <summary>
+        /// Kept as a string, so a build number is not checked or parsed as numeric.
+        /// </summary>
+        [XmlAttribute("buildNr")]
+        public string Build { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Manifest.AddOn
+{
+    /// <summary>
+    /// Points at the file containing the add-on's VersionList document.
+    /// </summary>
+    public class AddOnVersionListElement : ElementWithFile
+    {    
+    }
+}

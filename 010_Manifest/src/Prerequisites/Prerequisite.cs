@@ -1,0 +1,18 @@
+using System.Xml;
+using System.Xml.Serialization;
+using System.Diagnostics.CodeAnalysis;
+
+namespace Manifest.Prerequisites
+{
+    /// <summary>
+    /// Holds only the package name.
+    /// </summary>
+    public class Prerequisite
+    {
+        /// <summary>
+        /// Name of the package.
+        /// </summary>
+        [XmlAttribute("Name")]
+        public string Name { get; set; }
+    }
+}

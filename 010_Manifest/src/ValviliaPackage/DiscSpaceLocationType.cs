@@ -1,0 +1,16 @@
+using System.Xml.Serialization;
+
+namespace Manifest.ValviliaPackage
+{
+    /// <summary>
+    /// Names the directory a disc space requirement is measured against.
+    /// </summary>
+    public enum DiscSpaceLocationType
+    {
+        SystemDir,
+        InstallDir,
+        ComAppDir,
+        ComUserDir,
+        ProgramFilesDir
+    }
+}

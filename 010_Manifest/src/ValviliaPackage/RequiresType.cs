@@ -1,0 +1,12 @@
+namespace Manifest.ValviliaPackage
+{
+    /// <summary>
+    /// With no XmlEnum names, XML values must match these lowercase member names exactly.
+    /// </summary>
+    public enum RequiresType
+    {
+        unknown,
+        any,
+        all
+    }
+}

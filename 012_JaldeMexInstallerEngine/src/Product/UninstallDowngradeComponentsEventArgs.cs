@@ -1,0 +1,23 @@
+using JaldeMex.Installer.Data.Structures;
+using System;
+using System.Collections.Generic;
+
+namespace JaldeMex.Installer.Engine.Product
+{
+    public sealed class UninstallDowngradeComponentsEventArgs : EventArgs
+    {
+        public UninstallDowngradeComponentsEventArgs(string productLabel, List<ComponentInfo> uninstallProducts)
+        {
+            ProductLabel = productLabel;
+            UninstallProducts = uninstallProducts;
+        }
+
+        public string ProductLabel { get; }
+        public List<ComponentInfo> UninstallProducts { get; }
+        /// <summary>
+        /// Settable so a handler can report back whether uninstalling the listed components
+        /// finished.
+        /// </summary>
+        public bool IsUninstallCompleted { get; set; }
+    }
+}

@@ -1,0 +1,20 @@
+using System;
+
+namespace JaldeMex.Installer.Engine.Product
+{
+    public class UpdateProductEventArgs : EventArgs
+    {
+        public UpdateProductEventArgs(bool isActionSucceed, string oldProductLabel, string newProductLabel)
+        {
+            OldProductLabel = oldProductLabel;
+            NewProductLabel = newProductLabel;
+            // All three values are fixed at construction, so handlers only read the outcome and
+            // both labels.
+            IsActionSucceed = isActionSucceed;
+        }
+
+        public bool IsActionSucceed { get; }
+        public string OldProductLabel { get; }
+        public string NewProductLabel { get; }
+    }
+}

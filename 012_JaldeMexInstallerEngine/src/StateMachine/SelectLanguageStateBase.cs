@@ -1,0 +1,9 @@
+namespace JaldeMex.Installer.Engine.StateMachine
+{
+    /// <summary>
+    /// Empty base type for the language selection step.
+    /// </summary>
+    public abstract class SelectLanguageStateBase : StateBase
+    {
+    }
+}

@@ -1,0 +1,73 @@
+using System;
+using System.Security.Cryptography;
+using System.Security.Cryptography.Xml;
+using System.Xml;
+
+namespace Valvilia.Common.Cryptography
+{
+    [Serializable]
+    public class SignatureException : Exception
+    {
+        public SignatureException()
+        {
+        }
+
+        public SignatureException(string message)
+            : base(message)
+        {
+        }
+
+        public SignatureException(string message, Exception inner)
+            : base(message, inner)
+        {
+        }
+
+        protected SignatureException(
+            System.Runtime.Serialization.SerializationInfo info,
+            System.Runtime.Serialization.StreamingContext context)
+            : base(info, context)
+        {
+
+        }
+
+    }
+    public static class Signing
+    {
+        private static string m_rsa;
+
+        private static RSACryptoServiceProvider m_rsacsp;
+
+        static Signing()
+        {
+            m_rsa = "<RSA_KEY_BLOB>";
+            m_rsacsp = new RSACryptoServiceProvider();
+            m_rsacsp.ImportCspBlob(Base32.FromBase32String(m_rsa));
+        }
+
+        public static void VerifyXmlDocument(XmlDocument xmlDocument, RSA key = null)
+        {
+            if (xmlDocument == null)
+                throw new ArgumentNullException("xmlDocument");
+
+            SignedXml signedXml = new SignedXml(xmlDocument);
+
+            XmlNamespaceManager xmlNamespaceManager = new XmlNamespaceManager(xmlDocument.NameTable);
+            xmlNamespaceManager.AddNamespace("dsig", "http://www.w3.org/2000/09/xmldsig#");
+
+            XmlNode signatureNode = xmlDocument.DocumentElement.SelectSingleNode("dsig:Signature", xmlNamespaceManager);
+            if (signatureNode != null)
+            {
+                signedXml.LoadXml((XmlElement)signatureNode);
+                if (signedXml.CheckSignature(key ?? m_rsacsp) == false)
+                {
+                    throw new SignatureException("Signature check failed.");
+                }
+            }
+            else
+            {
+                throw new SignatureException("Signature element is missing in document.");
+            }
+        }
+    }
+
+}
