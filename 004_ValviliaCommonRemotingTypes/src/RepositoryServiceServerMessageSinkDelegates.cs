@@ -35,4 +35,12 @@ namespace Valvilia.Common.RemotingTypes
     public delegate PromptResult Prompt_Message_Choice_DefaultResult(string stMessage, PromptChoice choice, PromptResult defaultResult);
     public delegate PromptResult Prompt_Message_Choice_DefaultResult_MessageKey_MessageArguments(string stMessage, PromptChoice choice, PromptResult defaultResult, string stMessageKey, params object[] messageArguments);
     public delegate PromptResult Prompt_Message_Choice_DefaultResult_StoreResultText_StoredResultKey(string stMessage, PromptChoice choice, PromptResult defaultResult, string stStoreResultText, string stStoredResultKey);
+    public delegate PromptResult Prompt_Message_Choice_DefaultResult_StoreResultText_StoredResultKey_MessageKey_MessageArguments(string stMessage, PromptChoice choice, PromptResult defaultResult, string stStoreResultText, string stStoredResultKey, string stMessageKey, params object[] messageArguments);
+    public delegate PromptResult Prompt_Message_Items_Choice_DefaultResult_Selection(string stMessage, object[] items, PromptChoice choice, PromptResult defaultResult, out bool[] selection);
+    public delegate PromptResult Prompt_Message_Items_Choice_DefaultResult_Selection_MessageKey_MessageArguments(string stMessage, object[] items, PromptChoice choice, PromptResult defaultResult, out bool[] selection, string stMessageKey, params object[] messageArguments);
+    public delegate void ResetStoredResult_StoredResultKey(string stStoredResultKey);
+    public delegate void Warning_Message(string stMessage);
+    public delegate void Warning_Message_MessageKey_MessageArguments(string stMessage, string stMessageKey, params object[] messageArguments);
+    public delegate void WarningWithDetails_Message_DetailsClickHandler_DetailsClickArgs(string stMessage, EventHandler detailsClickHandler, EventArgs detailsClickArgs);
+    public delegate void WarningWithDetails_Message_DetailsClickHandler_DetailsClickArgs_MessageKey_MessageArguments(string stMessage, EventHandler detailsClickHandler, EventArgs detailsClickArgs, string stMessageKey, params object[] messageArguments);
 }

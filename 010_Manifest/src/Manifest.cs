@@ -5,14 +5,14 @@ using System.Text;
 using System.Xml;
 using System.IO;
 using System.Xml.Xsl;
-using Valvilia.Common.Cryptography;
+using JaldeMex.Installer.Cryptography;
 using System.Xml.XPath;
 using System.Xml.Serialization;
 using System.Security.Policy;
 using System.Linq;
 #endregion
 
-namespace Manifest
+namespace JaldeMex.Installer.Manifest
 {
     /* Product Version Info */
 

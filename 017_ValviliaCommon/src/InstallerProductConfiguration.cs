@@ -1,8 +1,7 @@
 using System.Collections.Generic;
 using System.Xml;
-using JaldeMex.Utilities;
 
-namespace Valvilia.Common
+namespace JaldeMex.Installer.Data.Structures
 {
     /// <summary>
     /// Configuration of one installer product, with its version, paths, language data and release

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 using System.Security.Cryptography;
 
-namespace Valvilia.Common.Cryptography
+namespace JaldeMex.Installer.Cryptography
 {
     public class AESencryption
     {

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Text;
 
-namespace Valvilia.Common.Cryptography
+namespace JaldeMex.Installer.Cryptography
 {
     public class Base32
     {

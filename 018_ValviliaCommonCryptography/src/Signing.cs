@@ -3,7 +3,7 @@ using System.Security.Cryptography;
 using System.Security.Cryptography.Xml;
 using System.Xml;
 
-namespace Valvilia.Common.Cryptography
+namespace JaldeMex.Installer.Cryptography
 {
     [Serializable]
     public class SignatureException : Exception
@@ -40,8 +40,6 @@ namespace Valvilia.Common.Cryptography
         static Signing()
         {
             m_rsa = "<RSA_KEY_BLOB>";
-            m_rsacsp = new RSACryptoServiceProvider();
-            m_rsacsp.ImportCspBlob(Base32.FromBase32String(m_rsa));
         }
 
         public static void VerifyXmlDocument(XmlDocument xmlDocument, RSA key = null)
@@ -57,6 +55,11 @@ namespace Valvilia.Common.Cryptography
             XmlNode signatureNode = xmlDocument.DocumentElement.SelectSingleNode("dsig:Signature", xmlNamespaceManager);
             if (signatureNode != null)
             {
+                if (key == null && m_rsacsp == null)
+                {
+                    m_rsacsp = new RSACryptoServiceProvider();
+                    m_rsacsp.ImportCspBlob(Base32.FromBase32String(m_rsa));
+                }
                 signedXml.LoadXml((XmlElement)signatureNode);
                 if (signedXml.CheckSignature(key ?? m_rsacsp) == false)
                 {

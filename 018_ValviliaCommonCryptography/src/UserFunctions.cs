@@ -1,6 +1,6 @@
 using System.Security.Cryptography;
 
-namespace Valvilia.Common.Cryptography
+namespace JaldeMex.Installer.Cryptography
 {
     public class UserFunctions
     {

@@ -1,6 +1,6 @@
 using System.Xml.Serialization;
 
-namespace Manifest.AddOn
+namespace JaldeMex.Installer.Manifest.AddOn
 {
     /// <summary>
     /// An add-on entry links to its version list file, not inline versions.

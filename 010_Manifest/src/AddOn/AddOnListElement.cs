@@ -1,4 +1,4 @@
-namespace Manifest.AddOn
+namespace JaldeMex.Installer.Manifest.AddOn
 {
     /// <summary>
     /// Refers to an add-on list file through the members of ElementWithFile.

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Xml.Serialization;
 
-namespace Manifest.AddOn
+namespace JaldeMex.Installer.Manifest.AddOn
 {
     [XmlRoot("AddOnList")]
     [System.Serializable]

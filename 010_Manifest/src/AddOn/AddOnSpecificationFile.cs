@@ -1,6 +1,6 @@
 using System.CodeDom.Compiler;
 
-namespace Manifest.AddOn
+namespace JaldeMex.Installer.Manifest.AddOn
 {
     /// <summary>
     /// Names the file holding an AddOnSpecification document for one version.

@@ -1,4 +1,4 @@
-namespace Manifest.AddOn
+namespace JaldeMex.Installer.Manifest.AddOn
 {
     using System.CodeDom.Compiler;
     using System.Xml.Serialization;

@@ -2,7 +2,7 @@ using System.CodeDom.Compiler;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 
-namespace Manifest.AddOn
+namespace JaldeMex.Installer.Manifest.AddOn
 {
     /// <summary>
     /// Versions appear unwrapped as repeated Version elements directly under VersionList.

@@ -1,4 +1,4 @@
-namespace Manifest.AddOn
+namespace JaldeMex.Installer.Manifest.AddOn
 {
     /// <summary>
     /// Points at the file containing the add-on's VersionList document.

@@ -12,7 +12,7 @@ using System.Text.RegularExpressions;
 using System.CodeDom.Compiler;
 using System.ComponentModel;
 
-namespace Manifest.CDSPackage
+namespace JaldeMex.Installer.Manifest.CDSPackage
 {
     #region External Calls for Plug-In Packages
     /// <remarks/>

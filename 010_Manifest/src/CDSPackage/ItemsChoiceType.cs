@@ -1,4 +1,4 @@
-namespace Manifest.CDSPackage {
+namespace JaldeMex.Installer.Manifest.CDSPackage {
     using System.Xml.Serialization;
     using System.CodeDom.Compiler;
 

@@ -8,7 +8,7 @@ using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using System.IO;
 
-namespace Manifest.PackageCompatibility
+namespace JaldeMex.Installer.Manifest.PackageCompatibility
 {
     /// <summary>
     /// Defines a <see cref="ElreviaPackage"/> and its <see cref="CompatibleProducts"/>.
@@ -436,7 +436,7 @@ namespace Manifest.PackageCompatibility
             doc.Load(fileName);
             // The signature is checked on the loaded document before deserializing; if the check
             // throws, nothing is returned.
-            Valvilia.Common.Cryptography.Signing.VerifyXmlDocument(doc);
+            JaldeMex.Installer.Cryptography.Signing.VerifyXmlDocument(doc);
             return (PackageCompatibility)XmlSerializer.Deserialize(new XmlNodeReader(doc));
         }
     }

@@ -2,7 +2,7 @@ using System.Xml;
 using System.Xml.Serialization;
 using System.Diagnostics.CodeAnalysis;
 
-namespace Manifest.Prerequisites
+namespace JaldeMex.Installer.Manifest.Prerequisites
 {
     /// <summary>
     /// Holds only the package name.

@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Xml;
 using System.Xml.Serialization;
-using Manifest.ValviliaPackage;
+using JaldeMex.Installer.Manifest.ValviliaPackage;
 
-namespace Manifest.ProductComponentList
+namespace JaldeMex.Installer.Manifest.ProductComponentList
 {
     public class Component
     {

@@ -1,15 +1,15 @@
 using System;
 using System.Xml;
 using System.Xml.Serialization;
-using Manifest.ValviliaPackage;
-using Manifest.AddOn;
+using JaldeMex.Installer.Manifest.ValviliaPackage;
+using JaldeMex.Installer.Manifest.AddOn;
 
-namespace Manifest.ProductList
+namespace JaldeMex.Installer.Manifest.ProductList
 {
     //A single product licensing specific file to be installed directly
     // This usually reference an manifest file
     //used by the element ProductVersionList
-    public class ProductVersionListElement : Manifest.ValviliaPackage.ElementWithFile
+    public class ProductVersionListElement : ElementWithFile
     {
     }
 

@@ -1,8 +1,8 @@
 using System;
 using System.Xml.Serialization;
-using Manifest.ValviliaPackage;
+using JaldeMex.Installer.Manifest.ValviliaPackage;
 
-namespace Manifest.ProductVersionList
+namespace JaldeMex.Installer.Manifest.ProductVersionList
 {
     //the version value of the element MachineExpertInstaller
     // Version/@minVersion/@MachineExpert_Installer

@@ -1,4 +1,4 @@
-namespace Manifest.ValviliaPackage
+namespace JaldeMex.Installer.Manifest.ValviliaPackage
 {
     /// <summary>
     /// Unknown is first, so an unset field (value zero) reads as Unknown.

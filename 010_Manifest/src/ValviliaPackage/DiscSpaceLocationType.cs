@@ -1,6 +1,6 @@
 using System.Xml.Serialization;
 
-namespace Manifest.ValviliaPackage
+namespace JaldeMex.Installer.Manifest.ValviliaPackage
 {
     /// <summary>
     /// Names the directory a disc space requirement is measured against.

@@ -2,10 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Xml;
 using System.Xml.Serialization;
-using Valvilia.Common.Cryptography;
+using JaldeMex.Installer.Cryptography;
 using System.ComponentModel;
 
-namespace Manifest.ValviliaPackage
+namespace JaldeMex.Installer.Manifest.ValviliaPackage
 {
     //the Requires-Node can be either one of "AND/OR"
     //"AND": every subnode must be fullfilled

@@ -1,4 +1,4 @@
-namespace Manifest.ValviliaPackage
+namespace JaldeMex.Installer.Manifest.ValviliaPackage
 {
     /// <summary>
     /// With no XmlEnum names, XML values must match these lowercase member names exactly.

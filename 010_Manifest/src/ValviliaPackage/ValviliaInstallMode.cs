@@ -1,4 +1,4 @@
-namespace Manifest.ValviliaPackage
+namespace JaldeMex.Installer.Manifest.ValviliaPackage
 {
     /// <summary>
     /// Selection mode states whether a package is picked directly or pulled in through

@@ -8,7 +8,7 @@ using System.Xml.Serialization;
 using System.Diagnostics;
 #endregion
 
-namespace Manifest.ValviliaPackage
+namespace JaldeMex.Installer.Manifest.ValviliaPackage
 {
     [DebuggerDisplay("{DisplayName},{LocalPath}")]
     public class InstallationItem
@@ -24,7 +24,7 @@ namespace Manifest.ValviliaPackage
                 throw new Exception("InstallationItem/UniqueId must not be null or emtpy");
             if (String.IsNullOrEmpty(LocalPath))
                 throw new Exception("InstallationItem/LocalPath must not be null or emtpy");
-            if (ArtifactType == ArtifactType.None)
+            if (ArtifactType == ArtifactType.Unknown)
                 throw new Exception("InstallationItem/ArtifactType must not be emtpy");
 			if (String.IsNullOrEmpty(Revision) && this.ArtifactType == ArtifactType.OnlineHelpFile)
 				throw new Exception("InstallationItem/Revision must not be null or emtpy for OnlineHelpFiles");

@@ -2,9 +2,9 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Xml;
 using System.Xml.Serialization;
-using Manifest.ValviliaPackage;
+using JaldeMex.Installer.Manifest.ValviliaPackage;
 
-namespace Manifest.ProductComponentList.Sets
+namespace JaldeMex.Installer.Manifest.ProductComponentList.Sets
 {
     //a single installable component set consisting of one or multiple components 
     //used for providing different levels of functionality within the product
@@ -22,7 +22,7 @@ namespace Manifest.ProductComponentList.Sets
         /// One entry per language.
         /// </summary>
         [XmlElement("ShortDescription")]
-        public System.Collections.Generic.List<Manifest.ValviliaPackage.ElementWithLang> ShortDescription { get; set; }
+        public System.Collections.Generic.List<ElementWithLang> ShortDescription { get; set; }
 
         //A Secolist of all installable packages with specific versions which shall be installed if 
         //this set is configured for installation

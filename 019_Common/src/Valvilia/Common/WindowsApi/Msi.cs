@@ -4,7 +4,7 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Text;
 
-namespace Valvilia.Common.WindowsApi
+namespace JaldeMex.Installer.WindowsApi.WindowsApi
 {
     public static class Msi
     {
