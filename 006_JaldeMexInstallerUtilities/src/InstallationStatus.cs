@@ -7,6 +7,10 @@ namespace JaldeMex.Installer.Utilities
     {
         Installed = 0,
         PartiallyInstalled = 1,
-        NotInstalled = 2
+        NotInstalled = 2,
+        // The product status check names the same states by what is left to install.
+        Available = NotInstalled,
+        AlreadyInstalled = PartiallyInstalled,
+        UpToDate = Installed
     }
 }

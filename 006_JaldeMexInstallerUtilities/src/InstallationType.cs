@@ -8,6 +8,14 @@ namespace JaldeMex.Installer.Utilities
         CompleteInstallation = 0,
         CustomInstallation = 1,
         CreateOfflineMedium = 2,
-        AddOnInstallOrUpdate = 3
+        AddOnInstallOrUpdate = 3,
+        // Kinds the engine's product service is prepared for (UpdateServiceBasicRequirements);
+        // Offline downloads the components into the offline medium folder.
+        Offline = CreateOfflineMedium,
+        Local = 4,
+        Admin = 5,
+        CustomEdition = 6,
+        Install = 7,
+        Upgrade = 8
     }
 }

@@ -8,6 +8,10 @@ namespace JaldeMex.Installer.Utilities
         Install = 0,
         UnInstall = 1,
         Extraction = 2,
-        Download = 3
+        Download = 3,
+        // Other spellings used by the engine's handlers for the same actions.
+        Uninstall = UnInstall,
+        Extract = Extraction,
+        Downloading = Download
     }
 }

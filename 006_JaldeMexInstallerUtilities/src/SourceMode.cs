@@ -8,6 +8,10 @@ namespace JaldeMex.Installer.Utilities
         BrowseFromLocalOrNetworkFolder = 0,
         Online = 1,
         Drive = 2,
-        None = 3
+        None = 3,
+        // Kinds of local repository the engine's XmlManager.GetSourceMode tells apart.
+        Local = 4,
+        Network = 5,
+        File = 6
     }
 }

@@ -22,7 +22,7 @@ namespace JaldeMex.Installer.Manifest
 		[XmlElement("Visibility")]
 		public string Visibility { get; set; }
 		[XmlAttribute("id")]
-        public string ID { get; set; }
+        public string Id { get; set; }
 	}
 
 	public class ProductVersionInformation : ProductInformation
@@ -58,9 +58,9 @@ namespace JaldeMex.Installer.Manifest
 	public class GeneralInformation
 	{
 		[XmlElement("Name")]
-		public List<ElementWithLang> Name { get; set; }
+		public TranslatableElement Name { get; set; }
 		[XmlElement("Description")]
-		public List<ElementWithLang> Description { get; set; }
+		public TranslatableElement Description { get; set; }
 	}
 
 	public class ProductLanguages

@@ -1,3 +1,4 @@
+using JaldeMex.Installer.Environment;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -54,15 +55,14 @@ namespace JaldeMex.Installer.Engine
             }
 
             // Get all file path from product specificaion
-            var productComponentList = GenericSerializer<ProductComponentList>.ReadManifestFromFile(destinationPath + "\\" + productId + "\\" + productSpecificationFileName, typeof(ProductComponentList));
+            var productComponentList = GenericSerializer<ProductComponentList>.ReadManifestFromFile(Path.Combine(destinationPath, productId, productSpecificationFileName), typeof(ProductComponentList));
             // The spec file name may carry a relative folder, and the components are looked up
             // beside it.
             string productSpecFileDirectory = Path.GetDirectoryName(productSpecificationFileName);
 
             // Check that all the files are in the destination folder
             return productComponentList.ComponentList.All(component =>
-                File.Exists(destinationPath + "\\" + productId + "\\" + productSpecFileDirectory + "\\" +
-                            component.ValviliaFile.File));
+                File.Exists(Path.Combine(destinationPath, productId, productSpecFileDirectory, component.ValviliaFile.File)));
         }
 
         /// <summary>
@@ -77,17 +77,17 @@ namespace JaldeMex.Installer.Engine
             {
                 // If WebInstaller folder is not available then there is no need
                 // to perform cleanup
-                if (!Directory.Exists(@"C:\ProgramData\JaldeMex\WebInstaller\"))
+                if (!Directory.Exists(Path.Combine(SpecialFolders.SoMachineSharedSettingsPath.FullName, "WebInstaller")))
                 {
                     return;
                 }
                 // Delete Baseproduct respective components if it is existing.
-                foreach (var directory in Directory.GetDirectories(@"C:\ProgramData\JaldeMex\WebInstaller\"))
+                foreach (var directory in Directory.GetDirectories(Path.Combine(SpecialFolders.SoMachineSharedSettingsPath.FullName, "WebInstaller")))
                 {
                     // The Sesu and Advertisement folders are kept and every other subfolder is
                     // removed; the match is an exact, case-sensitive string compare.
-                    if (!directory.Equals(Path.Combine(@"C:\ProgramData\JaldeMex\WebInstaller\", "Sesu")) &&
-                        !directory.Equals(@"C:\ProgramData\JaldeMex\WebInstaller\Advertisement"))
+                    if (!directory.Equals(Path.Combine(Path.Combine(SpecialFolders.SoMachineSharedSettingsPath.FullName, "WebInstaller"), "Sesu")) &&
+                        !directory.Equals(Path.Combine(SpecialFolders.SoMachineSharedSettingsPath.FullName, "WebInstaller", "Advertisement")))
                     {
                         Directory.Delete(directory, true);
                     }

@@ -1,5 +1,6 @@
 using log4net;
 using log4net.Appender;
+using JaldeMex.Installer.Environment;
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -39,7 +40,7 @@ namespace JaldeMex.Installer.Logging
         /// <returns>returns the file path</returns>
         public static string GetMachineExpertLogFilePath()
         {
-            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Windows), @"Temp", LogFileName);
+            return Path.Combine(SpecialFolders.TempPathAllUsers.FullName, LogFileName);
         }
         
         /// <summary>
@@ -48,7 +49,7 @@ namespace JaldeMex.Installer.Logging
         /// <returns>Msi log directory path</returns>
         public static string GetMsiInstallerDirectoryPath()
         {
-            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Windows), @"Temp", "ESMEI");
+            return Path.Combine(SpecialFolders.TempPathAllUsers.FullName, "ESMEI");
         }
 
         /// <summary>
@@ -94,6 +95,15 @@ namespace JaldeMex.Installer.Logging
             });
         }
 
+        /// <summary>
+        /// Sets the process (product / package being executed) that the log messages logged after this point name
+        /// </summary>
+        /// <param name="process">Process name</param>
+        public static void SetProcess(string process)
+        {
+            log4net.GlobalContext.Properties["process"] = process;
+        }
+
         private static bool ChangeLogFileName(string appenderName, string newFilename)
         {
             foreach (var appender in log4net.LogManager.GetRepository().GetAppenders())
@@ -119,6 +129,7 @@ namespace JaldeMex.Installer.Logging
 
             try
             {
+                Directory.CreateDirectory(Path.GetDirectoryName(sourcefile));
                 if (!File.Exists(sourcefile))
                 {
                     // The using block disposes the handle right away, so log4net can open the file
@@ -155,11 +166,12 @@ namespace JaldeMex.Installer.Logging
                 string currentMachine = Directory.GetParent(Assembly.GetCallingAssembly().Location).FullName;
                 // Configure loads appenders and loggers from Log4NetConfig.xml beside the calling
                 // assembly, so the appender lookup and both static loggers only write once this
-                // has run.
+                // has run. Its file names are laid under the folder set here.
+                log4net.GlobalContext.Properties["LogFolder"] = Path.GetDirectoryName(UpdateLog.GetMachineExpertLogFilePath());
                 log4net.Config.XmlConfigurator.Configure(new FileInfo(Path.Combine(currentMachine, "Log4NetConfig.xml")));
                 // The host property is set after configuration, so it is present only for messages
                 // logged after this point.
-                log4net.GlobalContext.Properties["host"] = Environment.MachineName;
+                log4net.GlobalContext.Properties["host"] = System.Environment.MachineName;
             }
             catch (Exception)
             {

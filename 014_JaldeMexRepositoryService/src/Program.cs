@@ -35,7 +35,7 @@ namespace JaldeMex.RepositoryService
 		{
 			try
 			{
-				var di = new DirectoryInfo(Path.Combine(Valvilia.Common.SpecialFolders.ApplicationDataPathAllUsers.ToString(), Path.GetFileNameWithoutExtension(Assembly.GetEntryAssembly().Location)));
+				var di = new DirectoryInfo(Path.Combine(JaldeMex.Installer.Environment.SpecialFolders.ApplicationDataPathAllUsers.ToString(), Path.GetFileNameWithoutExtension(Assembly.GetEntryAssembly().Location)));
 				if (di.Exists)
 				{
 					di.Delete(true);
@@ -46,7 +46,7 @@ namespace JaldeMex.RepositoryService
 
 			try
 			{
-				var di = new DirectoryInfo(Path.Combine(Valvilia.Common.SpecialFolders.ApplicationDataPathCurrentUser.ToString(), Path.GetFileNameWithoutExtension(Assembly.GetEntryAssembly().Location)));
+				var di = new DirectoryInfo(Path.Combine(JaldeMex.Installer.Environment.SpecialFolders.ApplicationDataPathCurrentUser.ToString(), Path.GetFileNameWithoutExtension(Assembly.GetEntryAssembly().Location)));
 				if (di.Exists)
 				{
 					di.Delete(true);

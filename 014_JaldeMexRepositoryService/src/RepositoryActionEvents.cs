@@ -1,4 +1,5 @@
 using Evberen.Edesign.ModuleRepository;
+using ValviliaInstallation = Evberen.Edesign.ModuleRepository.ValviliaInstallation;
 using Valvilia.Common.RemotingTypes;
 using System;
 using System.Collections.Generic;
@@ -97,7 +98,9 @@ namespace JaldeMex.RepositoryService
 			while (true)
 			{
 				Set(RepositoryActions.Pulse);
-				Application.DoEvents();
+				// Without a display (Mono on a server) there is no message loop to pump.
+				if (Type.GetType("Mono.Runtime") == null || System.Environment.GetEnvironmentVariable("DISPLAY") != null)
+					Application.DoEvents();
 				Thread.Sleep(100);
 			}
 		}
@@ -242,10 +245,10 @@ namespace JaldeMex.RepositoryService
 			{
 				case RepositoryActions.InstallEdesignRuleAssembly:
 				case RepositoryActions.UninstallEdesignRuleAssembly:
-					return ValviliaInstallation.ArtefactType.ProductFeature;
+					return ValviliaInstallation.ArtefactType.RuleAssembly;
 				case RepositoryActions.InstallEdesignModuleDescription:
 				case RepositoryActions.UninstallEdesignModuleDescription:
-					return ValviliaInstallation.ArtefactType.Module;
+					return ValviliaInstallation.ArtefactType.ModuleDescription;
 				default:
 					throw new ArgumentOutOfRangeException(nameof(repositoryAction));
 			}

@@ -59,7 +59,7 @@ namespace JaldeMex.RepositoryService.Client
                         targetConfiguration.GetVersionDirectoryName(),
                         "Managed Libraries/cache")));
                     break;
-                case ArtifactType.HelpContent:
+                case ArtifactType.OnlineHelpFile:
                     // Takes the name of the folder that directly holds the help file, e.g. a
                     // LocalPath of "X\Help\de\file.chm" gives "de".
                     string directoryName = Path.GetDirectoryName(itemToInstall.LocalPath);
@@ -104,7 +104,7 @@ namespace JaldeMex.RepositoryService.Client
                         targetConfiguration.GetVersionDirectoryName(),
                         "Managed Libraries/cache")));
                     break;
-                case ArtifactType.HelpContent:
+                case ArtifactType.OnlineHelpFile:
                     string directoryName = Path.GetDirectoryName(itemToUninstall.LocalPath);
                     directoryName = Path.GetFileName(directoryName);
 

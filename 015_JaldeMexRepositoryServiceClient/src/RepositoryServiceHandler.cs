@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.IO;
 using System.Runtime.Remoting;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Ipc;
@@ -226,6 +227,23 @@ namespace JaldeMex.RepositoryService.Client
             }
         }
 
+        private static readonly bool IsMono = Type.GetType("Mono.Runtime") != null;
+
+        /// <summary>
+        /// Named mutexes don't cross processes on Mono, so there the service counts as up once the
+        /// process started here has created its IPC endpoint (a socket file in the temp folder).
+        /// </summary>
+        private static Mutex OpenRepositoryServiceMutex()
+        {
+            string endpointPath = Path.Combine(Path.GetTempPath(), RepositoryServiceChannel.Server);
+            if (IsMono && RepositoryServiceProcess != null && !RepositoryServiceProcess.HasExited
+                && File.Exists(endpointPath) && File.GetLastWriteTime(endpointPath) >= RepositoryServiceProcess.StartTime)
+            {
+                return new Mutex(false);
+            }
+            return Mutex.OpenExisting(RepositoryServiceMutex.Name);
+        }
+
         private static string MapSoMVersionToCodeSysPath()
         {
             return CodeSysPath_V3_5SP10;
@@ -255,14 +273,15 @@ namespace JaldeMex.RepositoryService.Client
             {
                 try
                 {
-                    RepositoryServiceProgramMutex = Mutex.OpenExisting(RepositoryServiceMutex.Name);
+                    RepositoryServiceProgramMutex = OpenRepositoryServiceMutex();
                 }
                 catch (WaitHandleCannotBeOpenedException)
                 {
                     RepositoryServiceProcess = new Process();
                     string codesysPath = MapSoMVersionToCodeSysPath();
 
-                    RepositoryServiceProcess.StartInfo = new ProcessStartInfo(RepositoryServicePath + "\\RepositoryService\\" + codesysPath + "\\Common\\JaldeMex.RepositoryService.exe");
+                    string repositoryServiceExePath = Path.Combine(RepositoryServicePath, "RepositoryService", codesysPath, "Common", "JaldeMex.RepositoryService.exe");
+                    RepositoryServiceProcess.StartInfo = IsMono ? new ProcessStartInfo("mono", "\"" + repositoryServiceExePath + "\"") : new ProcessStartInfo(repositoryServiceExePath);
                     RepositoryServiceProcess.StartInfo.UseShellExecute = false;
                     RepositoryServiceProcess.StartInfo.CreateNoWindow = true;
                     // The child inherits this process's environment, so these variables are set
@@ -284,7 +303,7 @@ namespace JaldeMex.RepositoryService.Client
                             // The service creates this mutex once it is ready. Waiting on it and
                             // then releasing it keeps the present event from firing while the
                             // service holds the mutex.
-                            RepositoryServiceRepositoryServiceMutex = Mutex.OpenExisting(RepositoryServiceMutex.Name);
+                            RepositoryServiceRepositoryServiceMutex = OpenRepositoryServiceMutex();
                             RepositoryServiceRepositoryServiceMutex.WaitOne();
                             RaiseRepositoryServicePresentEvent();
                             RepositoryServiceRepositoryServiceMutex.ReleaseMutex();

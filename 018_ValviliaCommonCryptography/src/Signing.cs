@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Security.Cryptography;
 using System.Security.Cryptography.Xml;
 using System.Xml;
@@ -70,6 +71,51 @@ namespace JaldeMex.Installer.Cryptography
             {
                 throw new SignatureException("Signature element is missing in document.");
             }
+        }
+
+        public static bool ValidateXmlSignatureOfXmlString(string xml, string publicKey)
+        {
+            XmlDocument xmlDocument = new XmlDocument { PreserveWhitespace = true };
+            xmlDocument.LoadXml(xml);
+            return ValidateXmlSignature(xmlDocument, publicKey);
+        }
+
+        public static bool ValidateXmlSignatureOfXmlFile(string filePath, string publicKey)
+        {
+            XmlDocument xmlDocument = new XmlDocument { PreserveWhitespace = true };
+            xmlDocument.Load(filePath);
+            return ValidateXmlSignature(xmlDocument, publicKey);
+        }
+
+        private static bool ValidateXmlSignature(XmlDocument xmlDocument, string publicKey)
+        {
+            using (RSACryptoServiceProvider rsa = new RSACryptoServiceProvider())
+            {
+                rsa.FromXmlString(publicKey);
+                try
+                {
+                    VerifyXmlDocument(xmlDocument, rsa);
+                    return true;
+                }
+                catch (SignatureException)
+                {
+                    return false;
+                }
+            }
+        }
+
+        public static string GetComponentChecksum(string path)
+        {
+            using (SHA256 sha256 = SHA256.Create())
+            using (FileStream stream = File.OpenRead(path))
+            {
+                return BitConverter.ToString(sha256.ComputeHash(stream)).Replace("-", "").ToLowerInvariant();
+            }
+        }
+
+        public static bool ValidateComponentChecksum(string path, string checksum)
+        {
+            return string.Equals(GetComponentChecksum(path), checksum, StringComparison.OrdinalIgnoreCase);
         }
     }
 

@@ -21,7 +21,9 @@ namespace HelpStandardizationBrick
         #region Properties
 
         private List<string> _extractingHelpOngoing = new List<string>();
-        internal static HelpManagementWindowView Hms { get; set; }
+        // Held as object: the command line loads this class under Mono, which has no WPF to load the window type from.
+        private static object _hms;
+        internal static HelpManagementWindowView Hms { get => (HelpManagementWindowView)_hms; set => _hms = value; }
 
         internal SiteMapManager SmM;
         private readonly DownloadChannel _dc;
@@ -186,7 +188,7 @@ namespace HelpStandardizationBrick
             var destination = new Uri(HelpStandardization.Instance.OfflineHelpDestinationPath, subFolder);
 
             var siteMapSubDir = Path.GetTempPath();
-            var cacheSubDir = new Uri(siteMapSubDir + HelpStandardization.Instance.Product + "/" + HelpStandardization.Instance.ProductVersion + "/" + SiteMapManagement+@"\"+HelpBrickSiteMapFileName);
+            var cacheSubDir = new Uri(siteMapSubDir + HelpStandardization.Instance.Product + "/" + HelpStandardization.Instance.ProductVersion + "/" + SiteMapManagement+"/"+HelpBrickSiteMapFileName);
 
             try
             {
@@ -199,7 +201,7 @@ namespace HelpStandardizationBrick
                         .Where(v => !languageList.Contains(v.FirstAttribute.Value)).Remove();
                 }
                 Directory.CreateDirectory(destination.LocalPath);
-                sitemap.Save(destination.LocalPath + @"\" + HelpBrickSiteMapFileName);
+                sitemap.Save(Path.Combine(destination.LocalPath, HelpBrickSiteMapFileName));
             }
             catch (Exception e)
             {
@@ -796,12 +798,9 @@ namespace HelpStandardizationBrick
                             if (DownloadHelp(relativeHelpBookPath, destinationPath) && !createOfflineHelp)
                             {
                                 //Only Extract help books if offlineHelp isn't created
-                                Task.Run(async () => {
-                                    //Extract HelpBooks
-                                    await ExtractHelp(destinationPath.LocalPath + "\\" + name + Zip,
-                                            currentHelpBookStatus, ExtractOfHelpBookFinished)
-                                        .ConfigureAwait(false);
-                                });
+                                //Called directly: ExtractHelp registers the book in _extractingHelpOngoing before its first await, so the wait below sees it.
+                                var extraction = ExtractHelp(Path.Combine(destinationPath.LocalPath, name + Zip),
+                                    currentHelpBookStatus, ExtractOfHelpBookFinished);
                             }
                             else //Download failed or offline help is created
                             {

@@ -9,7 +9,7 @@ namespace JaldeMex.Installer.Manifest.AddOn
     public class AddOnContainerValvilia
     {
         [XmlElement("ValviliaPackage")]
-        public ValviliaPackage.ValviliaPackage Manifest { get; set; }
+        public ValviliaPackage.ValviliaPackage ValviliaPackage { get; set; }
 
         [XmlElement("ValviliaFile")]
         public ValviliaPackage.ValviliaFile File { get; set; }

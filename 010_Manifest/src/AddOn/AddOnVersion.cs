@@ -13,5 +13,9 @@ namespace JaldeMex.Installer.Manifest.AddOn
         /// </summary>
         [XmlAttribute("buildNr")]
         public string Build { get; set; }
+
+        //the release notes of the add-on version, one per language
+        [XmlElement("AddOnReleaseNote")]
+        public System.Collections.Generic.List<ElementFileWithLang> AddOnReleaseNote { get; set; }
     }
 }

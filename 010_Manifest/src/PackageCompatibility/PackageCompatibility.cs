@@ -349,6 +349,19 @@ namespace JaldeMex.Installer.Manifest.PackageCompatibility
         }
 
         /// <summary>
+        /// Initializes a PackageCompatibility object with the packages a product specification lists.
+        /// </summary>
+        /// <param name="elreviaPackages">List of ELREVIA packages; null leaves the list empty.</param>
+        public PackageCompatibility(ElreviaPackages elreviaPackages)
+            : this()
+        {
+            if (elreviaPackages != null)
+            {
+                ElreviaPackages = elreviaPackages;
+            }
+        }
+
+        /// <summary>
         /// Gets compatibility entry information for a package.
         /// </summary>
         /// <param name="package">CDS package.</param>

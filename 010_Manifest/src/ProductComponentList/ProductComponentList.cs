@@ -49,5 +49,20 @@ namespace JaldeMex.Installer.Manifest.ProductComponentList
         [XmlArray("Secos")]
         [XmlArrayItem("ValviliaPackage")]
         public List<Manifest.ValviliaPackage.ValviliaPackage> ComponentList { get; set; }
+
+        //present when the product version accepts CDS packages
+        [XmlElement("CDSPackagesInformation")]
+        public CDSPackagesInformation CDSPackagesInformation { get; set; }
+    }
+
+    //the CDS store server and the CDS packages that are compatible with the product
+    public class CDSPackagesInformation
+    {
+        [XmlElement("CDSStoreServer")]
+        public string CDSStoreServer { get; set; }
+
+        [XmlArray("CodesysPackages")]
+        [XmlArrayItem("ElreviaPackage")]
+        public PackageCompatibility.ElreviaPackages CodesysPackages { get; set; }
     }
 }

@@ -38,6 +38,9 @@ namespace JaldeMex.Installer.Manifest.ProductList
         /// </summary>
         [XmlElement("CustomInstallationFolder")]
         public string CustomInstallationFolder { get; set; }
+
+        [XmlElement("CustomRegistryKeys")]
+        public CustomRegistryKeys CustomRegistryKeys { get; set; }
     }
 
     [Serializable, XmlRoot("ProductList")]

@@ -15,6 +15,54 @@ namespace JaldeMex.Installer.Manifest.ProductVersionList
     {
     }
 
+    //An RSA public key as the text of the element, in the form RSA.ToXmlString(false) gives
+    //e.g. <PublicKey><![CDATA[<RSAKeyValue><Modulus>...</Modulus><Exponent>AQAB</Exponent></RSAKeyValue>]]></PublicKey>
+    public class PublicKey
+    {
+        [XmlText]
+        public string StringContent { get; set; }
+    }
+
+    //Where the online help of the product version is downloaded from and stored
+    // e.g. <OnlineHelpInformation server="..." product="..." version="..." downloadPath="..." maxHelpDownloadPathLength="89" />
+    public class OnlineHelpInformation
+    {
+        [XmlAttribute("server")]
+        public string Server { get; set; }
+
+        [XmlAttribute("product")]
+        public string Product { get; set; }
+
+        [XmlAttribute("version")]
+        public string Version { get; set; }
+
+        [XmlAttribute("downloadPath")]
+        public string DownloadPath { get; set; }
+
+        [XmlAttribute("maxHelpDownloadPathLength")]
+        public int MaxHelpDownloadPathLength { get; set; }
+
+        [XmlAttribute("isHelpDownloadPathSelectable")]
+        public bool IsHelpDownloadPathSelectable { get; set; }
+
+        [XmlAttribute("helpDownloadPathRegistryKey")]
+        public string HelpDownloadPathRegistryKey { get; set; }
+    }
+
+    //Whether the user may choose the installation directory and the drive of the optional components
+    // e.g. <InstallationPath isInstallDirSelectable="true" isOptionalComponentsDriveSelectable="false" maxInstallDirLength="120" />
+    public class InstallationPath
+    {
+        [XmlAttribute("isInstallDirSelectable")]
+        public bool IsInstallDirSelectable { get; set; }
+
+        [XmlAttribute("isOptionalComponentsDriveSelectable")]
+        public bool IsOptionalComponentsDriveSelectable { get; set; }
+
+        [XmlAttribute("maxInstallDirLength")]
+        public int MaxInstallDirLength { get; set; }
+    }
+
     //A common release description for the product
     //One of them might be the default in the case the language settings 
     //cannot be detected by the manifest structure
@@ -42,6 +90,10 @@ namespace JaldeMex.Installer.Manifest.ProductVersionList
 
         [XmlElement("MachineExpertInstaller")]
         public MachineExpertInstallerVersion MachineExpertInstaller { get; set; }
+
+        //the public half of the key that signs the product specification and the component manifests
+        [XmlElement("PublicKey")]
+        public PublicKey PublicKey { get; set; }
         
         /// <summary>
         /// Kept as a string, so the build number is never parsed or checked.
@@ -58,6 +110,19 @@ namespace JaldeMex.Installer.Manifest.ProductVersionList
         //linking to the related documentation
         [XmlElement("Documentation")]
         public string Documentation { get; set; }
+
+        [XmlElement("OnlineHelpInformation")]
+        public OnlineHelpInformation OnlineHelpInformation { get; set; }
+
+        [XmlElement("InstallationPath")]
+        public InstallationPath InstallationPath { get; set; }
+
+        //the images and the html page of the advertisement shown for the version
+        [XmlElement("AdvertisementFile")]
+        public System.Collections.Generic.List<ElementWithFile> AdvertisementFile { get; set; }
+
+        [XmlElement("AdvertisementHtml")]
+        public ElementWithFile AdvertisementHtml { get; set; }
     }
 
     [Serializable, XmlRoot("ProductVersionList")]

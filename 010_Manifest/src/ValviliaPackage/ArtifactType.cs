@@ -17,6 +17,19 @@ namespace JaldeMex.Installer.Manifest.ValviliaPackage
         EdesignModuleDescription,
         SmartTemplatePlugin,
         SmartTemplateCommon,
-        SmartTemplateModule
+        SmartTemplateModule,
+        Generic,
+        FileStore,
+        DynamicForm,
+        DynamicModule,
+        AfterEffects,
+        HelpdModule,
+        HelpIndex,
+        HelpDescriptor,
+        HelpImage,
+        HelpCSS,
+        HelpTopic,
+        HelpTranslation,
+        HelpContent
     }
 }

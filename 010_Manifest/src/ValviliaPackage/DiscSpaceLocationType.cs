@@ -11,6 +11,13 @@ namespace JaldeMex.Installer.Manifest.ValviliaPackage
         InstallDir,
         ComAppDir,
         ComUserDir,
-        ProgramFilesDir
+        ProgramFilesDir,
+        InstallationDrive,
+        InstallationDriveX86,
+        InstallationDriveX64,
+        PoweSuiteDataDrive,
+        ModelsLibraryDrive,
+        OnlineHelp,
+        AdditionalComponentsDrive
     }
 }

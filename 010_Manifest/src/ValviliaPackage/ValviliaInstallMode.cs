@@ -8,7 +8,13 @@ namespace JaldeMex.Installer.Manifest.ValviliaPackage
     {
         Unlimited,
         UniqueVersion,
-        UniqueSystem
+        UniqueSystem,
+        Default,
+        AllowDowngrade,
+        IgnoreVersion,
+        Shared,
+        DefaultInstall,
+        Uninstall
     }
 
     public enum SelectionMode

@@ -754,6 +754,26 @@ namespace JaldeMex.Installer.Manifest.ValviliaPackage
         public ValviliaFile ValviliaFile { get; set; }
         [XmlElement("Architecture")]
         public string Architecture { get; set; }
+        [XmlElement("PackageCode")]
+        public string PackageCode { get; set; }
+        // the SHA-256 checksum of the package file, as the product specification lists it
+        [XmlElement("Sha256")]
+        public string Sha256 { get; set; }
+        [XmlElement("InstallationLocationType")]
+        public DiscSpaceLocationType InstallationLocationType { get; set; }
+        [XmlArray("NameWithTranslations"), XmlArrayItem("Name")]
+        public TranslatableElement NameWithTranslations { get; set; }
+        // the components that a container package holds
+        [XmlArray("ContainedComponents"), XmlArrayItem("ValviliaPackage")]
+        public List<ValviliaPackage> ContainedComponents { get; set; }
+        [XmlIgnore]
+        public bool IsSelectable
+        {
+            get
+            {
+                return this.SelectionMode == SelectionMode.Selectable;
+            }
+        }
 
         /// <summary>
         /// Throws on the first violation. Required fields are checked first, then the optional

@@ -112,7 +112,7 @@ namespace JaldeMex.Installer.Engine.Component
                         (InstallerProductConfiguration) result.Output;
                     productLabel = hvac.Label;
                     this._productService.UpdateServiceBasicRequirements(
-                        Path.Combine("C:\\ProgramData\\JaldeMex\\WebInstaller\\", productLabel),
+                        Path.Combine(SpecialFolders.SoMachineSharedSettingsPath.FullName, "WebInstaller", productLabel),
                         InstallationType.CustomEdition);
                     this._productService.CreateService(productLabel, hvac.Id);
                     this._productService.UpdateLocalRepositoryPath(hvac.InstallationPath);
@@ -392,7 +392,7 @@ namespace JaldeMex.Installer.Engine.Component
                 return string.Empty;
             }
             string versionSting = @"V" + version.Major + "." + version.Minor;
-            string releaseNodeOfflinePath = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonDocuments), productName, versionSting, "Documents", "AddOn", addOnName, "ReleaseNotes");
+            string releaseNodeOfflinePath = Path.Combine(SpecialFolders.DocumentsPathAllUsers.FullName, productName, versionSting, "Documents", "AddOn", addOnName, "ReleaseNotes");
             //Check if directory exist, otherwise create new directory
             if (!Directory.Exists(releaseNodeOfflinePath))
             {
@@ -429,7 +429,7 @@ namespace JaldeMex.Installer.Engine.Component
                     Uri srv = new Uri(serverLocation, Path.Combine(this._productService.SelectedProduct.Id, releaseNote.File));
                     if (this._downloadManager.GetServerResponse(srv))
                     {
-                        this._downloadManager.StartDownload(srv, new Uri(localLocation + "\\"), null);
+                        this._downloadManager.StartDownload(srv, new Uri(localLocation + Path.DirectorySeparatorChar), null);
                     }
                     else
                     {

@@ -4,6 +4,7 @@ using System.Linq;
 using JaldeMex.Installer.Data.Structures;
 using JaldeMex.Installer.Engine.Product;
 using JaldeMex.Installer.Manifest;
+using ValviliaPackage = JaldeMex.Installer.Manifest.ValviliaPackage;
 
 namespace JaldeMex.Installer.Engine.Component
 {

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
-using JaldeMex.Installer.Compression.Zip;
+using Ionic.Zip;
 using JaldeMex.Installer.Data.Structures;
 using JaldeMex.Installer.Engine.Extractor;
 using JaldeMex.Installer.Engine.Product;

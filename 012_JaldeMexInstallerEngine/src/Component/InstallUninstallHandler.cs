@@ -20,7 +20,7 @@ using JaldeMex.Installer.Engine.RequiredComponents;
 using JaldeMex.Installer.Logging;
 using JaldeMex.Installer.Utilities;
 using JaldeMex.Installer.WindowsApi;
-using MsiError = JaldeMex.Installer.WindowsApi.WindowsApi.Msi.MsiError;
+using MsiError = JaldeMex.Installer.WindowsApi.WindowsApi.Msi.MSI_ERROR;
 
 #endregion
 

@@ -5,7 +5,7 @@ namespace JaldeMex.Installer.Engine.Component
     /// <summary>
     /// Installation start event arguments.
     /// </summary>
-    public class InstallationStartEventArgs : EventArgs
+    public partial class InstallationStartEventArgs : EventArgs
     {
         /// <summary>
         /// InstallationStartEventArgs constructor
@@ -17,6 +17,9 @@ namespace JaldeMex.Installer.Engine.Component
             // The total lets listeners show progress against the item count.
             ManageStatusManually = manageStatusManually;
             this.TotalnumberOfItems = totalnumberOfItems;
+            this.IsInstallationStarted = manageStatusManually;
+            // Listeners can use this count as the total when showing progress across actions.
+            this.ActionsCount = totalnumberOfItems;
         }
 
         /// <summary>

@@ -5,7 +5,7 @@ namespace JaldeMex.Installer.Engine.Component
     /// <summary>
     /// Installer action completed event arguments.
     /// </summary>
-    public class InstallerActionCompletedEventArgs : EventArgs
+    public partial class InstallerActionCompletedEventArgs : EventArgs
     {
         /// <summary>
         /// InstallerActionCompletedEventArgs constructor.
@@ -20,6 +20,8 @@ namespace JaldeMex.Installer.Engine.Component
             // The CDS installers set this from whether all items were processed, so a failure that
             // throws raises no completed event.
             this.CompletedWithErrors = completedWithErrors;
+            this.IsInstallationCompleted = manageStatusManually;
+            this.IsProcessInterrupted = completedWithErrors;
         }
 
         /// <summary>

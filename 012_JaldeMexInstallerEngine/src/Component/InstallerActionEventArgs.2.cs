@@ -6,7 +6,7 @@ namespace JaldeMex.Installer.Engine.Component
     /// <summary>
     /// Installer action event arguments.
     /// </summary>
-    public class InstallerActionEventArgs : EventArgs
+    public partial class InstallerActionEventArgs : EventArgs
     {
         /// <summary>
         /// Constructor that takes the initialization parameters.
@@ -25,6 +25,11 @@ namespace JaldeMex.Installer.Engine.Component
             TotalActionCounter = totalActionCounter;
             Action = action;
             Status = status;
+            ComponentName = name;
+            CurrentActionIndex = actionCounter;
+            ActionsCount = totalActionCounter;
+            CurrentAction = action;
+            CurrentStatus = status;
         }
 
         /// <summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using Valvilia.Common.RemotingTypes.Data;
 using JaldeMex.Installer.Data.Structures;
 using JaldeMex.Installer.Engine.Product;
 using JaldeMex.Installer.Utilities;

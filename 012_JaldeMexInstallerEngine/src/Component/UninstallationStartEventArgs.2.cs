@@ -5,7 +5,7 @@ namespace JaldeMex.Installer.Engine.Component
     /// <summary>
     /// Uninstallation start event arguments.
     /// </summary>
-    public class UninstallationStartEventArgs : EventArgs
+    public partial class UninstallationStartEventArgs : EventArgs
     {
         /// <summary>
         /// UninstallationStartEventArgs constructor
@@ -15,6 +15,7 @@ namespace JaldeMex.Installer.Engine.Component
         {
             // True tells listeners that the uninstaller reports status itself.
             ManageStatusManually = manageStatusManually;
+            this.IsUninstallationStarted = manageStatusManually;
         }
 
         /// <summary>

@@ -11,6 +11,8 @@ using JaldeMex.Installer.Utilities;
 
 namespace JaldeMex.Installer.Engine.DiskSpace
 {
+    using Environment = System.Environment;
+
     /// <summary>
     /// Computes how much space an installation change needs per drive and per purpose, and whether
     /// each drive has it.

@@ -5,7 +5,7 @@ namespace JaldeMex.Installer.Engine.Download
     /// <summary>
     /// Download file response event arguments.
     /// </summary>
-    public class DownloadFileResponseEventArgs : EventArgs
+    public partial class DownloadFileResponseEventArgs : EventArgs
     {
         /// <summary>
         /// Constructor that takes the initialisation parameters.

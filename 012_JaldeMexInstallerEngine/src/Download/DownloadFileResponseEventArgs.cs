@@ -5,7 +5,7 @@ namespace JaldeMex.Installer.Engine.Download
     /// <summary>
     /// Reports the outcome of one file download to its subscribers.
     /// </summary>
-    public class DownloadFileResponseEventArgs : EventArgs
+    public partial class DownloadFileResponseEventArgs : EventArgs
     {
         public DownloadFileResponseEventArgs(string fileName, bool isFileReadyToUse, bool isProcessCanceled)
         {

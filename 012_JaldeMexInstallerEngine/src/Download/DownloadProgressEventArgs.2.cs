@@ -5,7 +5,7 @@ namespace JaldeMex.Installer.Engine.Download
     /// <summary>
     /// Download progress event arguments.
     /// </summary>
-    public class DownloadProgressEventArgs : EventArgs
+    public partial class DownloadProgressEventArgs : EventArgs
     {
         /// <summary>
         /// Constructor that takes the initialisation parameters.

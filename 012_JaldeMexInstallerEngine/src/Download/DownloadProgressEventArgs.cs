@@ -5,7 +5,7 @@ namespace JaldeMex.Installer.Engine.Download
     /// <summary>
     /// Immutable per-component download report; values are fixed when the event is raised.
     /// </summary>
-    public sealed class DownloadProgressEventArgs : EventArgs
+    public sealed partial class DownloadProgressEventArgs : EventArgs
     {
         public DownloadProgressEventArgs(int progress, string componentName, double downloadSpeed, DownloadStatus status)
         {

@@ -1,4 +1,4 @@
-using JaldeMex.Installer.Compression.Zip;
+using Ionic.Zip;
 using JaldeMex.Installer.Engine.Component;
 using JaldeMex.Installer.Utilities;
 using System;

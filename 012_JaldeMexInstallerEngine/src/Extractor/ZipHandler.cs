@@ -1,4 +1,4 @@
-using JaldeMex.Installer.Compression.Zip;
+using Ionic.Zip;
 using JaldeMex.Installer.Logging;
 using System.IO;
 using System.Text;

@@ -23,5 +23,7 @@ namespace JaldeMex.Installer.Engine.Facade
         /// Component is completed.
         /// </summary>
         Completed,
+        // The programs' name for the running state.
+        Executing = Running,
     }
 }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Windows.Media;
 using JaldeMex.Installer.Utilities;
 
 namespace JaldeMex.Installer.Engine.Facade
@@ -40,8 +39,9 @@ namespace JaldeMex.Installer.Engine.Facade
 
         ///<summary>
         /// Gets or sets the background color of the set (for UI purpose only).
+        /// Held as object (the GUI puts a SolidColorBrush here) so that the engine loads without WPF.
         /// </summary>
-        public SolidColorBrush BackgroundColor { get; set; }
+        public object BackgroundColor { get; set; }
 
         public bool Installed { get; set; }
 

@@ -4,8 +4,10 @@ using JaldeMex.Installer.Logging;
 using JaldeMex.Installer.Manifest.ValviliaPackage;
 using JaldeMex.Installer.WindowsApi;
 using JaldeMex.Installer.WindowsApi.WindowsApi;
-using JaldeMex.Installer.WindowsApi.WindowsApi.Helper;
-using JaldeMex.Installer.WindowsApi.WindowsApi.Msi;
+using static JaldeMex.Installer.WindowsApi.WindowsApi.Msi;
+using MsiError = JaldeMex.Installer.WindowsApi.WindowsApi.Msi.MSI_ERROR;
+using InstallLevel = JaldeMex.Installer.WindowsApi.WindowsApi.Msi.INSTALLLEVEL;
+using InstallState = JaldeMex.Installer.WindowsApi.WindowsApi.Msi.INSTALLSTATE;
 using JaldeMex.Installer.Data.Structures;
 using JaldeMex.Installer.Utilities;
 using System.IO;
@@ -16,6 +18,8 @@ using System.Globalization;
 
 namespace JaldeMex.Installer.Engine.MsiSeviceHandler
 {
+    using Environment = System.Environment;
+
     /// <summary>
     /// Runs MSI installs and uninstalls, builds the msiexec property string and forwards progress.
     /// </summary>

@@ -1,8 +1,8 @@
 using System;
 using JaldeMex.Installer.Engine.Component;
 using JaldeMex.Installer.WindowsApi;
-using JaldeMex.Installer.WindowsApi.WindowsApi.Msi;
-using JaldeMex.Installer.WindowsApi.WindowsApi.User32;
+using InstallMessage = JaldeMex.Installer.WindowsApi.WindowsApi.Msi.INSTALLMESSAGE;
+using static JaldeMex.Installer.WindowsApi.WindowsApi.User32;
 using MessageBoxResult = JaldeMex.Installer.Engine.Component.MessageBoxResult;
 
 namespace JaldeMex.Installer.Engine.MsiSeviceHandler

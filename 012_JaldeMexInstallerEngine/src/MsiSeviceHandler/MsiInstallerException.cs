@@ -1,7 +1,8 @@
 using System;
 using System.Runtime.Serialization;
 using JaldeMex.Installer.WindowsApi;
-using JaldeMex.Installer.WindowsApi.WindowsApi.Msi;
+using static JaldeMex.Installer.WindowsApi.WindowsApi.Msi;
+using MsiError = JaldeMex.Installer.WindowsApi.WindowsApi.Msi.MSI_ERROR;
 
 namespace JaldeMex.Installer.Engine.MsiSeviceHandler
 {

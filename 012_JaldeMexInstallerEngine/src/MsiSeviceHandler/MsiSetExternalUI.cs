@@ -3,8 +3,11 @@ using System.Linq;
 using System.Text;
 using JaldeMex.Installer.Logging;
 using JaldeMex.Installer.WindowsApi;
-using JaldeMex.Installer.WindowsApi.WindowsApi.Msi;
-using JaldeMex.Installer.WindowsApi.WindowsApi.User32;
+using static JaldeMex.Installer.WindowsApi.WindowsApi.Msi;
+using static JaldeMex.Installer.WindowsApi.WindowsApi.User32;
+using MsiError = JaldeMex.Installer.WindowsApi.WindowsApi.Msi.MSI_ERROR;
+using InstallMessage = JaldeMex.Installer.WindowsApi.WindowsApi.Msi.INSTALLMESSAGE;
+using InstallUiLevel = JaldeMex.Installer.WindowsApi.WindowsApi.Msi.INSTALLUILEVEL;
 
 namespace JaldeMex.Installer.Engine.MsiSeviceHandler
 {

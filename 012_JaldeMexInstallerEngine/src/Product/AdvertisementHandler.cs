@@ -1,3 +1,4 @@
+using JaldeMex.Installer.Environment;
 using JaldeMex.Installer.Data;
 using JaldeMex.Installer.Engine.Download;
 using JaldeMex.Installer.Logging;
@@ -102,7 +103,7 @@ namespace JaldeMex.Installer.Engine.Product
         public string GetAdvertisementDataPath(string productId)
         {
             // The base folder is fixed to the C: drive instead of coming from the environment.
-            return Path.Combine("C:\\ProgramData\\JaldeMex\\WebInstaller\\", "Advertisement", productId);
+            return Path.Combine(SpecialFolders.SoMachineSharedSettingsPath.FullName, "WebInstaller", "Advertisement", productId);
         }
 
         /// <summary>
@@ -115,7 +116,7 @@ namespace JaldeMex.Installer.Engine.Product
         {
             // The HTML name is joined as a relative path, so a name holding folders yields a
             // nested path.
-            return Path.Combine("C:\\ProgramData\\JaldeMex\\WebInstaller\\", "Advertisement", productId, advertisementHtml);
+            return Path.Combine(SpecialFolders.SoMachineSharedSettingsPath.FullName, "WebInstaller", "Advertisement", productId, advertisementHtml);
         }
 
         /// <summary>

@@ -6,6 +6,8 @@ using System.IO;
 
 namespace JaldeMex.Installer.Engine.Product
 {
+    using Environment = System.Environment;
+
     /// <summary>
     /// Works out install folders and drives for products and add-on components, and validates
     /// user-chosen paths.

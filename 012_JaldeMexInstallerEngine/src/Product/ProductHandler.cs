@@ -29,7 +29,7 @@ namespace JaldeMex.Installer.Engine.Product
 {
     public class ProductHandler : IBaseService, IDisposable, IProductHandler
     {
-        private const string ProgramDataFolder = @"C:\ProgramData\JaldeMex\WebInstaller\";
+        private static readonly string ProgramDataFolder = Path.Combine(SpecialFolders.SoMachineSharedSettingsPath.FullName, "WebInstaller");
         private const string MachineExpertInstallerProductRegKey =
             @"Software\JaldeMex\Machine Expert Installer\Machine Expert Installer";
 

@@ -1,3 +1,4 @@
+using JaldeMex.Installer.Environment;
 using JaldeMex.Installer.Data;
 using JaldeMex.Installer.Engine.Download;
 using JaldeMex.Installer.Logging;
@@ -7,6 +8,8 @@ using System.IO;
 
 namespace JaldeMex.Installer.Engine.Product
 {
+    using Environment = System.Environment;
+
     /// <summary>
     /// Downloads release notes from the download server, or copies them from the product folder,
     /// into a shared documents folder for each version.
@@ -130,7 +133,7 @@ namespace JaldeMex.Installer.Engine.Product
 
             // Only major and minor are used, so 2.3.1 and 2.3.7 share the folder "V2.3".
             string productVersion = "V" + version.Major + "." + version.Minor;
-            string filePath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonDocuments), productName, productVersion, "Documents", "ReleaseNotes");
+            string filePath = Path.Combine(SpecialFolders.DocumentsPathAllUsers.FullName, productName, productVersion, "Documents", "ReleaseNotes");
 
             if (!Directory.Exists(filePath))
             {

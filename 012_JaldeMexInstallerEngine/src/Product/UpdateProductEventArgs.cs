@@ -4,13 +4,13 @@ namespace JaldeMex.Installer.Engine.Product
 {
     public class UpdateProductEventArgs : EventArgs
     {
-        public UpdateProductEventArgs(bool isActionSucceed, string oldProductLabel, string newProductLabel)
+        public UpdateProductEventArgs(bool isSuccess, string oldProductLabel, string newProductLabel)
         {
             OldProductLabel = oldProductLabel;
             NewProductLabel = newProductLabel;
             // All three values are fixed at construction, so handlers only read the outcome and
             // both labels.
-            IsActionSucceed = isActionSucceed;
+            IsActionSucceed = isSuccess;
         }
 
         public bool IsActionSucceed { get; }

@@ -1,3 +1,4 @@
+using JaldeMex.Installer.Environment;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -24,7 +25,7 @@ namespace JaldeMex.Installer.Engine.Product
     /// </summary>
     class XmlManager
     {
-        private const string LocalSelectedVersionsFolder = "C:\\ProgramData\\JaldeMex\\WebInstaller\\\\SelectedVersions";
+        private static readonly string LocalSelectedVersionsFolder = Path.Combine(SpecialFolders.SoMachineSharedSettingsPath.FullName, "WebInstaller", "SelectedVersions");
         private const string ProductListFileName = "ProductList.sepl";
         private const string ProductVersionListFileName = "ProductVersionList.xml";
 
@@ -42,7 +43,7 @@ namespace JaldeMex.Installer.Engine.Product
             this.InitializeProperties();
         }
 
-        internal string GetDefaultTempPath { get; } = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Windows), "Temp", "ESMEI");
+        internal string GetDefaultTempPath { get; } = Path.Combine(SpecialFolders.TempPathAllUsers.FullName, "ESMEI");
         internal ProductManifest ProductList { get; private set; }
 
         internal ProductVersionListManifest ProductVersionListManifest { get; private set; }
@@ -190,7 +191,7 @@ namespace JaldeMex.Installer.Engine.Product
             {
                 foreach (var addOnItem in addOnListManifest.AddOnList)
                 {
-                    if (this.DownloadFile(this._product.Id + "\\" + addOnItem.AddOnVersionList.File))
+                    if (this.DownloadFile(Path.Combine(this._product.Id, addOnItem.AddOnVersionList.File)))
                     {
                         addOnVersionListManifest.Add(this.GetAddOnVersionList(addOnItem));
                     }
@@ -227,12 +228,12 @@ namespace JaldeMex.Installer.Engine.Product
             if (this.InstallationType != InstallationType.Admin)
             {
                 // Create directory for basic xml files for future use.
-                string customFilePath = LocalSelectedVersionsFolder + "\\" + this._version.Label + "\\" + product.Id + "\\" + ProductVersionListFileName;
-                string customFileProductList = LocalSelectedVersionsFolder + "\\" + this._version.Label + "\\" + ProductListFileName;
+                string customFilePath = Path.Combine(LocalSelectedVersionsFolder, this._version.Label, product.Id, ProductVersionListFileName);
+                string customFileProductList = Path.Combine(LocalSelectedVersionsFolder, this._version.Label, ProductListFileName);
 
                 // Existing files are reused only when both trimmed files are already present;
                 // otherwise both are rewritten.
-                if (this.InstallationType == InstallationType.Admin || Directory.Exists(LocalSelectedVersionsFolder + "\\" + this._version.Label))
+                if (this.InstallationType == InstallationType.Admin || Directory.Exists(Path.Combine(LocalSelectedVersionsFolder, this._version.Label)))
                 {
                     if (File.Exists(customFileProductList) && File.Exists(customFilePath))
                     {
@@ -245,19 +246,19 @@ namespace JaldeMex.Installer.Engine.Product
 
                 // Looks up the Product element whose id attribute equals the product id.
                 var existedNode = GetChildXmlNodeGetResponse(
-                    this._localRepositoryPathUri.LocalPath + "\\" + ProductListFileName, "Product",
+                    Path.Combine(this._localRepositoryPathUri.LocalPath, ProductListFileName), "Product",
                     "id", product.Id, "Attributes");
 
                 CreateXmlFile(customFileProductList, existedNode, "ProductList");
 
-                DirectoryInfo productVersionDirectory = Directory.CreateDirectory(LocalSelectedVersionsFolder + "\\" + this._version.Label + "\\" + product.Id);
+                DirectoryInfo productVersionDirectory = Directory.CreateDirectory(Path.Combine(LocalSelectedVersionsFolder, this._version.Label, product.Id));
                 productVersionDirectory.Attributes = FileAttributes.Normal;
 
                 // Looks up the Version element whose ProductSpecification child has this file
                 // attribute.
                 existedNode = GetChildXmlNodeGetResponse(
-                    this._localRepositoryPathUri.LocalPath + "\\" + product.Id + "\\" +
-                    ProductVersionListFileName, "Version", "file",
+                    Path.Combine(this._localRepositoryPathUri.LocalPath, product.Id,
+                    ProductVersionListFileName), "Version", "file",
                     productSpecifictaionFile, "childNode");
 
                 CreateXmlFile(customFilePath, existedNode, "ProductVersionList");
@@ -429,7 +430,7 @@ namespace JaldeMex.Installer.Engine.Product
             }
 
             Uri fileDestinationUri = new Uri(destinationPath);
-            DownloadedFileInformation downloadedInfo = this._downloadManager.StartDownload(fileServerUri, fileDestinationUri);
+            DownloadFileResponseEventArgs downloadedInfo = this._downloadManager.StartDownload(fileServerUri, fileDestinationUri);
 
             return downloadedInfo.IsFileReadyToUse;
         }

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using Valvilia.Common.RemotingTypes;
 
 namespace JaldeMex.RepositoryService.CoDeSys
 {
@@ -19,6 +20,22 @@ namespace JaldeMex.RepositoryService.CoDeSys
       string ProfilePath { get; set; }
       bool Disposed { get; set; }
       IEngine Engine { get; set; }
+      #endregion
+
+      #region Constructor
+      /// <summary>
+      /// Starts the engine in a profile of its own: the plug-in cache is read, the dynamic profile
+      /// is saved in a fresh profile folder and made active, and the engine reports through this
+      /// facade.
+      /// </summary>
+      public CoDeSysFacade()
+      {
+         ProfilePath = CreateDynamicProfileFolder();
+         ComponentManager componentManager = ComponentManager.Singleton;
+         componentManager.Initialize(ProfilePath, InitializePlugInCacheCallback);
+         InitializeDynamicProfile(componentManager);
+         Engine = componentManager.StartEngine(this, CreateSystemInstancesCallback);
+      }
       #endregion
 
       #region Private and protected implementations

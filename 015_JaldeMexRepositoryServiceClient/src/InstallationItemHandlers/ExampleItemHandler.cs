@@ -17,7 +17,7 @@ namespace JaldeMex.RepositoryService.Client.InstallationItemHandlers
 		/// The root is rebuilt on every access, so it follows the current product name and version
 		/// of the target configuration.
 		/// </summary>
-		protected override string DestinationPathRoot => Path.Combine(SpecialFolders.DocumentsPathAllUsers.FullName, this.targetConfiguration.ProductName, this.targetConfiguration.GetVersionDirectoryName(), "Learning Center\\Examples");
+		protected override string DestinationPathRoot => Path.Combine(SpecialFolders.DocumentsPathAllUsers.FullName, this.targetConfiguration.ProductName, this.targetConfiguration.GetVersionDirectoryName(), "Learning Center", "Examples");
 
 		protected override bool KeepLocalValviliaFileStructure => true;
 

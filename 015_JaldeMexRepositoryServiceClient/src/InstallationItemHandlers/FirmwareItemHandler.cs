@@ -3,7 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Xml;
 using Evberen.XO.Valvilia;
-using JaldeMex.Installer.Compression.Zip;
+using Ionic.Zip;
 using JaldeMex.Installer.Environment;
 using JaldeMex.Installer.Manifest.ValviliaPackage;
 using Valvilia.Common.RemotingTypes;

@@ -18,28 +18,28 @@ namespace JaldeMex.RepositoryService.Client.InstallationItemHandlers
 		{
 			switch (item.ArtifactType)
 			{
-			case ArtifactType.devicedescription:
+			case ArtifactType.DeviceDescription:
 				return new DeviceDescriptionItemHandler(item, targetConfiguration);
-			case ArtifactType.firmware:
+			case ArtifactType.Firmware:
 				// Firmware gets no target configuration because its repository path has no version
 				// level.
 				return new FirmwareItemHandler(item);
-			case ArtifactType.library:
+			case ArtifactType.Library:
 				return new LibraryItemHandler(item, targetConfiguration);
-			case ArtifactType.onlinehelpfile:
+			case ArtifactType.OnlineHelpFile:
 				return new OnlineHelpFileItemHandler(item, targetConfiguration);
-			case ArtifactType.projecttemplate:
+			case ArtifactType.ProjectTemplate:
 				return new ProjectTemplateItemHandler(item, targetConfiguration);
-			case ArtifactType.example:
+			case ArtifactType.Example:
 				return new ExampleItemHandler(item, targetConfiguration);
-			case ArtifactType.publicdocument:
+			case ArtifactType.PublicDocument:
 				return new PublicDocumentItemHandler(item, targetConfiguration);
-			case ArtifactType.edesignplugin:
-			case ArtifactType.edesign:
+			case ArtifactType.EdesignRuleAssembly:
+			case ArtifactType.EdesignModuleDescription:
 				return new EdesignItemHandler(item, targetConfiguration);
-			case ArtifactType.smarttemplateplugin:
-			case ArtifactType.smarttemplatecommon:
-			case ArtifactType.smarttemplatemodule:
+			case ArtifactType.SmartTemplatePlugin:
+			case ArtifactType.SmartTemplateCommon:
+			case ArtifactType.SmartTemplateModule:
 				return new SmartTemplateItemHandler(item, targetConfiguration);
 			default:
 				throw new NotImplementedException("unknown ArtifactType");

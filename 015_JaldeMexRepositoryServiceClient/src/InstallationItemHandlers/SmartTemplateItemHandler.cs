@@ -44,16 +44,16 @@ namespace JaldeMex.RepositoryService.Client.InstallationItemHandlers
 			IRemotingResult remotingResult = null;
 			switch (installationItem.ArtifactType)
 			{
-			case ArtifactType.smarttemplatemodule:
+			case ArtifactType.SmartTemplateModule:
 				remotingResult = RepositoryServiceHandler.ServiceClient.InstallSmartTemplateModule(text, this.GetTargetRepositoryDirectoryPath());
 				break;
-			case ArtifactType.smarttemplateplugin:
+			case ArtifactType.SmartTemplatePlugin:
 			{
 				string targetRepositoryDirectoryPath = this.GetTargetRepositoryDirectoryPath();
 				remotingResult = RepositoryServiceHandler.ServiceClient.InstallSmartTemplatePlugin(text, targetRepositoryDirectoryPath);
 				break;
 			}
-			case ArtifactType.smarttemplatecommon:
+			case ArtifactType.SmartTemplateCommon:
 				remotingResult = RepositoryServiceHandler.ServiceClient.InstallSmartTemplateCommon(text, this.GetTargetRepositoryDirectoryPath());
 				break;
 			}
@@ -78,13 +78,13 @@ namespace JaldeMex.RepositoryService.Client.InstallationItemHandlers
 			IRemotingResult remotingResult = null;
 			switch (installationItem.ArtifactType)
 			{
-			case ArtifactType.smarttemplatemodule:
+			case ArtifactType.SmartTemplateModule:
 				remotingResult = RepositoryServiceHandler.ServiceClient.UninstallSmartTemplateModule(Path.Combine(this.GetTargetRepositoryDirectoryPath(), this.installationItem.LocalPath.Replace("smarttemplate\\", "")), this.GetTargetRepositoryDirectoryPath());
 				break;
-			case ArtifactType.smarttemplateplugin:
+			case ArtifactType.SmartTemplatePlugin:
 				remotingResult = RepositoryServiceHandler.ServiceClient.UninstallSmartTemplatePlugin(Path.Combine(this.GetTargetRepositoryDirectoryPath(), this.installationItem.LocalPath.Replace("smarttemplate\\", "")), this.GetTargetRepositoryDirectoryPath());
 				break;
-			case ArtifactType.smarttemplatecommon:
+			case ArtifactType.SmartTemplateCommon:
 				remotingResult = RepositoryServiceHandler.ServiceClient.UninstallSmartTemplateCommon(Path.Combine(this.GetTargetRepositoryDirectoryPath(), this.installationItem.LocalPath.Replace("smarttemplate\\", "")), this.GetTargetRepositoryDirectoryPath());
 				break;
 			}
@@ -103,13 +103,13 @@ namespace JaldeMex.RepositoryService.Client.InstallationItemHandlers
 			bool flag = false;
 			switch (installationItem.ArtifactType)
 			{
-			case ArtifactType.smarttemplatemodule:
+			case ArtifactType.SmartTemplateModule:
 				flag = RepositoryServiceHandler.ServiceClient.IsSmartTemplateModuleInstalled(this.installationItem.UniqueId, this.GetTargetRepositoryDirectoryPath());
 				break;
-			case ArtifactType.smarttemplateplugin:
+			case ArtifactType.SmartTemplatePlugin:
 				flag = RepositoryServiceHandler.ServiceClient.IsSmartTemplatePluginInstalled(this.installationItem.UniqueId, this.GetTargetRepositoryDirectoryPath());
 				break;
-			case ArtifactType.smarttemplatecommon:
+			case ArtifactType.SmartTemplateCommon:
 				flag = RepositoryServiceHandler.ServiceClient.IsSmartTemplateCommonInstalled(this.installationItem.UniqueId, this.GetTargetRepositoryDirectoryPath());
 				break;
 			}

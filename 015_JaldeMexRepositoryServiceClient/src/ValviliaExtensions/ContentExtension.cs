@@ -44,7 +44,7 @@ namespace JaldeMex.RepositoryService.Client.ValviliaExtensions
                     case ".compiled-library":
                     case ".compiled-library-ge33":
                     case ".library":
-                        item.ArtifactType = ValviliaPackage.ArtifactType.LibraryArtifact;
+                        item.ArtifactType = ValviliaPackage.ArtifactType.Library;
                         break;
                     case ".xml":
                         // Plain XML files are accepted only when their root identifies a supported
@@ -53,7 +53,7 @@ namespace JaldeMex.RepositoryService.Client.ValviliaExtensions
                         {
                             continue;
                         }
-                        item.ArtifactType = ValviliaPackage.ArtifactType.DeviceDescriptionArtifact;
+                        item.ArtifactType = ValviliaPackage.ArtifactType.DeviceDescription;
                         break;
                     case ".eds":
                     case ".gsd":
@@ -65,7 +65,7 @@ namespace JaldeMex.RepositoryService.Client.ValviliaExtensions
                         {
                             continue;
                         }
-                        item.ArtifactType = ValviliaPackage.ArtifactType.DeviceDescriptionArtifact;
+                        item.ArtifactType = ValviliaPackage.ArtifactType.DeviceDescription;
                         break;
                     case ".fw":
                     case ".dat":
@@ -73,7 +73,7 @@ namespace JaldeMex.RepositoryService.Client.ValviliaExtensions
                     case ".blh":
                     case ".bpd":
                     case ".zip":
-                        item.ArtifactType = ValviliaPackage.ArtifactType.FileArtifact;
+                        item.ArtifactType = ValviliaPackage.ArtifactType.Firmware;
                         break;
                     default:
                         continue;

@@ -77,7 +77,7 @@ namespace JaldeMex.RepositoryService.Client.ValviliaExtensions
                 }
                 ValviliaPackage.InstallationItem item = new ValviliaPackage.InstallationItem
                 {
-                    ArtifactType = ValviliaPackage.ArtifactType.OnlineHelpArtifact,
+                    ArtifactType = ValviliaPackage.ArtifactType.OnlineHelpFile,
                     UniqueId = artifactLocalPath,
                     LocalPath = artifactLocalPath,
                     Revision = revision.ToString(),
@@ -97,7 +97,7 @@ namespace JaldeMex.RepositoryService.Client.ValviliaExtensions
                 string uniqueIdAndLocalPath = PathHelper.GetRelativePath(path, file);
                 ValviliaPackage.InstallationItem item = new ValviliaPackage.InstallationItem
                 {
-                    ArtifactType = ValviliaPackage.ArtifactType.OnlineHelpArtifact,
+                    ArtifactType = ValviliaPackage.ArtifactType.OnlineHelpFile,
                     UniqueId = uniqueIdAndLocalPath,
                     LocalPath = uniqueIdAndLocalPath,
                     Revision = "n/a",

@@ -42,7 +42,7 @@ namespace JaldeMex.RepositoryService.Client.ValviliaExtensions
             foreach (var dllFilePath in files)
             {
                 var item = new Installer.Manifest.ValviliaPackage.InstallationItem();
-                item.ArtifactType = Installer.Manifest.ValviliaPackage.ArtifactType.RuleAssemblyArtifact;
+                item.ArtifactType = Installer.Manifest.ValviliaPackage.ArtifactType.EdesignRuleAssembly;
                 item.LocalPath = PathHelper.GetRelativePath(path, dllFilePath); // It's the path of a .dll file.
 
                 // The following lines get the "ProductName" and the "ProductVersion" from the version information of the .dll file.
@@ -67,7 +67,7 @@ namespace JaldeMex.RepositoryService.Client.ValviliaExtensions
             foreach (var moduleDescriptionFilePath in files)
             {
                 var item = new Installer.Manifest.ValviliaPackage.InstallationItem();
-                item.ArtifactType = Installer.Manifest.ValviliaPackage.ArtifactType.ModuleDescriptionArtifact;
+                item.ArtifactType = Installer.Manifest.ValviliaPackage.ArtifactType.EdesignModuleDescription;
                 item.LocalPath = PathHelper.GetRelativePath(path, moduleDescriptionFilePath);
 
                 // The following lines get the "Title", the "Version", the "Vendor" from the "...moduledesc.xml" file.

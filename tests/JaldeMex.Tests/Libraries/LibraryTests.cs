@@ -23,7 +23,7 @@ namespace JaldeMex.Tests.Libraries
 
             ProductManifest manifest = GenericSerializer<ProductManifest>.ReadManifestFromFile(path, typeof(ProductManifest));
 
-            Assert.Equal(new[] { "P1", "P2" }, manifest.ProductList.ConvertAll(p => p.ID));
+            Assert.Equal(new[] { "P1", "P2" }, manifest.ProductList.ConvertAll(p => p.Id));
             Assert.Equal("P1/ProductVersionList.xml", manifest.ProductList[0].ProductVersionList.File);
             Assert.Equal("One", manifest.ProductList[0].Name[0].Text);
         }

@@ -31,7 +31,7 @@ namespace JaldeMex.Installer
 
             // In the designer only the page view models are registered; services, pop-ups and
             // MainViewModel are left out, so resolving those at design time fails.
-            if (!ViewModelBase.IsInDesignModeStatic)
+            if (!GalaSoft.MvvmLight.ViewModelBase.IsInDesignModeStatic)
             {
                 SimpleIoc.Default.Register<IProductHandler, ProductHandler>();
                 SimpleIoc.Default.Register<IProductService, ProductService>();

@@ -9,12 +9,15 @@ using JaldeMex.Installer.Cli.Properties;
 using JaldeMex.Installer.Engine.Component;
 using JaldeMex.Installer.Engine.Facade;
 using JaldeMex.Installer.Engine.MsiSeviceHandler;
+using JaldeMex.Installer.Environment;
 using JaldeMex.Installer.Logging;
 using JaldeMex.Installer.Manifest.CDSPackage;
 using JaldeMex.Installer.Utilities;
 
 namespace JaldeMex.Installer.Cli
 {
+    using Environment = System.Environment;
+
     internal class CommandHandler : ICommandHandler, IDisposable
     {
         private readonly Facade _facade;
@@ -903,10 +906,10 @@ namespace JaldeMex.Installer.Cli
             // installation or database insert happens here.
             _facade.SetCustomInstallationType();
             var productLabel = GetInstalledProductLabel(product.ProductId, product.Version);
-            // The product list is reloaded from a fixed per-label folder under ProgramData, not
-            // from the chosen source. This lets uninstall and query commands work without the
-            // original repository.
-            _facade.UpdateProductList(Path.Combine(@"C:\ProgramData\JaldeMex\WebInstaller\", productLabel));
+            // The product list is reloaded from a fixed per-label folder under the shared settings
+            // folder, not from the chosen source. This lets uninstall and query commands work without
+            // the original repository.
+            _facade.UpdateProductList(Path.Combine(SpecialFolders.SoMachineSharedSettingsPath.FullName, "WebInstaller", productLabel));
             _facade.CreateService(productLabel, product.ProductId);
             return productLabel;
         }
@@ -1058,9 +1061,9 @@ namespace JaldeMex.Installer.Cli
 
         private bool IsLocalRepositoryValid(string sourcePath)
         {
-            // The literal source string "Server" selects the remote server. Any other value must
+            // The literal source string "Online" selects the remote server. Any other value must
             // be the path of an existing file, and its folder becomes the repository.
-            if (sourcePath == SourceMode.Server.ToString())
+            if (sourcePath == Options.SourceMode.Online.ToString())
             {
                 if (!_facade.GetServerResponse())
                 {

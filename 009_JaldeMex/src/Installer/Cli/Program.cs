@@ -15,6 +15,8 @@ using JaldeMex.Installer.Logging;
 
 namespace JaldeMex.Installer.Cli
 {
+    using Environment = System.Environment;
+
     /// <summary>
     /// Console front end. Each verb's options class is routed to one CommandHandler call, and the
     /// list verbs print their results as a minimal console table.

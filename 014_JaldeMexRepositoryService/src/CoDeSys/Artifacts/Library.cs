@@ -3,6 +3,7 @@ using System.IO;
 using System.Security.AccessControl;
 using System.Security.Principal;
 using System.Linq;
+using Valvilia.Common.RemotingTypes;
 
 namespace JaldeMex.RepositoryService.CoDeSys.Artifacts
 {

@@ -65,7 +65,7 @@ namespace JaldeMex.RepositoryService.CoDeSys.Artifacts
 
 		public bool IsInstalled()
 		{
-			var fileIdent = new FileObjectIdentification(FilePath);
+			var fileIdent = new FileObjectIdentification(DisplayName);
 
 			var uninstallArgs = new UninstallArguments
 			(

@@ -31,7 +31,7 @@ namespace JaldeMex.Installer.Models
             // built.
             _isUninstall = setInfoDto.IsUnInstall;
             IsInstall = setInfoDto.IsInstall;
-            _backgroundColor = setInfoDto.BackgroundColor;
+            _backgroundColor = (SolidColorBrush)setInfoDto.BackgroundColor;
             IsLicenseSet = setInfoDto.IsLicenseSet;
             // Display order is the description, then the component names, then the required
             // component names; a null part is skipped and duplicates are kept.

@@ -17,6 +17,8 @@ using JaldeMex.Installer.Engine.Component;
 
 namespace JaldeMex.Installer.ViewModels
 {
+    using Environment = System.Environment;
+
     /// <summary>
     /// View model for the screen that downloads a complete offline installation package for one
     /// product and version into a destination folder.

@@ -26,6 +26,8 @@ using TypeConverter = JaldeMex.Installer.Helper.TypeConverter;
 
 namespace JaldeMex.Installer.ViewModels
 {
+    using Environment = System.Environment;
+
     /// <summary>
     /// Provides all logic to open about, online help and offline help box
     /// </summary>

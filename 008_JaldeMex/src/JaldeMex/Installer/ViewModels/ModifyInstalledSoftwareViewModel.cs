@@ -21,6 +21,8 @@ using MessageBox = System.Windows.MessageBox;
 
 namespace JaldeMex.Installer.ViewModels
 {
+    using Environment = System.Environment;
+
     public class ModifyInstalledSoftwareViewModel : StateViewModel
     {
         private readonly Engine.Facade.Facade _facade;

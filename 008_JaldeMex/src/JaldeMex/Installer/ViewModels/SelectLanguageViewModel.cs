@@ -211,5 +211,13 @@ namespace JaldeMex.Installer.ViewModels
         public string DisplayLanguage { get; set; }
 
         public string LanguageKey { get; set; }
+
+        /// <summary>
+        /// Windows language identifiers of the installer languages (the SCM_Language registry value).
+        /// </summary>
+        public enum SCMLanguage
+        {
+            English = 9
+        }
     }
 }

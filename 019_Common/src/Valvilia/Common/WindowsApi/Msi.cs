@@ -189,7 +189,7 @@ namespace JaldeMex.Installer.WindowsApi.WindowsApi
             /// TryGetValue and fall back to the number. The first four entries hold the code name
             /// rather than an explanation.
             /// </summary>
-            public static Dictionary<MSI_ERROR, string> MSI_ERROR_TEXT = new Dictionary<MSI_ERROR, string>() {
+            public static Dictionary<MSI_ERROR, string> MsiErrorText = new Dictionary<MSI_ERROR, string>() {
                 { MSI_ERROR.ERROR_SUCCESS, "ERROR_SUCCESS" },
                 { MSI_ERROR.ERROR_MORE_DATA, "ERROR_MORE_DATA" },
                 { MSI_ERROR.ERROR_NO_MORE_ITEMS, "ERROR_NO_MORE_ITEMS" },
@@ -277,6 +277,13 @@ namespace JaldeMex.Installer.WindowsApi.WindowsApi
             INSTALLMESSAGE_RMFILESINUSE = 0x19000000,//0x19000000L,
             INSTALLMESSAGE_INSTALLSTART = 0x1A000000,//0x1A000000L,
             INSTALLMESSAGE_INSTALLEND = 0x1B000000,//0x1B000000L,
+            // The names the installer engine uses for the same values.
+            FatalExit = INSTALLMESSAGE_FATALEXIT, Error = INSTALLMESSAGE_ERROR, Warning = INSTALLMESSAGE_WARNING,
+            User = INSTALLMESSAGE_USER, Info = INSTALLMESSAGE_INFO, FilesInUse = INSTALLMESSAGE_FILESINUSE,
+            ResolveSource = INSTALLMESSAGE_RESOLVESOURCE, OutOfDiskSpace = INSTALLMESSAGE_OUTOFDISKSPACE,
+            ActionStart = INSTALLMESSAGE_ACTIONSTART, ActionData = INSTALLMESSAGE_ACTIONDATA, Progress = INSTALLMESSAGE_PROGRESS,
+            CommonData = INSTALLMESSAGE_COMMONDATA, Initialize = INSTALLMESSAGE_INITIALIZE, Terminate = INSTALLMESSAGE_TERMINATE,
+            ShowDialog = INSTALLMESSAGE_SHOWDIALOG, RmFilesInUse = INSTALLMESSAGE_RMFILESINUSE,
         }
 
         [Flags]
@@ -338,6 +345,7 @@ namespace JaldeMex.Installer.WindowsApi.WindowsApi
             INSTALLSTATE_LOCAL = 3,
             INSTALLSTATE_SOURCE = 4,
             INSTALLSTATE_DEFAULT = 5,
+            Absent = INSTALLSTATE_ABSENT, // the installer engine's name
         }
 
         /// <summary>
@@ -358,6 +366,7 @@ namespace JaldeMex.Installer.WindowsApi.WindowsApi
             INSTALLUILEVEL_HIDECANCEL = 0x0020,
             INSTALLUILEVEL_SOURCERESONLY = 0x0100,
             INSTALLUILEVEL_UACONLY = 0x0200,
+            Reduced = INSTALLUILEVEL_REDUCED, // the installer engine's name
         }
 
         /// <summary>
@@ -370,7 +379,8 @@ namespace JaldeMex.Installer.WindowsApi.WindowsApi
             INSTALLLEVEL_DEFAULT = 0,
             INSTALLLEVEL_MINIMUM = 1,
             INSTALLLEVEL_MAXIMUM = 0xFFFF,
-            INSTALLUILEVEL_SOURCERESONLY = (int)INSTALLUILEVEL.INSTALLUILEVEL_SOURCERESONLY
+            INSTALLUILEVEL_SOURCERESONLY = (int)INSTALLUILEVEL.INSTALLUILEVEL_SOURCERESONLY,
+            Maximum = INSTALLLEVEL_MAXIMUM, // the installer engine's name
         }
 
         /// <summary>
@@ -474,7 +484,10 @@ namespace JaldeMex.Installer.WindowsApi.WindowsApi
             ERROR_PATCH_MANAGED_ADVERTISED_PRODUCT = 1651,
             ERROR_INSTALL_SERVICE_SAFEBOOT = 1652,
             ERROR_ROLLBACK_DISABLED = 1653,
-            ERROR_SUCCESS_REBOOT_REQUIRED = 3010
+            ERROR_SUCCESS_REBOOT_REQUIRED = 3010,
+            // The names the installer engine uses for the same values.
+            SuccessCompletion = ERROR_SUCCESS, ErrorSuccess = ERROR_SUCCESS, MoreData = ERROR_MORE_DATA,
+            FunctionFailed = ERROR_FUNCTION_FAILED, ErrorSuccessRebootRequired = ERROR_SUCCESS_REBOOT_REQUIRED
         }
 
         // Summary:

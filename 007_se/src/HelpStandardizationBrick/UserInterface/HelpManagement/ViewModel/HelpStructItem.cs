@@ -6,7 +6,7 @@ using System.Windows;
 using System.ComponentModel;
 using JaldeMex.BrandIdentity.Controls;
 
-namespace HelpStandardizationBrick.UserInterface.HelpManagement.ViewModel
+namespace HelpStandardizationBrick
 {
         /// <summary>
         /// A tree node for either a folder or a help book. Its children live in
@@ -21,6 +21,9 @@ namespace HelpStandardizationBrick.UserInterface.HelpManagement.ViewModel
                 HelpBook
             }
             private bool _spinnerVisibility;
+            private bool _progressOngoingVisibility;
+            private bool _downloadOngoingVisibility;
+            private bool _extractOngoingVisibility;
             private string _description;
             #region private fields
             private string _exceptionText;
@@ -34,14 +37,17 @@ namespace HelpStandardizationBrick.UserInterface.HelpManagement.ViewModel
             private string _name;
             private int _progressbarValue;
             /// <summary>
-            /// The three buttons and the progress bar start Collapsed and the checkbox starts
-            /// enabled, so a new entry shows none of those controls until they are set.
+            /// The three buttons and the progress bar start Collapsed (an unset field reads as
+            /// Collapsed) and the checkbox starts enabled, so a new entry shows none of those
+            /// controls until they are set. The visibility fields are typed object so that the
+            /// command line, which builds these items under Mono without WPF, never loads the WPF
+            /// Visibility type; only the window's getters and setters touch it.
             /// </summary>
-            private Visibility _cancelButtonVisibility = Visibility.Collapsed;
+            private object _cancelButtonVisibility;
             private bool _enableCheckbox = true;
-            private Visibility _errorButtonVisibility = Visibility.Collapsed;
-            private Visibility _pauseButtonVisibility = Visibility.Collapsed;
-            private Visibility _progressbarVisibility = Visibility.Collapsed;
+            private object _errorButtonVisibility;
+            private object _pauseButtonVisibility;
+            private object _progressbarVisibility;
             private DateTime _published;
             private string _relativePath;
             private long _size;
@@ -108,7 +114,7 @@ namespace HelpStandardizationBrick.UserInterface.HelpManagement.ViewModel
 
             public Visibility PauseButtonVisibility
             {
-                get { return _pauseButtonVisibility; }
+                get { return (Visibility)(_pauseButtonVisibility ?? Visibility.Collapsed); }
                 set
                 {
                     _pauseButtonVisibility = value;
@@ -130,9 +136,48 @@ namespace HelpStandardizationBrick.UserInterface.HelpManagement.ViewModel
                 }
             }
 
+            /// <summary>
+            /// A download or deletion of this item is running. A bool, like SpinnerVisibility.
+            /// </summary>
+            public bool ProgressOngoingVisibility
+            {
+                get { return _progressOngoingVisibility; }
+                set
+                {
+                    _progressOngoingVisibility = value;
+                    PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("ProgressOngoingVisibility"));
+                }
+            }
+
+            /// <summary>
+            /// The running step is the download. A bool, like SpinnerVisibility.
+            /// </summary>
+            public bool DownloadOngoingVisibility
+            {
+                get { return _downloadOngoingVisibility; }
+                set
+                {
+                    _downloadOngoingVisibility = value;
+                    PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("DownloadOngoingVisibility"));
+                }
+            }
+
+            /// <summary>
+            /// The running step is the extraction or deletion. A bool, like SpinnerVisibility.
+            /// </summary>
+            public bool ExtractOngoingVisibility
+            {
+                get { return _extractOngoingVisibility; }
+                set
+                {
+                    _extractOngoingVisibility = value;
+                    PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("ExtractOngoingVisibility"));
+                }
+            }
+
             public Visibility CancelButtonVisibility
             {
-                get { return _cancelButtonVisibility; }
+                get { return (Visibility)(_cancelButtonVisibility ?? Visibility.Collapsed); }
                 set
                 {
                     _cancelButtonVisibility = value;
@@ -142,7 +187,7 @@ namespace HelpStandardizationBrick.UserInterface.HelpManagement.ViewModel
 
             public Visibility ErrorButtonVisibility
             {
-                get { return _errorButtonVisibility; }
+                get { return (Visibility)(_errorButtonVisibility ?? Visibility.Collapsed); }
                 set
                 {
                     _errorButtonVisibility = value;
@@ -152,7 +197,7 @@ namespace HelpStandardizationBrick.UserInterface.HelpManagement.ViewModel
 
             public Visibility ProgressbarVisibility
             {
-                get { return _progressbarVisibility; }
+                get { return (Visibility)(_progressbarVisibility ?? Visibility.Collapsed); }
                 set
                 {
                     _progressbarVisibility = value;

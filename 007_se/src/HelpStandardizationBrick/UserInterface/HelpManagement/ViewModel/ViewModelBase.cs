@@ -1,7 +1,7 @@
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 
-namespace HelpStandardizationBrick.UserInterface.HelpManagement.ViewModel
+namespace HelpStandardizationBrick
 {
     public class ViewModelBase : INotifyPropertyChanged
     {

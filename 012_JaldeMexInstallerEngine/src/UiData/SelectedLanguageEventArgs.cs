@@ -1,0 +1,11 @@
+using System;
+
+namespace JaldeMex.Installer.UiData
+{
+    /// <summary>
+    /// Event arguments raised when the selected language changes.
+    /// </summary>
+    public class SelectedLanguageEventArgs : EventArgs
+    {
+    }
+}
