@@ -254,7 +254,7 @@ namespace JaldeMex.Installer.Cli
         /// </summary>
         /// <param name="obj"></param>
         private void UnInstallLatestAddOns(UnInstallLatestAddOns obj) =>
-            _base.UnInstallAddOns(obj, SortTypeDto.SortByBuildNumber);
+            _base.UnInstallAddOns(obj, SortTypeDto.Name);
 
         /// <summary>
         /// Get Available AddOns
@@ -287,7 +287,7 @@ namespace JaldeMex.Installer.Cli
         {
             // Same facade call as InstallAddOns below, but ordered by label, so add-ons are picked
             // by file name.
-            _base.InstallAddOns(obj, SortTypeDto.SortByLabel);
+            _base.InstallAddOns(obj, SortTypeDto.Label);
         }
 
         /// <summary>
@@ -295,7 +295,7 @@ namespace JaldeMex.Installer.Cli
         /// </summary>
         /// <param name="obj"></param>
         private void InstallAddOns(InstallLatestAddOns obj) =>
-            _base.InstallAddOns(obj, SortTypeDto.SortByBuildNumber);
+            _base.InstallAddOns(obj, SortTypeDto.Name);
 
         /// <summary>
         /// Install AddOn
@@ -318,28 +318,28 @@ namespace JaldeMex.Installer.Cli
         /// </summary>
         /// <param name="obj"></param>
         private void UnInstallComponents(UnInstallComponents obj) =>
-            _base.UnInstallComponents(obj, SortTypeDto.SortByLabel);
+            _base.UnInstallComponents(obj, SortTypeDto.Label);
 
         /// <summary>
         /// UnInstall latest Components
         /// </summary>
         /// <param name="obj"></param>
         private void UnInstallLatestComponents(UnInstallLatestComponents obj) =>
-            _base.UnInstallComponents(obj, SortTypeDto.SortByBuildNumber);
+            _base.UnInstallComponents(obj, SortTypeDto.Name);
 
         /// <summary>
         /// Install Components
         /// </summary>
         /// <param name="obj"></param>
         private void InstalledComponents(InstallComponents obj) =>
-            _base.InstallLatestComponents(obj, SortTypeDto.SortByLabel);
+            _base.InstallLatestComponents(obj, SortTypeDto.Label);
 
         /// <summary>
         /// Install Latest Components
         /// </summary>
         /// <param name="obj"></param>
         private void InstallLatestComponents(InstallLatestComponents obj) =>
-            _base.InstallLatestComponents(obj, SortTypeDto.SortByBuildNumber);
+            _base.InstallLatestComponents(obj, SortTypeDto.Name);
 
         /// <summary>
         /// UnInstall Sets
@@ -394,7 +394,7 @@ namespace JaldeMex.Installer.Cli
         /// <param name="obj"></param>
         private void UnInstallAddOns(UnInstallAddOns obj)
         {
-            _base.UnInstallAddOns(obj, SortTypeDto.SortByLabel);
+            _base.UnInstallAddOns(obj, SortTypeDto.Label);
         }
 
         /// <summary>

@@ -16,21 +16,21 @@ namespace JaldeMex.Installer.Helper
         /// Shows a modal pop-up titled with the localized warning text and returns the button the
         /// user chose; OK only by default.
         /// </summary>
-        internal static MessageBoxResult Warning(string message, MessageBoxOption messageBoxOption = MessageBoxOption.MessageBoxOK)
+        internal static MessageBoxResult Warning(string message, MessageBoxOption messageBoxOption = MessageBoxOption.Ok)
         {
             var response = GetResponse(message, SharedStrings.Warning, messageBoxOption);
 
             return response;
         }
 
-        internal static MessageBoxResult Error(string message, MessageBoxOption messageBoxOption = MessageBoxOption.MessageBoxOK)
+        internal static MessageBoxResult Error(string message, MessageBoxOption messageBoxOption = MessageBoxOption.Ok)
         {
             var response = GetResponse(message, SharedStrings.Error, messageBoxOption);
 
             return response;
         }
 
-        internal static MessageBoxResult Info(string message, MessageBoxOption messageBoxOption = MessageBoxOption.MessageBoxOK)
+        internal static MessageBoxResult Info(string message, MessageBoxOption messageBoxOption = MessageBoxOption.Ok)
         {
             var response = GetResponse(message, SharedStrings.Info, messageBoxOption);
 
@@ -40,7 +40,7 @@ namespace JaldeMex.Installer.Helper
         /// <summary>
         /// Same as the fixed-title variants, but the caller supplies the localized title.
         /// </summary>
-        public static MessageBoxResult Custom(string message, string title, MessageBoxOption messageBoxOption = MessageBoxOption.MessageBoxOK)
+        public static MessageBoxResult Custom(string message, string title, MessageBoxOption messageBoxOption = MessageBoxOption.Ok)
         {
             var response = GetResponse(message, title, messageBoxOption);
 
@@ -50,7 +50,7 @@ namespace JaldeMex.Installer.Helper
         private static MessageBoxResult GetResponse(string message, string title, MessageBoxOption messageBoxOption)
         {
             // OK is returned only if the dialog call inside the dispatcher never assigns a result.
-            MessageBoxResult result = MessageBoxResult.OK;
+            MessageBoxResult result = MessageBoxResult.Ok;
 
             // Runs on the UI thread so callers on worker threads can raise a pop-up; Invoke blocks
             // until the dialog closes, so the captured result is set before it is returned.

@@ -43,7 +43,7 @@ namespace JaldeMex.Installer.Helper
             // Load requires the file to exist next to the entry assembly even though its contents
             // are discarded at once. The document is reset to a single empty treeview root and
             // saved, so each instance starts from an empty layout.
-            _xmlDocument.Load(Path.Combine(strExeFilePath, "Helper\\ValviliaTree.xml"));
+            _xmlDocument.Load(Path.Combine(strExeFilePath, "Helper", "ValviliaTree.xml"));
             _xmlDocument.RemoveAll();
             _rootNodes = _xmlDocument.CreateElement("treeview");
             _xmlDocument.AppendChild(_rootNodes);
@@ -74,9 +74,10 @@ namespace JaldeMex.Installer.Helper
                                 var classPathElementWeight = componentWrapper.ClassPathElement[classPathElement].Weight;
                                 // Translations are indexed in parallel with class path elements. A
                                 // shorter list throws, which is handled by the catch below.
-                                var translation =
-                                    packages.Translations?.Translation.ElementAt(classPathElement).Translations
-                                        .GetTranslationForCurrentlySelectedLanguageFromDictionaryWithTranslations();
+                                var translation = packages.Translations == null
+                                    ? null
+                                    : Utility.GetTranslationForCurrentlySelectedLanguageFromDictionaryWithTranslations(
+                                        packages.Translations.Translation.ElementAt(classPathElement).Translations);
 
                                 // The leaf always takes the package Name, because AddNode and
                                 // AddChildXmlToParentXmlNode match components by Name, not by
@@ -321,7 +322,7 @@ namespace JaldeMex.Installer.Helper
             _xmlDocument.Save(Path.Combine(
                 Path.GetDirectoryName(Assembly.GetEntryAssembly().Location) ??
                 throw new InvalidOperationException("Assembly location not found"),
-                "Helper\\ValviliaTree.xml"));
+                "Helper", "ValviliaTree.xml"));
         }
 
         private string GetNodePath(int count, ComponentInfoDto packages, int level)
@@ -332,8 +333,8 @@ namespace JaldeMex.Installer.Helper
             var result = "treeview/";
             for (int i = 0; i < level; i++)
             {
-                var translation = packages.Translations.Translation.ElementAt(i).Translations
-                                      .GetTranslationForCurrentlySelectedLanguageFromDictionaryWithTranslations() ??
+                var translation = Utility.GetTranslationForCurrentlySelectedLanguageFromDictionaryWithTranslations(
+                                      packages.Translations.Translation.ElementAt(i).Translations) ??
                                   packages.Name;
                 if (i == count - 1)
                     result += Regex.Replace(translation, "[^0-9A-Za-z]", "");

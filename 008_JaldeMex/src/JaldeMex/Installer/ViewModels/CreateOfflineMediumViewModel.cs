@@ -290,13 +290,13 @@ namespace JaldeMex.Installer.ViewModels
                 var messageViewModel = SimpleIoc.Default.GetInstance<MessageViewModel>();
                 messageViewModel.Message = message;
                 popUp.UpdateState(messageViewModel);
-                popUp.UpdateView(MessageBoxOption.Warning);
+                popUp.UpdateView(MessageBoxOption.OkCancel);
                 popUp.OkBtnName = SharedStrings.Continue;
                 popUp.CancelBtnName = SharedStrings.CancelButtonText;
                 popUp.DialogTitle = SharedStrings.Warning;
 
                 var response = WindowPoPUpService.Service.OpenDialog(popUp);
-                if (response == MessageBoxResult.OK)
+                if (response == MessageBoxResult.Ok)
                 {
                     executeCreation = true;
                 }
@@ -314,7 +314,7 @@ namespace JaldeMex.Installer.ViewModels
                     catch (Engine.OfflineMedium.OfflineMediumServiceException exception)
                     {
                         UpdateLog.Error(exception.Message + "\n" + exception.StackTrace);
-                        PopUp.Info(exception.Message, MessageBoxOption.Information);
+                        PopUp.Info(exception.Message, MessageBoxOption.Ok);
                     }
                     catch (Exception exception)
                     {
@@ -375,7 +375,7 @@ namespace JaldeMex.Installer.ViewModels
                 catch (Engine.Facade.SignatureOrChecksumException signatureOrChecksumException)
                 {
                     EnableNextBtn = false;
-                    PopUp.Error(signatureOrChecksumException.Message, MessageBoxOption.Information);
+                    PopUp.Error(signatureOrChecksumException.Message, MessageBoxOption.Ok);
                     UpdateLog.Error(signatureOrChecksumException.Message + "\n" + signatureOrChecksumException.StackTrace);
                 }
                 catch (Exception e)
@@ -488,7 +488,7 @@ namespace JaldeMex.Installer.ViewModels
                 if (SelectedVersion == null) return;
                 if (SelectedVersion.IsInstalled)
                 {
-                    PopUp.Info(CreateOfflineMediumStrings.SelectedProductAlreadyDownloaded, MessageBoxOption.Information);
+                    PopUp.Info(CreateOfflineMediumStrings.SelectedProductAlreadyDownloaded, MessageBoxOption.Ok);
                     IsBusy = false;
                     EnableNextBtn = true;
                 }
@@ -501,7 +501,7 @@ namespace JaldeMex.Installer.ViewModels
                     catch (Engine.OfflineMedium.OfflineMediumServiceException exception)
                     {
                         UpdateLog.Error(exception.Message + "\n" + exception.StackTrace);
-                        PopUp.Info(exception.Message, MessageBoxOption.Information);
+                        PopUp.Info(exception.Message, MessageBoxOption.Ok);
                     }
                     catch (Exception exception)
                     {

@@ -72,7 +72,7 @@ namespace JaldeMex.Installer.ViewModels
                 }
                 if (IsCDSPackage)
                 {
-                    var directoryInfo = new DirectoryInfo(_facade.ExtractCDSPackageFromPackageRepositoryToTempDirectory(CDSPackageLabel) + "\\Html");
+                    var directoryInfo = new DirectoryInfo(Path.Combine(_facade.ExtractCDSPackageFromPackageRepositoryToTempDirectory(CDSPackageLabel), "Html"));
                     // Package licence files are named with a _language suffix; only the first
                     // match is used.
                     var searchPattern = "*_" + blaseDecideLanguage.Name + ".*";
@@ -99,12 +99,12 @@ namespace JaldeMex.Installer.ViewModels
                     return;
                 }
 
-                var directoryPath = Path.GetDirectoryName(System.Reflection.Assembly.GetCallingAssembly().Location) + @"\Release Documents\EULA\EULA." + blaseDecideLanguage.Name + ".rtf";
+                var directoryPath = Path.Combine(Path.GetDirectoryName(System.Reflection.Assembly.GetCallingAssembly().Location), "Release Documents", "EULA", "EULA." + blaseDecideLanguage.Name + ".rtf");
                 // Falls back to the English licence when no file exists for the language; if that
                 // is missing too, the read throws and is only logged.
                 if (!File.Exists(directoryPath))
                 {
-                    directoryPath = Path.GetDirectoryName(System.Reflection.Assembly.GetCallingAssembly().Location) + @"\Release Documents\EULA\EULA.EN.rtf";
+                    directoryPath = Path.Combine(Path.GetDirectoryName(System.Reflection.Assembly.GetCallingAssembly().Location), "Release Documents", "EULA", "EULA.EN.rtf");
                 }
                 string content;
                 using (var testStream = new StreamReader(new FileStream(directoryPath, FileMode.Open, FileAccess.Read), Encoding.UTF8))
@@ -176,7 +176,7 @@ namespace JaldeMex.Installer.ViewModels
                         catch (Exception e)
                         {
                             UpdateLog.Error(e.ToString());
-                            PopUp.Error(SharedStrings.InstallationWasNotSuccessful +" "+ e.Message, Engine.Component.MessageBoxOption.Information);
+                            PopUp.Error(SharedStrings.InstallationWasNotSuccessful +" "+ e.Message, Engine.Component.MessageBoxOption.Ok);
                             StateService.SwitchState<AddOnViewModel>();
                         }
                     }
@@ -190,7 +190,7 @@ namespace JaldeMex.Installer.ViewModels
                         catch (Exception e)
                         {
                             UpdateLog.Error(e.ToString());
-                            PopUp.Error(SharedStrings.InstallationWasNotSuccessful +" "+ e.Message, Engine.Component.MessageBoxOption.Information);
+                            PopUp.Error(SharedStrings.InstallationWasNotSuccessful +" "+ e.Message, Engine.Component.MessageBoxOption.Ok);
                             StateService.SwitchState<RecoveryComponentViewModel>();
                         }
                     }

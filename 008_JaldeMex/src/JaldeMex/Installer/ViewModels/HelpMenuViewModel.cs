@@ -191,12 +191,12 @@ namespace JaldeMex.Installer.ViewModels
             {
                 // The popup comes before the page switch, so the user confirms the result while
                 // the old page is still visible.
-                PopUp.Info(HelpMenuStrings.ProcessCompletedSuccessfully, MessageBoxOption.OkOption);
+                PopUp.Info(HelpMenuStrings.ProcessCompletedSuccessfully, MessageBoxOption.Ok);
                 StateService.SwitchState<LandingViewModel>();
             }
             else
             {
-                PopUp.Info(HelpMenuStrings.PendingActionsNotSuccessfully, MessageBoxOption.OkOption);
+                PopUp.Info(HelpMenuStrings.PendingActionsNotSuccessfully, MessageBoxOption.Ok);
                 StateService.SwitchState<RecoveryComponentViewModel>();
             }
         }
@@ -240,12 +240,12 @@ namespace JaldeMex.Installer.ViewModels
         {
             if (e.IsActionSuccessfully)
             {
-                PopUp.Info(SharedStrings.UninstallationCompletedSuccessfully, MessageBoxOption.OkOption);
+                PopUp.Info(SharedStrings.UninstallationCompletedSuccessfully, MessageBoxOption.Ok);
                 StateService.SwitchState<LandingViewModel>();
             }
             else
             {
-                PopUp.Info(SharedStrings.UninstallationNotCompletedSuccessfully, MessageBoxOption.OkOption);
+                PopUp.Info(SharedStrings.UninstallationNotCompletedSuccessfully, MessageBoxOption.Ok);
                 StateService.SwitchState<RecoveryComponentViewModel>();
             }
         }
@@ -266,11 +266,11 @@ namespace JaldeMex.Installer.ViewModels
                 // After an upgrade or downgrade, the description shows the Install process type,
                 // not Downgrade.
                 SelectedTask = TypeConverter.GetProcessType(InstallationType.Install);
-                PopUp.Info(HelpMenuStrings.ProductSuccessfullyUpdated, MessageBoxOption.OkOption);
+                PopUp.Info(HelpMenuStrings.ProductSuccessfullyUpdated, MessageBoxOption.Ok);
             }
             else
             {
-                PopUp.Info(HelpMenuStrings.ProductNotSuccessfullyUpdated, MessageBoxOption.OkOption);
+                PopUp.Info(HelpMenuStrings.ProductNotSuccessfullyUpdated, MessageBoxOption.Ok);
                 StateService.SwitchState<RecoveryComponentViewModel>();
             }
             // Restarted on both success and failure, which undoes the Stop in the matching started
@@ -306,7 +306,7 @@ namespace JaldeMex.Installer.ViewModels
             var message = e.ComponentName + SharedStrings.ComponentDoesNotContainValidSignatureAskUserToContinue;
             // Only an explicit Ok counts as ignoring the bad signature. Cancel or closing the
             // popup keeps the component rejected.
-            e.IsSignatureIgnoredByUser = PopUp.Warning(message, MessageBoxOption.OkCancelOption) == MessageBoxResult.Ok;
+            e.IsSignatureIgnoredByUser = PopUp.Warning(message, MessageBoxOption.OkCancel) == MessageBoxResult.Ok;
         }
 
         /// <summary>
@@ -601,7 +601,7 @@ namespace JaldeMex.Installer.ViewModels
             var locViewModel = SimpleIoc.Default.GetInstance<LocViewModel>();
             var popUpViewModel = SimpleIoc.Default.GetInstance<PopupWindowViewModel>();
             popUpViewModel.UpdateState(locViewModel);
-            popUpViewModel.UpdateView(MessageBoxOption.LocPageOption);
+            popUpViewModel.UpdateView(MessageBoxOption.OkCancel);
             popUpViewModel.DialogTitle = SharedStrings.EnterLocalOfferCode;
             var result = WindowPoPUpService.Service.OpenDialog(popUpViewModel);
             // Cancel and Close both abandon entry. Any other result unlocks components, but only
@@ -623,7 +623,7 @@ namespace JaldeMex.Installer.ViewModels
                 StateService.State = SimpleIoc.Default.GetInstance<CreateOfflineMediumViewModel>();
             }
             else
-                PopUp.Warning(HelpMenuStrings.UnableToConnectToServerDownloadNotPossible, MessageBoxOption.OkOption);
+                PopUp.Warning(HelpMenuStrings.UnableToConnectToServerDownloadNotPossible, MessageBoxOption.Ok);
         }
 
         /// <summary>
@@ -697,7 +697,7 @@ namespace JaldeMex.Installer.ViewModels
                 catch (Exception except)
                 {
                     UpdateLog.Error(except.Message + Environment.NewLine + except.StackTrace);
-                    PopUp.Error(HelpMenuStrings.ErrorWhileSavingLogFiles, MessageBoxOption.OkOption);
+                    PopUp.Error(HelpMenuStrings.ErrorWhileSavingLogFiles, MessageBoxOption.Ok);
                 }
             }
         }
@@ -711,7 +711,7 @@ namespace JaldeMex.Installer.ViewModels
             {
                 // The path is relative to the calling assembly's folder. A missing file is only
                 // logged and nothing is shown to the user.
-                System.Diagnostics.Process.Start(Path.GetDirectoryName(Assembly.GetCallingAssembly().Location) + @"\Release Documents\OpenSourceLicenses\OpenSourceLicenses.html");
+                System.Diagnostics.Process.Start(Path.Combine(Path.GetDirectoryName(Assembly.GetCallingAssembly().Location), "Release Documents", "OpenSourceLicenses", "OpenSourceLicenses.html"));
             }
             catch (Exception exception)
             {

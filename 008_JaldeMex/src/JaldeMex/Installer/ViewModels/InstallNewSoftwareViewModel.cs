@@ -420,7 +420,7 @@ namespace JaldeMex.Installer.ViewModels
                             if (!IsDownloadServerAvailable(80))
                             {
                                 var response = PopUp.Warning(InstallProductStrings.DownloadServerNotReachableMessage,
-                                    MessageBoxOption.RetryCancelOption);
+                                    MessageBoxOption.RetryCancel);
                                 if (response == MessageBoxResult.Retry)
                                 {
                                     if (!IsDownloadServerAvailable(600))
@@ -698,7 +698,7 @@ namespace JaldeMex.Installer.ViewModels
                     message = $"{InstallProductStrings.WouldYouLikeToDowngradeTheInstalledProduct} ({product.Name + " " + product.VersionBuild}) ?";
                 }
 
-                if (PopUp.Warning(message, MessageBoxOption.YesNoOption) == MessageBoxResult.Yes)
+                if (PopUp.Warning(message, MessageBoxOption.YesNo) == MessageBoxResult.Yes)
                 {
                     // A Yes only records the choice and detaches the handler; the page itself does
                     // not change here.
@@ -738,7 +738,7 @@ namespace JaldeMex.Installer.ViewModels
 
             bool result;
             var response = PopUp.Warning(InstallProductStrings.ComputerArchitectureNotSuitableWarning,
-                MessageBoxOption.YesNoOption);
+                MessageBoxOption.YesNo);
 
             // Answering Yes lets the installation continue despite the unsuitable architecture.
             if (response == MessageBoxResult.Yes)

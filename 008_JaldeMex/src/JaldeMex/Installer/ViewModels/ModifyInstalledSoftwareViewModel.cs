@@ -541,30 +541,20 @@ namespace JaldeMex.Installer.ViewModels
                             var isSourceValid = GetResponse();
                             EnableNextBtn = true;
                             IsBusy = false;
-                            // On Continue this navigates here and then falls through to the
-                            // navigation below, so the step is validated and navigated twice.
-                            if (isSourceValid)
-                            {
-                                _facade.ValidateProductStep(AdminWizard.InstallProduct, SelectedSource.SourceType);
-                                NavigationService.Next<ModificationDescriptionViewModel>();
-                            }
-                            else
+                            if (!isSourceValid)
                             {
                                 return;
                             }
                         }
-                        // Add-ons pass the source type, since new components must be fetched;
-                        // repair and customize validate only as a modification.
-                        _facade.ValidateProductStep(AdminWizard.InstallProduct, SelectedSource.SourceType);
-                        NavigationService.Next<ModificationDescriptionViewModel>();
+                        StateService.State = SimpleIoc.Default.GetInstance<AddOnViewModel>();
                         break;
-                    case "Repair":
-                        _facade.ValidateProductStep(AdminWizard.ModifyProduct);
-                        NavigationService.Next<ModificationDescriptionViewModel>();
+                    case "Uninstall Product":
+                        UninstallProduct(SelectedVersion.Label);
                         break;
                     default:
-                        _facade.ValidateProductStep(AdminWizard.ModifyProduct);
-                        NavigationService.Next<ModificationDescriptionViewModel>();
+                        // Repair and Customize Product both go to the feature selection of the
+                        // installed version.
+                        StateService.State = SimpleIoc.Default.GetInstance<FeatureSelectionViewModel>();
                         break;
                 }
             });

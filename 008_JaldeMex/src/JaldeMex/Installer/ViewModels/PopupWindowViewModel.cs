@@ -202,7 +202,7 @@ namespace JaldeMex.Installer.ViewModels
         {
             switch (messageBoxOption)
             {
-                case MessageBoxOption.OK:
+                case MessageBoxOption.Ok:
                     RetryBtnVisibility = Visibility.Collapsed;
                     CancelBtnVisibility = Visibility.Collapsed;
                     OkBtnVisibility = Visibility.Visible;
@@ -210,7 +210,7 @@ namespace JaldeMex.Installer.ViewModels
                     // The command is replaced rather than updated. The command properties do not
                     // raise PropertyChanged, so a binding already made to the old instance keeps
                     // the old result.
-                    OkCommand = new RelayCommand<Action>(p => DialogStatus?.Invoke(this, new DialogStatus(MessageBoxResult.OK)), false);
+                    OkCommand = new RelayCommand<Action>(p => DialogStatus?.Invoke(this, new DialogStatus(MessageBoxResult.Ok)), false);
                     break;
                 case MessageBoxOption.YesNo:
                     RetryBtnVisibility = Visibility.Collapsed;
@@ -227,7 +227,7 @@ namespace JaldeMex.Installer.ViewModels
                     OkBtnVisibility = Visibility.Visible;
                     OkBtnName = SharedStrings.OkButtonText;
                     CancelBtnName = SharedStrings.CancelButtonText;
-                    OkCommand = new RelayCommand<Action>(p => DialogStatus?.Invoke(this, new DialogStatus(MessageBoxResult.OK)), false);
+                    OkCommand = new RelayCommand<Action>(p => DialogStatus?.Invoke(this, new DialogStatus(MessageBoxResult.Ok)), false);
                     CancelCommand = new RelayCommand<Action>(p => DialogStatus?.Invoke(this, new DialogStatus(MessageBoxResult.Cancel)), false);
                     break;
                 case MessageBoxOption.RetryCancel:
@@ -241,7 +241,7 @@ namespace JaldeMex.Installer.ViewModels
                     CancelCommand = new RelayCommand<Action>(p => DialogStatus?.Invoke(this, new DialogStatus(MessageBoxResult.Cancel)), false);
                     RetryCommand = new RelayCommand<Action>(p => DialogStatus?.Invoke(this, new DialogStatus(MessageBoxResult.Retry)), false);
                     break;
-                case MessageBoxOption.RetryYesNo:
+                case MessageBoxOption.YesNoCancel:
                     RetryBtnVisibility = Visibility.Visible;
                     CancelBtnVisibility = Visibility.Visible;
                     OkBtnVisibility = Visibility.Visible;
@@ -267,7 +267,7 @@ namespace JaldeMex.Installer.ViewModels
                     RetryCommand = new RelayCommand<Action>(p => DialogStatus?.Invoke(this, new DialogStatus(MessageBoxResult.Retry)), false);
                     OkCommand = new RelayCommand<Action>(p => DialogStatus?.Invoke(this, new DialogStatus(MessageBoxResult.Abort)), false);
                     break;
-                case MessageBoxOption.ContinueTryAgainCancel:
+                case MessageBoxOption.CancelTryContinue:
                     RetryBtnVisibility = Visibility.Visible;
                     CancelBtnVisibility = Visibility.Visible;
                     OkBtnVisibility = Visibility.Visible;
