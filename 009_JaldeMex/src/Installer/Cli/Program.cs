@@ -574,7 +574,7 @@ namespace JaldeMex.Installer.Cli
             // printed as a blank version.
             Console.WriteLine(string.IsNullOrEmpty(meiVersion)
                 ? Resources.NotFoundMachineExpertInstaller
-                : Resources.MEIVersionNumber + meiVersion);
+                : string.Format(Resources.MEIVersionNumber, meiVersion));
         }
 
         /// <summary>

@@ -9,7 +9,6 @@ using System.Xml;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Ioc;
-using Installer.HelpStandardization.Common.ComponentsData;
 using JaldeMex.BrandIdentity.Controls;
 using JaldeMex.Installer.Engine;
 using JaldeMex.Installer.Engine.Component;
@@ -19,7 +18,6 @@ using JaldeMex.Installer.Logging;
 using JaldeMex.Installer.Models;
 using JaldeMex.Installer.Translations;
 using JaldeMex.Installer.Utilities;
-using JaldeMex.Installer.ViewModels.ProductDeployments.MachineExpert;
 
 namespace JaldeMex.Installer.ViewModels
 {

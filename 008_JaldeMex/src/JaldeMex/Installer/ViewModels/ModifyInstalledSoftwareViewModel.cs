@@ -10,7 +10,6 @@ using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Ioc;
 using JaldeMex.Installer.Engine.Component;
 using JaldeMex.Installer.Engine.Facade;
-using JaldeMex.Installer.Engine.Facade.Interface;
 using JaldeMex.Installer.Engine.SourceHandler;
 using JaldeMex.Installer.Helper;
 using JaldeMex.Installer.Logging;

@@ -6,6 +6,7 @@ using GalaSoft.MvvmLight.Command;
 using JaldeMex.Installer.Engine.Component;
 using JaldeMex.Installer.Translations;
 using JaldeMex.Installer.WindowPopUp;
+using MessageBoxResult = JaldeMex.Installer.Engine.Component.MessageBoxResult;
 
 namespace JaldeMex.Installer.ViewModels
 {

@@ -1,0 +1,110 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net.Sockets;
+using Xunit;
+
+namespace JaldeMex.Tests.Cli
+{
+    /// <summary>
+    /// Runs the installer command line (009's build output) under Mono as a user would, in a home and data
+    /// folder of its own, against the download-server stand-in over stubs/server (started here on the port that
+    /// the program's App.config names, when nothing listens there yet).
+    /// </summary>
+    public sealed class CliFixture : IDisposable
+    {
+        private const int ServerPort = 8765;
+        private readonly Process _server;
+
+        public CliFixture()
+        {
+            RepoRoot = AppDomain.CurrentDomain.BaseDirectory;
+            while (!File.Exists(Path.Combine(RepoRoot, "JaldeMex.sln")))
+            {
+                RepoRoot = Path.GetDirectoryName(RepoRoot.TrimEnd(Path.DirectorySeparatorChar));
+            }
+
+            ServerPath = Path.Combine(RepoRoot, "stubs", "server");
+            Home = Path.Combine(Path.GetTempPath(), "jaldemex-cli-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Home);
+            Run("bash", Path.Combine(ServerPath, "make.sh"), ServerPath);
+            if (!IsListening())
+            {
+                _server = Process.Start(new ProcessStartInfo("python3", $"-m http.server --bind 127.0.0.1 {ServerPort}")
+                {
+                    WorkingDirectory = ServerPath, UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true
+                });
+                for (int i = 0; i < 50 && !IsListening(); i++)
+                {
+                    System.Threading.Thread.Sleep(100);
+                }
+            }
+        }
+
+        public string RepoRoot { get; }
+
+        public string ServerPath { get; }
+
+        public string Home { get; }
+
+        public string SourceFile => Path.Combine(ServerPath, "ProductList.sepl");
+
+        /// <summary>
+        /// Runs the command line with these arguments and answers its exit code and what it printed.
+        /// </summary>
+        public (int ExitCode, string Output) Cli(params string[] args)
+        {
+            string bin = Path.Combine(RepoRoot, "009_JaldeMex", "bin", "Debug");
+            return Run("mono", Path.Combine(bin, "JaldeMex.Installer.Cli.exe") + " " + string.Join(" ", Array.ConvertAll(args, a => "\"" + a + "\"")), bin);
+        }
+
+        public void Dispose()
+        {
+            if (_server != null && !_server.HasExited)
+            {
+                _server.Kill();
+            }
+
+            Directory.Delete(Home, true);
+        }
+
+        private (int, string) Run(string program, string arguments, string workingDirectory)
+        {
+            var startInfo = new ProcessStartInfo(program, arguments)
+            {
+                WorkingDirectory = workingDirectory, UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true
+            };
+            startInfo.EnvironmentVariables["HOME"] = Home;
+            startInfo.EnvironmentVariables["XDG_DATA_HOME"] = Path.Combine(Home, "data");
+            startInfo.EnvironmentVariables["XDG_CONFIG_HOME"] = Path.Combine(Home, "config");
+            startInfo.EnvironmentVariables["PATH"] = workingDirectory + ":" + System.Environment.GetEnvironmentVariable("PATH");
+            using (var process = Process.Start(startInfo))
+            {
+                var error = process.StandardError.ReadToEndAsync();
+                string output = process.StandardOutput.ReadToEnd();
+                Assert.True(process.WaitForExit(600000), program + " " + arguments + " did not end");
+                return (process.ExitCode, output + error.Result);
+            }
+        }
+
+        private static bool IsListening()
+        {
+            try
+            {
+                using (new TcpClient("127.0.0.1", ServerPort))
+                {
+                    return true;
+                }
+            }
+            catch (SocketException)
+            {
+                return false;
+            }
+        }
+    }
+
+    [CollectionDefinition("Cli")]
+    public sealed class CliCollection : ICollectionFixture<CliFixture>
+    {
+    }
+}
