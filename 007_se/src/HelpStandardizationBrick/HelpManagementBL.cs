@@ -21,6 +21,8 @@ namespace HelpStandardizationBrick
         #region Properties
 
         private List<string> _extractingHelpOngoing = new List<string>();
+        // Extractions finish on pool threads; every access to the list above goes through this lock.
+        private readonly object _extractingHelpOngoingLock = new object();
         // Held as object: the command line loads this class under Mono, which has no WPF to load the window type from.
         private static object _hms;
         internal static HelpManagementWindowView Hms { get => (HelpManagementWindowView)_hms; set => _hms = value; }
@@ -823,7 +825,7 @@ namespace HelpStandardizationBrick
             }
 
             //Wait till extracting is done
-            while (_extractingHelpOngoing.Any())
+            while (ExtractionOngoing())
             {
                 if (_stopProgressAsap)
                 {
@@ -838,6 +840,11 @@ namespace HelpStandardizationBrick
                 MergeIndexAndSearchFiles();
             }
             HelpStandardization.Instance.HelpProgressingFinishedSuccessfullyChanged(!_stopProgressAsap);
+        }
+
+        private bool ExtractionOngoing()
+        {
+            lock (_extractingHelpOngoingLock) return _extractingHelpOngoing.Any();
         }
 
         private void MergeIndexAndSearchFiles()
@@ -900,7 +907,7 @@ namespace HelpStandardizationBrick
 
             try
             {
-                _extractingHelpOngoing.Add(helpBookStatus.NameOfHelpBook);
+                lock (_extractingHelpOngoingLock) _extractingHelpOngoing.Add(helpBookStatus.NameOfHelpBook);
 
                 var subFolder = new Uri(HelpStandardization.Instance.Product, UriKind.Relative);
                 destinationPath = new Uri(HelpStandardization.Instance.BaseFileUri, subFolder);
@@ -920,18 +927,18 @@ namespace HelpStandardizationBrick
                 {
                     HelpBrickLogger.Error("Deletion of zip failed after extraction. Exception: "+ e);
                     helpBookStatus.ExceptionCaughtDuringProgressing = e;
-                    _extractingHelpOngoing.Remove(helpBookStatus.NameOfHelpBook);
+                    lock (_extractingHelpOngoingLock) _extractingHelpOngoing.Remove(helpBookStatus.NameOfHelpBook);
                 }
                 
             }
             catch (Exception ex)
             {
                 helpBookStatus.ExceptionCaughtDuringProgressing = ex;
-                _extractingHelpOngoing.Remove(helpBookStatus.NameOfHelpBook);
+                lock (_extractingHelpOngoingLock) _extractingHelpOngoing.Remove(helpBookStatus.NameOfHelpBook);
             }
             // Removes the name on every path. The earlier removals in the catch blocks make this a
             // no-op if it was already removed.
-            _extractingHelpOngoing.Remove(helpBookStatus.NameOfHelpBook);
+            lock (_extractingHelpOngoingLock) _extractingHelpOngoing.Remove(helpBookStatus.NameOfHelpBook);
             callback(helpBookStatus);
         }
 
@@ -982,7 +989,7 @@ namespace HelpStandardizationBrick
                     {
                         HelpBrickLogger.Error("Exception occurred while trying to extract zip. Exception: " + e);
                         helpBookStatus.ExceptionCaughtDuringProgressing = e;
-                        _extractingHelpOngoing.Remove(helpBookStatus.NameOfHelpBook);
+                        lock (_extractingHelpOngoingLock) _extractingHelpOngoing.Remove(helpBookStatus.NameOfHelpBook);
                     }
                 }
             }

@@ -52,11 +52,16 @@ namespace JaldeMex.Tests.Cli
         /// <summary>
         /// Runs the command line with these arguments and answers its exit code and what it printed.
         /// </summary>
-        public (int ExitCode, string Output) Cli(params string[] args)
-        {
-            string bin = Path.Combine(RepoRoot, "009_JaldeMex", "bin", "Debug");
-            return Run("mono", Path.Combine(bin, "JaldeMex.Installer.Cli.exe") + " " + string.Join(" ", Array.ConvertAll(args, a => "\"" + a + "\"")), bin);
-        }
+        public (int ExitCode, string Output) Cli(params string[] args) =>
+            Run("mono", Path.Combine(Bin, "JaldeMex.Installer.Cli.exe") + " " + string.Join(" ", Array.ConvertAll(args, a => "\"" + a + "\"")));
+
+        /// <summary>
+        /// Runs a program of the command line's folder (or on the path) in the command line's environment.
+        /// </summary>
+        public (int ExitCode, string Output) Run(string program, string arguments) =>
+            Run(File.Exists(Path.Combine(Bin, program)) ? Path.Combine(Bin, program) : program, arguments, Bin);
+
+        private string Bin => Path.Combine(RepoRoot, "009_JaldeMex", "bin", "Debug");
 
         public void Dispose()
         {
@@ -78,6 +83,7 @@ namespace JaldeMex.Tests.Cli
             startInfo.EnvironmentVariables["XDG_DATA_HOME"] = Path.Combine(Home, "data");
             startInfo.EnvironmentVariables["XDG_CONFIG_HOME"] = Path.Combine(Home, "config");
             startInfo.EnvironmentVariables["PATH"] = workingDirectory + ":" + System.Environment.GetEnvironmentVariable("PATH");
+            startInfo.EnvironmentVariables["LD_LIBRARY_PATH"] = workingDirectory;
             using (var process = Process.Start(startInfo))
             {
                 var error = process.StandardError.ReadToEndAsync();

@@ -27,6 +27,19 @@ namespace JaldeMex.Tests.Cli
         public void InstallerVersionIsReportedFromWindowsInstaller()
         {
             Assert.Contains("could not hook into EventLogInstaller", _cli.Cli("Get-MEIVersionNumber").Output);
+
+            string package = System.IO.Path.Combine(_cli.Home, "installer.msi");
+            System.IO.File.WriteAllText(package, "ProductName=Installer\nProductCode={11111111-2222-3333-4444-555555555555}\n" +
+                "UpgradeCode=" + JaldeMex.Installer.Environment.SpecialGuids.MeiUpgradeCodeGuid.ToString("B") + "\nProductVersion=3.1.0\n");
+            Assert.Equal(0, _cli.Run("msiexec.exe", "/i " + package + " INSTALLDIR=" + _cli.Home + "/installer /qn").ExitCode);
+            try
+            {
+                Assert.Contains("Machine Expert Installer Version: 3.1.0", _cli.Cli("Get-MEIVersionNumber").Output);
+            }
+            finally
+            {
+                _cli.Run("msiexec.exe", "/x {11111111-2222-3333-4444-555555555555} /qn");
+            }
         }
 
         [Fact]
