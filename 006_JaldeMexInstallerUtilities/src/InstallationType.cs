@@ -16,6 +16,15 @@ namespace JaldeMex.Installer.Utilities
         Admin = 5,
         CustomEdition = 6,
         Install = 7,
-        Upgrade = 8
+        Upgrade = 8,
+        // The desktop installer's names for its kinds of run.
+        NewInstallation = CompleteInstallation,
+        FreshInstallation = CompleteInstallation,
+        ModifySoftware = CustomInstallation,
+        Customize = CustomInstallation,
+        OfflineMedium = CreateOfflineMedium,
+        AddOnsPatches = AddOnInstallOrUpdate,
+        Downgrade = 9,
+        RmoMode = 10
     }
 }

@@ -12,6 +12,14 @@ namespace JaldeMex.Installer.Utilities
         // Kinds of local repository the engine's XmlManager.GetSourceMode tells apart.
         Local = 4,
         Network = 5,
-        File = 6
+        File = 6,
+        // The desktop installer's names for the sources it offers.
+        Offline = BrowseFromLocalOrNetworkFolder,
+        Custom = BrowseFromLocalOrNetworkFolder,
+        SOURCE_MODE_ONLINE = Online,
+        Internet = Online,
+        Cloud = Online,
+        WebDeploymentServer = Network,
+        NotSet = None
     }
 }

@@ -17,16 +17,19 @@ COMPONENTS = [
     ("SampleRuntime_1.1.0.0_105", "SampleSuite/Components"),
     ("SampleLibraries_1.0.0.0_100", "SampleSuite/Components"),
     ("SampleToolsCore_1.0.0.0_10", "SampleTools/Components"),
+    ("SampleRuntime_1.1.0.0_105", "SampleTools/Components"),  # shared with SampleSuite (same bytes)
     ("SampleAddOnTool_1.0.0.0_1", "SampleSuite/AddOns/SampleAddOn"),
     ("SampleAddOn_1.0.0.0_1", "SampleSuite/AddOns/SampleAddOn"),
 ]
 # container -> the components it holds
 CONTAINS = {"SampleAddOn_1.0.0.0_1": ["SampleAddOnTool_1.0.0.0_1"]}
+# specification source -> folder, file name there (a product's is "<id>-<version>-<build>.xml": the engine reads its
+# label from the file name and matches the build against ProductVersionList.xml)
 SPECS = [
-    ("SampleSuite-2.0.0-100.xml", "SampleSuite"),
-    ("SampleSuite-2.1.0-105.xml", "SampleSuite"),
-    ("SampleTools-1.0.0-10.xml", "SampleTools"),
-    ("SampleAddOn-1.0.0-1.xml", "SampleSuite/AddOns/SampleAddOn"),
+    ("SampleSuite-2.0.0-100.xml", "SampleSuite", "SampleSuite-2.0.0-2.0.0.100.xml"),
+    ("SampleSuite-2.1.0-105.xml", "SampleSuite", "SampleSuite-2.1.0-2.1.0.105.xml"),
+    ("SampleTools-1.0.0-10.xml", "SampleTools", "SampleTools-1.0.0-1.0.0.10.xml"),
+    ("SampleAddOn-1.0.0-1.xml", "SampleSuite/AddOns/SampleAddOn", "SampleAddOn-1.0.0-1.xml"),
 ]
 PACKAGES = [("SamplePackage", "CDSPackages/SamplePackage_1.0.0.0.package")]
 
@@ -61,7 +64,7 @@ def main():
     built = {}
     with tempfile.TemporaryDirectory() as tmp:
         for name, folder in COMPONENTS:
-            work = os.path.join(tmp, name)
+            work = os.path.join(tmp, folder, name)
             shutil.copytree(os.path.join(SRC, "components", name), work)
             for inner in CONTAINS.get(name, []):
                 shutil.copy(built[inner], work)
@@ -72,8 +75,11 @@ def main():
 
     def manifest(m):
         name, folder = m.group(1), m.group(2)
+        folder, _, mode = folder.partition(":")  # {{manifest:name:folder:Shared}} sets this spec's InstallMode
         with open(os.path.join(SRC, "components", name, "META-INF", "manifest.xml"), encoding="utf-8") as f:
             text = re.sub(r"^<\?xml[^>]*\?>\s*", "", f.read()).rstrip()
+        if mode:
+            text = re.sub(r"<InstallMode>[^<]*</InstallMode>", "<InstallMode>%s</InstallMode>" % mode, text)
         path = built[name]
         extra = ('  <ValviliaFile file="%s/%s.valvilia" size="%d" />\n  <Sha256>%s</Sha256>\n'
                  % (folder, name, os.path.getsize(path), sha256(path)))
@@ -85,12 +91,12 @@ def main():
         return '    <ValviliaFile file="%s/%s.valvilia" size="%d" />' % (folder, name, os.path.getsize(built[name]))
 
     specs = []
-    for spec, folder in SPECS:
+    for spec, folder, name in SPECS:
         with open(os.path.join(SRC, "specs", spec), encoding="utf-8") as f:
             text = f.read()
         text = re.sub(r"\{\{manifest:([^:}]+):([^}]+)\}\}", manifest, text)
         text = re.sub(r"\{\{file:([^:}]+):([^}]+)\}\}", file, text)
-        target = os.path.join(HERE, folder, spec)
+        target = os.path.join(HERE, folder, name)
         with open(target, "w", encoding="utf-8") as f:
             f.write(text)
         specs.append(target)

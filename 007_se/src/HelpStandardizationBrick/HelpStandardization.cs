@@ -22,6 +22,8 @@ namespace HelpStandardizationBrick
 
         private Uri _baseWebUri;
         private Uri _baseFileUri;
+        private Uri _offlineHelpSourcePath;
+        private Uri _offlineHelpDestinationPath;
 
         internal readonly HelpManagementBL _helpManagement;
 
@@ -195,9 +197,24 @@ namespace HelpStandardizationBrick
 
         public bool OfflineHelpManagement { get; set; }
 
-        public Uri OfflineHelpSourcePath { get; set; }
+        /// <summary>
+        /// Folder or web address of the help source; ends with a slash like BaseWebUri, so the
+        /// product folder is appended to it.
+        /// </summary>
+        public Uri OfflineHelpSourcePath
+        {
+            get => _offlineHelpSourcePath;
+            set => _offlineHelpSourcePath = WithTrailingSlash(value);
+        }
 
-        public Uri OfflineHelpDestinationPath { get; set; }
+        /// <summary>
+        /// Folder an offline help is created in; ends with a slash like BaseFileUri.
+        /// </summary>
+        public Uri OfflineHelpDestinationPath
+        {
+            get => _offlineHelpDestinationPath;
+            set => _offlineHelpDestinationPath = WithTrailingSlash(value);
+        }
 
         public bool CheckForSignatureFiles { get; set; }
 

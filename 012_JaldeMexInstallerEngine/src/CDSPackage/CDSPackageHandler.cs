@@ -155,6 +155,7 @@ namespace JaldeMex.Installer.Engine.CDSPackage
                 // record with no repository file.
                 _databaseService.AddCDSPackage(cdsPackageManifest, productLabel);
 
+                SpecialFolders.CDSPackageRepositoryPath.Create();
                 packageFileInfo.CopyTo(currentPackagePath, true);
 
                 // Clears any earlier extraction of this package under the all-users temp folder so
@@ -205,6 +206,7 @@ namespace JaldeMex.Installer.Engine.CDSPackage
             {
                 // The repository client is created per call and disposed in the finally block
                 // below, even when an item fails.
+                _componentService.InstallUninstallHandler.StartRepositoryService(_productHandler.AvailableProducts.Find(p => p.Label == productLabel));
                 _cdsPackageInstaller.StartupCDSPackageHandler();
 
                 var softwareTargetConfiguration = new TargetConfiguration(productName, productVersion, supportedLanguageCodes);
@@ -257,6 +259,7 @@ namespace JaldeMex.Installer.Engine.CDSPackage
             var cdsPackageManifest = _databaseService.GetCDSPackage(packageLabel, productLabel);
             try
             {
+                _componentService.InstallUninstallHandler.StartRepositoryService(_productHandler.AvailableProducts.Find(p => p.Label == productLabel));
                 _cdsPackageInstaller.StartupCDSPackageHandler();
 
                 var softwareTargetConfiguration = new TargetConfiguration(productName, productVersion, supportedLanguageCodes);

@@ -93,8 +93,8 @@ namespace JaldeMex.Installer.Engine.Component
             // If the file doesn't exist log an error and return a failed result
             if (!importedFile.Exists)
             {
-                UpdateLog.Error(Resources.ImportedFileNotFound + componentPath);
-                return new Result(false, Resources.ImportedFileNotFound + importedFile.Name);
+                UpdateLog.Error(string.Format(Resources.ImportedFileNotFound, componentPath));
+                return new Result(false, string.Format(Resources.ImportedFileNotFound, importedFile.Name));
             }
             this.DeleteFile(valviliaRepositoryPath);
 
@@ -120,8 +120,8 @@ namespace JaldeMex.Installer.Engine.Component
                 else
                 {
                     string requiredProduct = component.Requirements.RequiresProduct[0].Name;
-                    messageResult = Resources.NoSuitableVersionInstalled + requiredProduct +
-                                    " V" + component.Requirements.RequiresProduct[0].MinVersion;
+                    messageResult = string.Format(Resources.NoSuitableVersionInstalled, requiredProduct +
+                                    " V" + component.Requirements.RequiresProduct[0].MinVersion);
                 }
             }
             else
@@ -144,7 +144,7 @@ namespace JaldeMex.Installer.Engine.Component
                 // wrong signature and install should not be continued
                 if (!this._componentService.RaiseWrongChecksumOrSignatureEvent(this,new WrongChecksumOrSignatureEventArgs(component.Name)))
                 {
-                    return new Result(false, Resources.SignatureOfCmponentNotCorrect + component.Name);
+                    return new Result(false, string.Format(Resources.SignatureOfCmponentNotCorrect, component.Name));
                 }
                 else
                 {
@@ -156,7 +156,7 @@ namespace JaldeMex.Installer.Engine.Component
             {
                 if (this._productHandler.AvailableProducts.First(x => x.Label.Equals(productLabel)).Components.Count(x => x.Label == component.Label) > 0)
                 {
-                    return new Result(false, Resources.ComponentIsAlreadyImported + component.Label);
+                    return new Result(false, string.Format(Resources.ComponentIsAlreadyImported, component.Label));
                 }
                 importedFile.CopyTo(valviliaRepositoryPath, true);
                 this._databaseService.AddProductComponent(this._databaseService.AddOnDatabaseText, component);

@@ -215,9 +215,13 @@ namespace JaldeMex.Installer.Engine.Component
         /// <summary>
         /// Retries the stored pending actions: the uninstalls of the product they were recorded for, then its installs.
         /// </summary>
-        public void ExecutePendingActions()
+        public void ExecutePendingActions() => ExecutePendingActions(GetPendingComponentList().ToList());
+
+        /// <summary>
+        /// Retries these pending actions: the uninstalls of the product they were recorded for, then its installs.
+        /// </summary>
+        public void ExecutePendingActions(List<ComponentPendingAction> pendingActions)
         {
-            var pendingActions = GetPendingComponentList();
             if (pendingActions.Count == 0)
             {
                 return;

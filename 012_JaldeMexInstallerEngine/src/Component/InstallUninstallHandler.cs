@@ -864,7 +864,7 @@ namespace JaldeMex.Installer.Engine.Component
             }
         }
 
-        private void StartRepositoryService(InstallerProductConfiguration installerProductConfiguration)
+        internal void StartRepositoryService(InstallerProductConfiguration installerProductConfiguration)
         {
             _basicComponentHandler.CheckIfRepositoryServiceIsRunning();
             if (_basicComponentHandler.IsRepositoryServiceStarted)

@@ -56,6 +56,7 @@ namespace JaldeMex.Installer.Engine.Database
                 .ForMember(d => d.Version, o => o.MapFrom(s => s.XmlVersion))
                 .ForMember(d => d.Build, o => o.MapFrom(s => s.XmlBuild))
                 .ForMember(d => d.ValviliaFile, o => o.MapFrom(s => s.ValviliaFile != null ? s.ValviliaFile.File : null))
+                .ForMember(d => d.Label, o => o.MapFrom(s => s.ValviliaFile != null ? Path.GetFileNameWithoutExtension(s.ValviliaFile.File) : null))
                 .ForMember(d => d.Manifest, o => o.Ignore()));
         }
 

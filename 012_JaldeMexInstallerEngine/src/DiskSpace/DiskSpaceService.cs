@@ -4,6 +4,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using JaldeMex.Installer.Data.Structures;
+using JaldeMex.Installer.Environment;
 using JaldeMex.Installer.Engine.OnlineHelp;
 using JaldeMex.Installer.Manifest;
 using JaldeMex.Installer.Manifest.ValviliaPackage;
@@ -45,7 +46,7 @@ namespace JaldeMex.Installer.Engine.DiskSpace
             // uncompressed sizes is reserved as download space.
             tempSpace += GetRequiredSpaceForSecos(componentsToInstall, selectedSourceMode);
 
-            var systemDriveDirectory = Path.GetPathRoot(Environment.SystemDirectory);
+            var systemDriveDirectory = Path.GetPathRoot(SpecialFolders.SystemPath.FullName);
 
             // The null check comes after the download sum, which tolerates null on its own;
             // everything below needs a non-null list.
@@ -291,16 +292,16 @@ namespace JaldeMex.Installer.Engine.DiskSpace
                         // If any component of the version is x64, all installation-type space goes
                         // to the x64 install drive.
                         if(version.Components?.Count(x => x.Architecture != null && x.Architecture.Equals("x64"))>0 )
-                            drive = Path.GetPathRoot(version.InstallDirX64 ?? Environment.SystemDirectory);
+                            drive = Path.GetPathRoot(version.InstallDirX64 ?? SpecialFolders.SystemPath.FullName);
                         else
-                            drive = Path.GetPathRoot(version.InstallDirX86 ?? Environment.SystemDirectory);
+                            drive = Path.GetPathRoot(version.InstallDirX86 ?? SpecialFolders.SystemPath.FullName);
                         break;
                     case DiscSpaceLocationType.OnlineHelp:
-                        drive = Path.GetPathRoot(version.OnlineHelpDownloadPath ?? Environment.SystemDirectory);
+                        drive = Path.GetPathRoot(version.OnlineHelpDownloadPath ?? SpecialFolders.SystemPath.FullName);
                         break;
                     case DiscSpaceLocationType.AdditionalComponentsDrive:
                         drive = Path.GetPathRoot(version.InstallationDriveAdditionalComponents ??
-                                                 Environment.SystemDirectory);
+                                                 SpecialFolders.SystemPath.FullName);
                         break;
                 }
 

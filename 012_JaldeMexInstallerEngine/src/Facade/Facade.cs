@@ -37,6 +37,7 @@ namespace JaldeMex.Installer.Engine.Facade
         private readonly DiskSpaceService _diskSpaceService;
         private readonly OfflineMediumService _offlineMediumService;
         private readonly IOnlineHelpService _onlineHelpService;
+        private readonly AdvertisementHandler _advertisementHandler;
 
         public Facade(ComponentService componentService, IProductService productService, IProductHandler productHandler,
             DatabaseService databaseService, ILocalOfferCodeService localOfferCodeService, IDownloadService downloadService,
@@ -51,6 +52,7 @@ namespace JaldeMex.Installer.Engine.Facade
             _diskSpaceService = diskSpaceService;
             _offlineMediumService = offlineMediumService;
             _onlineHelpService = onlineHelpService;
+            _advertisementHandler = new AdvertisementHandler(downloadService);
             SubscribeEvents();
         }
 
@@ -202,7 +204,7 @@ namespace JaldeMex.Installer.Engine.Facade
                 : addOns.FirstOrDefault(c => c.Label == addOnName);
             if (addOn == null)
             {
-                throw new ComponentServiceException(Properties.Resources.FollowingComponentDoesNotExist + addOnName);
+                throw new ComponentServiceException(string.Format(Properties.Resources.FollowingComponentDoesNotExist, addOnName));
             }
 
             return addOn.Label;
@@ -317,8 +319,25 @@ namespace JaldeMex.Installer.Engine.Facade
         public void UninstallProduct(string productLabel, bool removeSharedComponents) =>
             _productHandler.UninstallProduct(productLabel, removeSharedComponents);
 
-        public bool IsSharedComponentSelectedForUninstallation(string productLabel) =>
-            _productHandler.IsSharedComponentSelectedForUninstallation(productLabel).Count > 0;
+        public List<string> IsSharedComponentSelectedForUninstallation(string productLabel) =>
+            _productHandler.IsSharedComponentSelectedForUninstallation(productLabel);
+
+        /// <summary>
+        /// Whether the selection of the selected version holds anything to install or uninstall.
+        /// </summary>
+        public bool IsExecutionPossible() => GetSelectedComponents().Any(c => c.IsInstall || c.IsUninstall);
+
+        /// <summary>
+        /// Names a component selected for installation of which another version is installed, so installing it
+        /// updates that one; empty when there is none.
+        /// </summary>
+        public string IsVijeoUpdated(string productLabel)
+        {
+            var components = _productHandler.AvailableProducts.FirstOrDefault(p => p.Label == productLabel)?.Components ?? new List<ComponentInfo>();
+            return components.FirstOrDefault(c => c.IsInstall && components.Any(i => i.IsInstalled && i.Name == c.Name && i.Label != c.Label))?.Label;
+        }
+
+        public void UpdateDefaultLanguage(string languageKey) => GetSelectedConfiguration().DefaultLanguage = languageKey;
 
         public void PauseCurrentAction()
         {
@@ -340,6 +359,10 @@ namespace JaldeMex.Installer.Engine.Facade
         }
 
         public void CancelCurrentDownloadProcess() => _downloadService.CancelCurrentProcess();
+
+        public void StopDownloadChannel() => _downloadService.Pause();
+
+        public void ResumeDownloadChannel() => _downloadService.Resume();
 
         public void ResetCancellationStatus() => _componentService.ResetCancellation();
 
@@ -465,6 +488,42 @@ namespace JaldeMex.Installer.Engine.Facade
 
         public Task<bool> CreateOfflineMedium(string destinationPath, bool includeInstallerSetup = false) =>
             _offlineMediumService.CreateOfflineMedium(destinationPath, includeInstallerSetup);
+
+        /// <summary>
+        /// The download size of the selected version's components that the folder doesn't hold yet.
+        /// </summary>
+        public long GetComponentsRequiredSpace(string destinationPath)
+        {
+            var version = _productService.SelectedVersion;
+            string folder = Path.Combine(destinationPath, version.Id, Path.GetDirectoryName(version.ProductSpecification));
+            return _diskSpaceService.GetRequiredSpaceForSecos(_productService.ProductComponentList.ComponentList
+                .Where(c => !File.Exists(Path.Combine(folder, c.ValviliaFile ?? string.Empty))).ToList(), SourceMode.Online);
+        }
+
+        public Task UpdateDestinationPath(string destinationPath) => Task.Run(() => Directory.CreateDirectory(destinationPath));
+
+        public bool IsProductSpecificationFilesExists()
+        {
+            var version = _productService.SelectedVersion;
+            return version != null && File.Exists(Path.Combine(_productService.LocalRepositoryPathUri.LocalPath, version.Id, version.ProductSpecification));
+        }
+
+        /// <summary>
+        /// Brings the selected version's advertisement into its local folder: from the server when the catalogue
+        /// is read online, else from the source folder.
+        /// </summary>
+        public Task DownloadOrCopyAdvertisement()
+        {
+            var version = _productService.SelectedVersion;
+            string localPath = _advertisementHandler.GetAdvertisementDataPath(version.Id);
+            return Task.Run(() => _productService.SourceMode == SourceMode.Online
+                ? _advertisementHandler.DownloadAdvertisement(version.AdvertisementHtml, version.AdvertisementFile, version.Id, localPath)
+                : _advertisementHandler.CopyAdvertisement(version.AdvertisementHtml, version.AdvertisementFile, version.Id,
+                    _productService.LocalRepositoryPathUri.LocalPath, localPath));
+        }
+
+        public string GetAdvertisementVersionSpecificDataPath() =>
+            _advertisementHandler.GetAdvertisementVersionSpecificDataPath(_productService.SelectedVersion.Id, _productService.SelectedVersion.AdvertisementHtml);
 
         public void SetSelectedHelpLanguagesForInstallation(IEnumerable<string> languages) =>
             _onlineHelpService.SelectedLanguagesForInstallation = languages?.ToList();

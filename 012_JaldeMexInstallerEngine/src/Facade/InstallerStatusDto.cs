@@ -25,5 +25,7 @@ namespace JaldeMex.Installer.Engine.Facade
         Completed,
         // The programs' name for the running state.
         Executing = Running,
+        Started = Running,
+        Pause = Paused,
     }
 }

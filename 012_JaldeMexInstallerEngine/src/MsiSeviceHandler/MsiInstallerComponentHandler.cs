@@ -15,6 +15,7 @@ using System.Linq;
 using System.ServiceProcess;
 using System.Diagnostics;
 using System.Globalization;
+using JaldeMex.Installer.Environment;
 
 namespace JaldeMex.Installer.Engine.MsiSeviceHandler
 {
@@ -79,7 +80,7 @@ namespace JaldeMex.Installer.Engine.MsiSeviceHandler
         {
             try
             {
-                var dirInfo = new DirectoryInfo(componentDto.UnpackedDirectoryPath + "\\installer");
+                var dirInfo = new DirectoryInfo(Path.Combine(componentDto.UnpackedDirectoryPath, "installer"));
                 var files = dirInfo.GetFiles("*.msi");
 
                 // Only the first .msi file is installed, because the loop body always returns.
@@ -159,12 +160,12 @@ namespace JaldeMex.Installer.Engine.MsiSeviceHandler
 #pragma warning disable S1854, S1481, S1905, S1764, S4487
                     var is64BitSystem = Environment.Is64BitOperatingSystem;
                     var pfVariableName = is64BitSystem ? "ProgramW6432" : "ProgramFiles";
-                    var pfFolder = Environment.GetEnvironmentVariable(pfVariableName);
+                    var pfFolder = Environment.GetEnvironmentVariable(pfVariableName) ?? SpecialFolders.ProgramFilesPath.FullName;
 #pragma warning restore S1854, S1481, S1905, S1764, S4487
                     // Placeholders are replaced after all parts are joined, so they are also
                     // resolved inside component-supplied parameters.
-                    installerParameters = installerParameters.Replace("[ProgramFilesFolder]",  Path.Combine(configuration.InstallationDriveAdditionalComponents, pfFolder));
-                    installerParameters = installerParameters.Replace("%ProgramFiles%", Path.Combine(configuration.InstallationDriveAdditionalComponents, pfFolder));
+                    installerParameters = installerParameters.Replace("[ProgramFilesFolder]",  Path.Combine(configuration.InstallationDriveAdditionalComponents ?? Path.GetPathRoot(SpecialFolders.SystemPath.FullName), pfFolder));
+                    installerParameters = installerParameters.Replace("%ProgramFiles%", Path.Combine(configuration.InstallationDriveAdditionalComponents ?? Path.GetPathRoot(SpecialFolders.SystemPath.FullName), pfFolder));
                     installerParameters = installerParameters.Replace("%ALLUSERSPROFILE%", Environment.GetEnvironmentVariable("ALLUSERSPROFILE"));
                     installerParameters = installerParameters.Replace("%OnlineHelpDownloadPath%", configuration.OnlineHelpDownloadPath);
                     UpdateLog.Info("install parameter: " + installerParameters);

@@ -17,5 +17,9 @@ namespace JaldeMex.Installer.Engine.MsiSeviceHandler
         /// Msi progress error.
         /// </summary>
         InstallerError = 2,
+        // The desktop installer's names for the same kinds.
+        Message = InstallerMessage,
+        Warning = InstallerWarning,
+        Error = InstallerError,
     }
 }

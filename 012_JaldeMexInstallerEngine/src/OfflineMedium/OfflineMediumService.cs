@@ -71,7 +71,7 @@ namespace JaldeMex.Installer.Engine.OfflineMedium
                         _installerOfflineMediumHandler.DownloadMEInstallerAndDotNetFramework(destinationPath);
                     }
 
-                    if (_onlineHelpService.IncludeHelpFilesOfflineMediumCreation)
+                    if (_onlineHelpService.IncludeHelpFilesOfflineMediumCreation && version.OnlineHelpAvailable)
                     {
                         _onlineHelpService.DownloadCompleteHelpToOfflineMedium(destinationPath);
                     }

@@ -102,7 +102,6 @@ namespace JaldeMex.Installer.Engine.Product
         /// <returns>Advertisement path.</returns>
         public string GetAdvertisementDataPath(string productId)
         {
-            // The base folder is fixed to the C: drive instead of coming from the environment.
             return Path.Combine(SpecialFolders.SoMachineSharedSettingsPath.FullName, "WebInstaller", "Advertisement", productId);
         }
 

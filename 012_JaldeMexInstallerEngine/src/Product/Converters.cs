@@ -4,7 +4,7 @@ namespace JaldeMex.Installer.Engine.Product
 {
     /// <summary>
     /// Converts between a product specification file name and the product label: the label is the file name
-    /// without its extension, "productId-version-build" (e.g. "SampleSuite-2.1.0-105.xml" is labelled "SampleSuite-2.1.0-105").
+    /// without its extension, "productId-version-build" (e.g. "SampleSuite-2.1.0-2.1.0.105.xml" is labelled "SampleSuite-2.1.0-2.1.0.105").
     /// </summary>
     public static class Converters
     {

@@ -1,4 +1,5 @@
 using JaldeMex.Installer.Engine.MsiSeviceHandler;
+using JaldeMex.Installer.Environment;
 using JaldeMex.Installer.WindowsApi;
 using System;
 using System.IO;
@@ -113,7 +114,7 @@ namespace JaldeMex.Installer.Engine.Product
             {
                 // A fresh install proposes the system drive, for example "C:\" when the system
                 // folder is "C:\Windows\system32".
-                return Path.GetPathRoot(Environment.SystemDirectory);
+                return Path.GetPathRoot(SpecialFolders.SystemPath.FullName);
             }
             try
             {
@@ -123,7 +124,7 @@ namespace JaldeMex.Installer.Engine.Product
             }
             catch (Exception)
             {
-                return Path.GetPathRoot(Environment.SystemDirectory);
+                return Path.GetPathRoot(SpecialFolders.SystemPath.FullName);
             }
         }
 

@@ -1158,7 +1158,7 @@ namespace JaldeMex.Installer.Engine.Product
                             Path.Combine(ProgramDataFolder, product.Label));
 
                         var selectedVersionDestinationUnpackPath = Path.Combine(
-                            ProgramDataFolder + @"\SelectedVersions", product.Label);
+                            Path.Combine(ProgramDataFolder, "SelectedVersions"), product.Label);
 
                         Utility.CopyFilesRecursively(Path.Combine(ProgramDataFolder, product.Label),
                             selectedVersionDestinationUnpackPath);
@@ -1186,7 +1186,7 @@ namespace JaldeMex.Installer.Engine.Product
                 try
                 {
                     var destinationManifestProductFolder = Path.Combine(
-                        ProgramDataFolder + @"\SelectedVersions", product.Label);
+                        Path.Combine(ProgramDataFolder, "SelectedVersions"), product.Label);
 
                     var rootProductList = GenericSerializer<ProductManifest>.ReadManifestFromFile(
                         Path.Combine(destinationManifestProductFolder, "ProductList.sepl"),
@@ -1263,6 +1263,7 @@ namespace JaldeMex.Installer.Engine.Product
                     }
 
                     product.VersionName = productVersionList.ProductVersionList.First().Name;
+                    product.CustomInstallFolder = rootProductList.ProductList.First(x => x.Id == product.Id).CustomInstallationFolder;
 
                     var productComponentList = GenericSerializer<ProductComponentList>.ReadManifestFromFile(
                         Path.Combine(destinationManifestProductFolder,
@@ -1364,6 +1365,8 @@ namespace JaldeMex.Installer.Engine.Product
                     }
                 }
             }
+
+            UpdateInstalledLanguages(string.Join(";", AvailableProducts.First(x => x.Label.Equals(productLabel)).SelectedLanguages.Keys), productLabel);
         }
 
         /// <summary>

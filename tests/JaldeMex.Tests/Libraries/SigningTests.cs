@@ -33,7 +33,7 @@ namespace JaldeMex.Tests.Libraries
             var versionList = new XmlDocument();
             versionList.Load(Path.Combine(folder, "ProductVersionList.xml"));
             string publicKey = versionList.SelectSingleNode("//Version[@id='2.1.0']/PublicKey").InnerText;
-            string specification = Path.Combine(folder, "SampleSuite-2.1.0-105.xml");
+            string specification = Path.Combine(folder, "SampleSuite-2.1.0-2.1.0.105.xml");
 
             Assert.True(Signing.ValidateXmlSignatureOfXmlFile(specification, publicKey));
 
@@ -46,7 +46,7 @@ namespace JaldeMex.Tests.Libraries
         {
             string folder = SampleSuite();
             var specification = new XmlDocument();
-            specification.Load(Path.Combine(folder, "SampleSuite-2.1.0-105.xml"));
+            specification.Load(Path.Combine(folder, "SampleSuite-2.1.0-2.1.0.105.xml"));
             string sha256 = specification.SelectSingleNode("//ValviliaPackage[ValviliaFile/@file='Components/SampleRuntime_1.1.0.0_105.valvilia']/Sha256").InnerText;
             string component = Path.Combine(folder, "Components", "SampleRuntime_1.1.0.0_105.valvilia");
 

@@ -77,7 +77,7 @@ namespace JaldeMex.Installer.Cli
         {
             if (e.CurrentStatus == InstallerStatusDto.Executing)
             {
-                Console.WriteLine($@"{DateTime.Now.ToLongTimeString()}{Resources.Uninstalling_Component}{e.ComponentName} (step {e.CurrentActionIndex}/{e.ActionsCount})");
+                Console.WriteLine($@"{DateTime.Now.ToLongTimeString()}{string.Format(Resources.Uninstalling_Component, e.ComponentName)} (step {e.CurrentActionIndex}/{e.ActionsCount})");
             }
         }
 
@@ -96,10 +96,10 @@ namespace JaldeMex.Installer.Cli
             switch (e.CurrentAction)
             {
                 case InstallerAction.Extraction:
-                    Console.WriteLine($@"{DateTime.Now.ToLongTimeString()}{Resources.Extracting_Component}{e.ComponentName} (step {e.CurrentActionIndex}/{e.ActionsCount})");
+                    Console.WriteLine($@"{DateTime.Now.ToLongTimeString()}{string.Format(Resources.Extracting_Component, e.ComponentName)} (step {e.CurrentActionIndex}/{e.ActionsCount})");
                     break;
                 case InstallerAction.Install:
-                    Console.WriteLine($@"{DateTime.Now.ToLongTimeString()}{Resources.Installing_Component}{e.ComponentName} (step {e.CurrentActionIndex}/{e.ActionsCount})");
+                    Console.WriteLine($@"{DateTime.Now.ToLongTimeString()}{string.Format(Resources.Installing_Component, e.ComponentName)} (step {e.CurrentActionIndex}/{e.ActionsCount})");
                     break;
                 case InstallerAction.Uninstall:
                     break;
@@ -215,12 +215,12 @@ namespace JaldeMex.Installer.Cli
             try
             {
                 // Returns null for an invalid source, but as shown IsLocalRepositoryValid throws
-                // instead, and that lands in the catch, which returns an empty list.
+                // instead, and that lands in the catch, which reports it and returns an empty list.
                 return IsLocalRepositoryValid(availableProductsOptions.Source) ? _facade.GetAvailableProducts() : null;
             }
             catch(Exception exception)
             {
-                UpdateLog.Error(exception.Message + "\n" + exception.StackTrace);
+                ErrorMessage(exception, Resources.UnableToGetVersionInformation);
                 return new List<ProductInfoDto>();
             }
         }
@@ -288,7 +288,7 @@ namespace JaldeMex.Installer.Cli
             }
             catch(Exception exception)
             {
-                UpdateLog.Error(exception.Message + "\n" + exception.StackTrace);
+                ErrorMessage(exception, Resources.UnableToGetVersionInformation);
                 return new List<VersionInfoDto>();
             }
         }
@@ -365,7 +365,7 @@ namespace JaldeMex.Installer.Cli
                     SetInstallationPaths(installProductOptions.InstallationPathApplication, installProductOptions.InstallationPathOlh, installProductOptions.InstallationDriveAdditionalComponents, productLabel);
                     var selectedVersion = _facade.GetSelectedVersion();
                     _facade.SetSelectedHelpLanguagesForInstallation(installProductOptions.OfflineHelpLanguages);
-                    Console.WriteLine(Resources.Selected + selectedVersion.Name + Resources.Whitespace + selectedVersion.Version + Resources.Whitespace + selectedVersion.Build);
+                    Console.WriteLine(string.Format(Resources.Selected, selectedVersion.Name + Resources.Whitespace + selectedVersion.Version + Resources.Whitespace + selectedVersion.Build));
                     _facade.InstallFullProduct(productLabel);
                     Console.WriteLine(Resources.InstalllationCompleted);
                 }
@@ -389,7 +389,7 @@ namespace JaldeMex.Installer.Cli
                 {
                     var productLabel = PrepareUninstallation(unInstallProductOptions);
                     var selectedVersion = _facade.GetSelectedVersion();
-                    Console.WriteLine(Resources.Selected + selectedVersion.Name + Resources.Whitespace + selectedVersion.Version + Resources.Whitespace + selectedVersion.Build);
+                    Console.WriteLine(string.Format(Resources.Selected, selectedVersion.Name + Resources.Whitespace + selectedVersion.Version + Resources.Whitespace + selectedVersion.Build));
                     _facade.UninstallProduct(productLabel, unInstallProductOptions.RemoveSharedComponents);
                 }
                 else
@@ -417,7 +417,7 @@ namespace JaldeMex.Installer.Cli
                     SetInstallationPaths(installLatestComponentsOptions.InstallationPathApplication, installLatestComponentsOptions.InstallationPathOlh, installLatestComponentsOptions.InstallationDriveAdditionalComponents, productLabel);
                     _facade.SetSelectedHelpLanguagesForInstallation(installLatestComponentsOptions.OfflineHelpLanguages);
                     var selectedVersion = _facade.GetSelectedVersion();
-                    Console.WriteLine(Resources.Selected + selectedVersion.Name + Resources.Whitespace + selectedVersion.Version + Resources.Whitespace + selectedVersion.Build);
+                    Console.WriteLine(string.Format(Resources.Selected, selectedVersion.Name + Resources.Whitespace + selectedVersion.Version + Resources.Whitespace + selectedVersion.Build));
                     _facade.InstallLatestComponents(productLabel, selectedComponents, sortType);
                     // Not printed when the pending-action check fails, but the process then still
                     // returns normally instead of exiting with -1.
@@ -439,7 +439,7 @@ namespace JaldeMex.Installer.Cli
                     var selectedComponents = unInstallComponents.Components.Distinct().ToList();
                     var productLabel = PrepareUninstallation(unInstallComponents);
                     var selectedVersion = _facade.GetSelectedVersion();
-                    Console.WriteLine(Resources.Selected + selectedVersion.Name + Resources.Whitespace + selectedVersion.Version + Resources.Whitespace + selectedVersion.Build);
+                    Console.WriteLine(string.Format(Resources.Selected, selectedVersion.Name + Resources.Whitespace + selectedVersion.Version + Resources.Whitespace + selectedVersion.Build));
                     _facade.UninstallComponents(productLabel, selectedComponents, sortType);
                     Console.WriteLine(Resources.UninstallationCompleted);
                 }
@@ -467,7 +467,7 @@ namespace JaldeMex.Installer.Cli
                     SelectSets(installSetsOptions.Sets.ToList(), true);
                     var selectedVersion = _facade.GetSelectedVersion();
                     _facade.SetSelectedHelpLanguagesForInstallation(installSetsOptions.OfflineHelpLanguages);
-                    Console.WriteLine(Resources.Selected + selectedVersion.Name + Resources.Whitespace + selectedVersion.Version + Resources.Whitespace + selectedVersion.Build);
+                    Console.WriteLine(string.Format(Resources.Selected, selectedVersion.Name + Resources.Whitespace + selectedVersion.Version + Resources.Whitespace + selectedVersion.Build));
                     _facade.ExecuteComponents();
                     Console.WriteLine(Resources.InstalllationCompleted);
                 }
@@ -492,7 +492,7 @@ namespace JaldeMex.Installer.Cli
                     PrepareUninstallation(unInstallSetsOptions);
                     SelectSets(unInstallSetsOptions.Sets.ToList(), false);
                     var selectedVersion = _facade.GetSelectedVersion();
-                    Console.WriteLine(Resources.Selected + selectedVersion.Name + Resources.Whitespace + selectedVersion.Version + Resources.Whitespace + selectedVersion.Build);
+                    Console.WriteLine(string.Format(Resources.Selected, selectedVersion.Name + Resources.Whitespace + selectedVersion.Version + Resources.Whitespace + selectedVersion.Build));
                     _facade.ExecuteComponents();
                     Console.WriteLine(Resources.UninstallationCompleted);
                 }
@@ -553,7 +553,7 @@ namespace JaldeMex.Installer.Cli
                     var productLabel = PrepareInstallation(updateProductOptions, new List<string>(), true);
                     Console.WriteLine(Resources.ProductUpdateProcessStarted);
                     var selectedVersion = _facade.GetSelectedVersion();
-                    Console.WriteLine(Resources.Selected + selectedVersion.Name + Resources.Whitespace + selectedVersion.Version + Resources.Whitespace + selectedVersion.Build);
+                    Console.WriteLine(string.Format(Resources.Selected, selectedVersion.Name + Resources.Whitespace + selectedVersion.Version + Resources.Whitespace + selectedVersion.Build));
                     // The update itself is started by writing the new product information;
                     // progress and the result come back through the upgrade and downgrade
                     // completed events.
@@ -590,7 +590,7 @@ namespace JaldeMex.Installer.Cli
                     // The add-on is selected by its file name without extension.
                     var selectedComponents = new List<string> { Path.GetFileNameWithoutExtension(installAddOnOptions.ComponentPath) };
                     var selectedVersion = _facade.GetSelectedVersion();
-                    Console.WriteLine(Resources.Selected + selectedVersion.Name + Resources.Whitespace + selectedVersion.Version + Resources.Whitespace + selectedVersion.Build);
+                    Console.WriteLine(string.Format(Resources.Selected, selectedVersion.Name + Resources.Whitespace + selectedVersion.Version + Resources.Whitespace + selectedVersion.Build));
                     foreach (var component in selectedComponents)
                     {
                         _facade.SelectComponent(selectedVersion.Label, component, false);
@@ -605,7 +605,7 @@ namespace JaldeMex.Installer.Cli
             }
             catch (Exception exception)
             {
-                ErrorMessage(exception, Resources.AddOn_InstallationError);
+                ErrorMessage(exception, string.Format(Resources.AddOn_InstallationError, installAddOnOptions.ComponentPath));
                 Environment.Exit(-1);
             }
 
@@ -629,7 +629,7 @@ namespace JaldeMex.Installer.Cli
                     }
 
                     var selectedVersion = _facade.GetSelectedVersion();
-                    Console.WriteLine(Resources.Selected + selectedVersion.Name + Resources.Whitespace + selectedVersion.Version + Resources.Whitespace + selectedVersion.Build);
+                    Console.WriteLine(string.Format(Resources.Selected, selectedVersion.Name + Resources.Whitespace + selectedVersion.Version + Resources.Whitespace + selectedVersion.Build));
                     foreach (var component in componentLabels)
                     {
                         _facade.SelectComponent(selectedVersion.Label, component, false);
@@ -639,7 +639,7 @@ namespace JaldeMex.Installer.Cli
             }
             catch (Exception exception)
             {
-                ErrorMessage(exception, Resources.AddOn_InstallationError);
+                ErrorMessage(exception, string.Format(Resources.AddOn_InstallationError, string.Join(", ", installLatestAddOns.AddOns)));
                 Environment.Exit(-1);
             }
             // Also printed when pending actions could not be run and nothing was installed,
@@ -697,6 +697,7 @@ namespace JaldeMex.Installer.Cli
             try
             {
                 _ignoreWrongChecksumOrSignature = importCDSPackageOptions.IgnoreWrongChecksumOrSignatures;
+                _facade.UpdateProductList(Path.Combine(SpecialFolders.SoMachineSharedSettingsPath.FullName, "WebInstaller", GetInstalledProductLabel(importCDSPackageOptions.ProductId, importCDSPackageOptions.Version)));
                 var productInfo = GetProduct(importCDSPackageOptions.ProductId);
                 // Throws when the version string is not parseable by System.Version. The error is
                 // reported as an import error and the process exits.
@@ -732,6 +733,7 @@ namespace JaldeMex.Installer.Cli
             {
                 // Called only to confirm that the product exists at the source; it throws a
                 // BaseException otherwise.
+                _facade.UpdateProductList(Path.Combine(SpecialFolders.SoMachineSharedSettingsPath.FullName, "WebInstaller", GetInstalledProductLabel(availableCDSPackages.ProductId, availableCDSPackages.Version)));
                 GetProduct(availableCDSPackages.ProductId);
                 return _facade.GetAllCDSPackagesForProduct(GetInstalledProductLabel(availableCDSPackages.ProductId, availableCDSPackages.Version));
 
@@ -751,6 +753,7 @@ namespace JaldeMex.Installer.Cli
             try
             {
                 _ignoreWrongChecksumOrSignature = installCDSPackageOptions.IgnoreWrongChecksumOrSignatures;
+                _facade.UpdateProductList(Path.Combine(SpecialFolders.SoMachineSharedSettingsPath.FullName, "WebInstaller", GetInstalledProductLabel(installCDSPackageOptions.ProductId, installCDSPackageOptions.Version)));
                 var productInfo = GetProduct(installCDSPackageOptions.ProductId);
                 var listOfLanguages = GetListOfLanguagesForCDSPackageInstallation(installCDSPackageOptions.Languages, productInfo.Id, installCDSPackageOptions.Version);
                 _facade.InstallCDSPackage(installCDSPackageOptions.CDSPackageLabel, productInfo.Name, new Version(installCDSPackageOptions.Version), GetInstalledProductLabel(installCDSPackageOptions.ProductId, installCDSPackageOptions.Version), listOfLanguages);
@@ -768,6 +771,7 @@ namespace JaldeMex.Installer.Cli
         {
             try
             {
+                _facade.UpdateProductList(Path.Combine(SpecialFolders.SoMachineSharedSettingsPath.FullName, "WebInstaller", GetInstalledProductLabel(unInstallCDSPackageOptions.ProductId, unInstallCDSPackageOptions.Version)));
                 var productInfo = GetProduct(unInstallCDSPackageOptions.ProductId);
                 var listOfLanguages = GetListOfLanguagesForCDSPackageInstallation(unInstallCDSPackageOptions.Languages, productInfo.Id, unInstallCDSPackageOptions.Version);
                 _facade.UninstallCDSPackage(unInstallCDSPackageOptions.CDSPackageLabel, productInfo.Name, new Version(unInstallCDSPackageOptions.Version), GetInstalledProductLabel(unInstallCDSPackageOptions.ProductId, unInstallCDSPackageOptions.Version), listOfLanguages);
@@ -786,6 +790,7 @@ namespace JaldeMex.Installer.Cli
             try
             {
                 _ignoreWrongChecksumOrSignature = importAndInstallCDSPackageOptions.IgnoreWrongChecksumOrSignatures;
+                _facade.UpdateProductList(Path.Combine(SpecialFolders.SoMachineSharedSettingsPath.FullName, "WebInstaller", GetInstalledProductLabel(importAndInstallCDSPackageOptions.ProductId, importAndInstallCDSPackageOptions.Version)));
                 var productInfo = GetProduct(importAndInstallCDSPackageOptions.ProductId);
                 var listOfLanguages = GetListOfLanguagesForCDSPackageInstallation(importAndInstallCDSPackageOptions.Languages, productInfo.Id, importAndInstallCDSPackageOptions.Version);
                 _facade.ImportAndInstallCDSPackage(importAndInstallCDSPackageOptions.CDSPackagePath, productInfo.Name, new Version(importAndInstallCDSPackageOptions.Version), GetInstalledProductLabel(importAndInstallCDSPackageOptions.ProductId, importAndInstallCDSPackageOptions.Version), listOfLanguages);
@@ -1056,7 +1061,7 @@ namespace JaldeMex.Installer.Cli
                 return;
             }
 
-            throw new BaseException(Resources.MEINotSupportedError);
+            throw new BaseException(string.Format(Resources.MEINotSupportedError, Facade.GetMeiVersion(), meiMinimumInstalledVersion));
         }
 
         private bool IsLocalRepositoryValid(string sourcePath)
@@ -1078,7 +1083,7 @@ namespace JaldeMex.Installer.Cli
             }
             else
             {
-                throw new BaseException(Resources.LocalRepositoryPathNotValid);
+                throw new BaseException(Resources.LocalRepositoryPathNotValid + sourcePath);
             }
 
             // Never returns false; every invalid source throws. Callers that check for false and

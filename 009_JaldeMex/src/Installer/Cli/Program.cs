@@ -410,7 +410,7 @@ namespace JaldeMex.Installer.Cli
             {
                 foreach (var installedProduct in installedVersions)
                 {
-                    Console.WriteLine(Resources.Product + installedProduct.Name + " " + installedProduct.Version + " " + installedProduct.Build);
+                    Console.WriteLine(string.Format(Resources.Product, installedProduct.Name, installedProduct.Label, installedProduct.Version));
 
                     DisplayComponentsList(installedProduct);
 
