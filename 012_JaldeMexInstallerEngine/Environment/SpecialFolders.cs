@@ -42,7 +42,10 @@ namespace JaldeMex.Installer.Environment
 
         public static DirectoryInfo SoMachineUserSettingsPath => new DirectoryInfo(Path.Combine(ApplicationDataPathCurrentUser.FullName, Vendor));
 
-        public static DirectoryInfo GlobalRepositoryPath => new DirectoryInfo(Path.Combine(SoMachineSharedSettingsPath.FullName, "Installer", "GlobalRepository"));
+        /// <summary>
+        /// Made on first use: the handlers copy components into it as it stands (the installer's own setup lays it down on Windows).
+        /// </summary>
+        public static DirectoryInfo GlobalRepositoryPath => Directory.CreateDirectory(Path.Combine(SoMachineSharedSettingsPath.FullName, "Installer", "GlobalRepository"));
 
         public static DirectoryInfo CDSPackageRepositoryPath => new DirectoryInfo(Path.Combine(SoMachineSharedSettingsPath.FullName, "Installer", "CDSPackages"));
 

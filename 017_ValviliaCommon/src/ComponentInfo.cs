@@ -132,7 +132,9 @@ namespace JaldeMex.Installer.Data.Structures
                 RequiredDiscSpace = package.RequiredDiscSpace,
                 InstallationLocationType = package.InstallationLocationType,
                 ValviliaFile = package.ValviliaFile?.File,
+                Label = package.ValviliaFile != null ? System.IO.Path.GetFileNameWithoutExtension(package.ValviliaFile.File) : null,
                 Sha256 = package.Sha256,
+                IsContainerValvilia = package.ContainedComponents != null && package.ContainedComponents.Count > 0,
                 ContainedComponents = package.ContainedComponents != null
                     ? package.ContainedComponents.Select(FromPackage).ToList()
                     : new List<ComponentInfo>()

@@ -28,6 +28,7 @@ CONTAINS = {"SampleAddOn_1.0.0.0_1": ["SampleAddOnTool_1.0.0.0_1"]}
 SPECS = [
     ("SampleSuite-2.0.0-100.xml", "SampleSuite", "SampleSuite-2.0.0-2.0.0.100.xml"),
     ("SampleSuite-2.1.0-105.xml", "SampleSuite", "SampleSuite-2.1.0-2.1.0.105.xml"),
+    ("SampleSuite-2.1.0-100.xml", "SampleSuite", "SampleSuite-2.1.0-2.1.0.100.xml"),  # older build of 2.1.0 (Update-Product)
     ("SampleTools-1.0.0-10.xml", "SampleTools", "SampleTools-1.0.0-1.0.0.10.xml"),
     ("SampleAddOn-1.0.0-1.xml", "SampleSuite/AddOns/SampleAddOn", "SampleAddOn-1.0.0-1.xml"),
 ]
@@ -62,29 +63,36 @@ def sha256(path):
 
 def main():
     built = {}
-    with tempfile.TemporaryDirectory() as tmp:
-        for name, folder in COMPONENTS:
-            work = os.path.join(tmp, folder, name)
-            shutil.copytree(os.path.join(SRC, "components", name), work)
-            for inner in CONTAINS.get(name, []):
-                shutil.copy(built[inner], work)
-            sign(os.path.join(work, "META-INF", "manifest.xml"))
-            target = os.path.join(HERE, folder, name + ".valvilia")
-            write_zip(work, target)
-            built[name] = target
 
     def manifest(m):
         name, folder = m.group(1), m.group(2)
         folder, _, mode = folder.partition(":")  # {{manifest:name:folder:Shared}} sets this spec's InstallMode
         with open(os.path.join(SRC, "components", name, "META-INF", "manifest.xml"), encoding="utf-8") as f:
             text = re.sub(r"^<\?xml[^>]*\?>\s*", "", f.read()).rstrip()
+        text = re.sub(r"\{\{manifest:([^:}]+):([^}]+)\}\}", manifest, text)  # a container names what it holds
         if mode:
             text = re.sub(r"<InstallMode>[^<]*</InstallMode>", "<InstallMode>%s</InstallMode>" % mode, text)
         path = built[name]
         extra = ('  <ValviliaFile file="%s/%s.valvilia" size="%d" />\n  <Sha256>%s</Sha256>\n'
                  % (folder, name, os.path.getsize(path), sha256(path)))
-        text = text.replace("</ValviliaPackage>", extra + "</ValviliaPackage>")
+        head, tail = text.rsplit("</ValviliaPackage>", 1)  # the outer package's end (a container holds others)
+        text = head + extra + "</ValviliaPackage>" + tail
         return "\n".join("    " + line for line in text.splitlines())
+
+    with tempfile.TemporaryDirectory() as tmp:
+        for name, folder in COMPONENTS:
+            work = os.path.join(tmp, folder, name)
+            shutil.copytree(os.path.join(SRC, "components", name), work)
+            for inner in CONTAINS.get(name, []):
+                shutil.copy(built[inner], work)
+            with open(os.path.join(work, "META-INF", "manifest.xml"), encoding="utf-8") as f:
+                text = re.sub(r"\{\{manifest:([^:}]+):([^}]+)\}\}", manifest, f.read())  # a container names what it holds
+            with open(os.path.join(work, "META-INF", "manifest.xml"), "w", encoding="utf-8") as f:
+                f.write(text)
+            sign(os.path.join(work, "META-INF", "manifest.xml"))
+            target = os.path.join(HERE, folder, name + ".valvilia")
+            write_zip(work, target)
+            built[name] = target
 
     def file(m):
         name, folder = m.group(1), m.group(2)

@@ -321,6 +321,7 @@ namespace JaldeMex.Installer.Engine.Component
         {
             ComponentInfo componentInfo = ComponentInfo.ReadManifestFromString(ZipHandler.GetManifest(new FileInfo(valviliaPath)));
             componentInfo.Label = Path.GetFileNameWithoutExtension(valviliaPath);
+            componentInfo.ValviliaFile = Path.GetFileName(valviliaPath);
             return componentInfo;
         }
 

@@ -145,8 +145,8 @@ namespace JaldeMex.Installer.Engine.Component
             {
                 UpdateLog.Error(exception.Message + System.Environment.NewLine + exception.StackTrace);
                 throw new ComponentServiceException(
-                    Resources.InstallationWasNotSuccessfulForTheComponent +
-                    component.Name, exception);
+                    string.Format(Resources.InstallationWasNotSuccessfulForTheComponent,
+                    component.Name), exception);
 
             }
 

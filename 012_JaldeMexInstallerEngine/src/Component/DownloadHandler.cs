@@ -147,7 +147,7 @@ namespace JaldeMex.Installer.Engine.Component
                                         }
 
                                         componentFileResponse =
-                                            new ComponentFileResponse(false, string.Empty, new SignatureException(Properties.Resources.SignatureOfCmponentNotCorrect + valviliaPackageInformation.Name));
+                                            new ComponentFileResponse(false, string.Empty, new SignatureException(string.Format(Properties.Resources.SignatureOfCmponentNotCorrect, valviliaPackageInformation.Name)));
                                         _componentService.InstallableComponents[index].ComponentFileResponse = componentFileResponse;
                                         return false;
                                     }

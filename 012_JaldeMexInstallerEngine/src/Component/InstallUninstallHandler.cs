@@ -400,10 +400,10 @@ namespace JaldeMex.Installer.Engine.Component
                                             }
                                         }
 
-                                        throw new ComponentServiceException(Resources
-                                                                                .SignatureOfCmponentNotCorrect +
+                                        throw new ComponentServiceException(string.Format(Resources
+                                                                                .SignatureOfCmponentNotCorrect,
                                                                             _componentService
-                                                                                .InstallableComponents[index].Name);
+                                                                                .InstallableComponents[index].Name));
                                     }
 
                                     UpdateLog.Info("User ignored wrong signature of component " +
@@ -493,7 +493,7 @@ namespace JaldeMex.Installer.Engine.Component
                     {
                         UpdateLog.Error(exception.Message + "\n" + exception.StackTrace);
                         throw new ComponentServiceException(
-                            Resources.InstallationWasNotSuccessfulForTheComponent + currentInstallComponent,
+                            string.Format(Resources.InstallationWasNotSuccessfulForTheComponent, currentInstallComponent),
                             exception);
                     }
                     finally

@@ -238,8 +238,9 @@ namespace JaldeMex.Installer.Engine.Database
         {
             return Read(store =>
             {
-                store.AddOns.ForEach(x => x.IsAddOn = true);
-                return store.AddOns.Concat(store.ChildContainerComponents.Select(x => x.Component)).ToList();
+                var addOns = store.AddOns.Concat(store.ChildContainerComponents.Select(x => x.Component)).ToList();
+                addOns.ForEach(x => x.IsAddOn = true);
+                return addOns;
             });
         }
 

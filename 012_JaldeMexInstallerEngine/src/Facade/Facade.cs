@@ -403,6 +403,8 @@ namespace JaldeMex.Installer.Engine.Facade
             bool isCompleted = false;
             try
             {
+                // The actions are retried against the source they were recorded with.
+                _productService.UpdateProductList(GetPendingActions().First().SourcePath);
                 _componentService.ExecutePendingActions();
                 isCompleted = _componentService.GetPendingComponentList().Count == 0;
             }

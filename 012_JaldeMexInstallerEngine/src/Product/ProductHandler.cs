@@ -946,6 +946,9 @@ namespace JaldeMex.Installer.Engine.Product
                     return;
                 }
 
+                // The imported add-ons are stored apart from the products; each product lists them.
+                AvailableProducts.ForEach(product => UpdateAddOnComponentList(product.Label));
+
                 // Status must be known before paths are resolved, as path lookup filters on
                 // installed components.
                 UpdateProductComponentsStatus();

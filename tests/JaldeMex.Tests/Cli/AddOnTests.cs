@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using ICSharpCode.SharpZipLib.Zip;
 using Xunit;
 
@@ -12,6 +14,8 @@ namespace JaldeMex.Tests.Cli
     public class AddOnTests
     {
         private const string AddOnLabel = "SampleAddOn_1.0.0.0_1";
+        private const string ToolLabel = "SampleAddOnTool_1.0.0.0_1";
+        private static readonly Dictionary<CliFixture, (int, string)> Imports = new Dictionary<CliFixture, (int, string)>();
         private readonly CliFixture _cli;
 
         public AddOnTests(CliFixture cli)
@@ -21,19 +25,18 @@ namespace JaldeMex.Tests.Cli
 
         private string AddOnFile => Path.Combine(_cli.ServerPath, "SampleSuite", "AddOns", "SampleAddOn", AddOnLabel + ".valvilia");
 
-        private string GlobalRepositoryAddOn => Path.Combine(_cli.Home, "data", "CommonApplicationData", "JaldeMex", "GlobalRepository", AddOnLabel + ".valvilia");
+        private string GlobalRepository => Path.Combine(_cli.Home, "data", "CommonApplicationData", "JaldeMex", "Installer", "GlobalRepository");
 
         [Fact]
-        public void InstallAddOnImportsTheFileAndInstallsIt()
+        public void InstallAddOnImportsTheFileAndInstallsWhatItHolds()
         {
-            EnsureProductInstalled();
-
-            var (exitCode, output) = _cli.Cli("Install-AddOn", "--productId", "SampleSuite", "--productVersion", "2.1.0", "--componentPath", AddOnFile);
+            var (exitCode, output) = ImportAddOn();
 
             Assert.True(exitCode == 0, output);
             Assert.Contains("Add-On Installation Completed", output);
-            Assert.True(File.Exists(GlobalRepositoryAddOn));
-            Assert.Contains("AddOn/Patch", _cli.Cli("Get-ProductComponentsStatus").Output);
+            Assert.True(File.Exists(Path.Combine(GlobalRepository, AddOnLabel + ".valvilia")));
+            Assert.True(File.Exists(Path.Combine(GlobalRepository, ToolLabel + ".valvilia")));
+            Assert.True(IsInstalled(AddOnLabel) && IsInstalled(ToolLabel));
         }
 
         [Fact]
@@ -46,30 +49,34 @@ namespace JaldeMex.Tests.Cli
         }
 
         [Fact]
-        public void LatestAddOnsAreInstalledAndUninstalledByName()
+        public void AddOnsAreUninstalledAndInstalledByLabel()
         {
-            EnsureProductInstalled();
+            ImportAddOn();
 
-            var (exitCode, output) = _cli.Cli("Install-LatestAddOns", "--productId", "SampleSuite", "--productVersion", "2.1.0", "--addOns", "SampleAddOn");
-            Assert.True(exitCode == 0, output);
-            Assert.Contains("Add-On Installation Completed", output);
-
-            (exitCode, output) = _cli.Cli("UnInstall-LatestAddOns", "--productId", "SampleSuite", "--productVersion", "2.1.0", "--addOns", "SampleAddOn");
+            var (exitCode, output) = _cli.Cli("UnInstall-AddOns", "--productId", "SampleSuite", "--productVersion", "2.1.0", "--addOns", AddOnLabel + ";" + ToolLabel);
             Assert.True(exitCode == 0, output);
             Assert.Contains("Add-On Uninstallation Completed", output);
+            Assert.False(IsInstalled(AddOnLabel) || IsInstalled(ToolLabel));
+
+            // the tool brings the container that holds it
+            (exitCode, output) = _cli.Cli("Install-AddOns", "--productId", "SampleSuite", "--productVersion", "2.1.0", "--addOns", ToolLabel);
+            Assert.True(exitCode == 0, output);
+            Assert.True(IsInstalled(AddOnLabel) && IsInstalled(ToolLabel));
         }
 
         [Fact]
-        public void AddOnsAreInstalledAndUninstalledByLabel()
+        public void LatestAddOnsAreUninstalledAndInstalledByName()
         {
-            EnsureProductInstalled();
+            ImportAddOn();
 
-            var (exitCode, output) = _cli.Cli("Install-AddOns", "--productId", "SampleSuite", "--productVersion", "2.1.0", "--addOns", AddOnLabel);
+            var (exitCode, output) = _cli.Cli("UnInstall-LatestAddOns", "--productId", "SampleSuite", "--productVersion", "2.1.0", "--addOns", "SampleAddOn;SampleAddOnTool");
             Assert.True(exitCode == 0, output);
+            Assert.False(IsInstalled(AddOnLabel) || IsInstalled(ToolLabel));
 
-            (exitCode, output) = _cli.Cli("UnInstall-AddOns", "--productId", "SampleSuite", "--productVersion", "2.1.0", "--addOns", AddOnLabel);
+            (exitCode, output) = _cli.Cli("Install-LatestAddOns", "--productId", "SampleSuite", "--productVersion", "2.1.0", "--addOns", "SampleAddOn");
             Assert.True(exitCode == 0, output);
-            Assert.Contains("Add-On Uninstallation Completed", output);
+            Assert.Contains("Add-On Installation Completed", output);
+            Assert.True(IsInstalled(AddOnLabel) && IsInstalled(ToolLabel));
         }
 
         [Fact]
@@ -111,13 +118,33 @@ namespace JaldeMex.Tests.Cli
             }
         }
 
-        private void EnsureProductInstalled()
+        /// <summary>
+        /// Installs the product's runtime (the add-on requires Sample Suite 2.x installed), then imports and installs the
+        /// sample add-on, once for the collection; answers what the import printed.
+        /// </summary>
+        private (int ExitCode, string Output) ImportAddOn()
         {
-            if (!_cli.Cli("Get-InstalledProductList").Output.Contains("SampleSuite"))
+            lock (Imports)
             {
-                var (exitCode, output) = _cli.Cli("Install-Product", "--productId", "SampleSuite", "--productVersion", "2.1.0");
-                Assert.True(exitCode == 0, output);
+                if (!Imports.TryGetValue(_cli, out var import))
+                {
+                    var (exitCode, output) = _cli.Cli("Install-LatestComponents", "--productId", "SampleSuite", "--productVersion", "2.1.0", "--components", "SampleRuntime");
+                    Assert.True(exitCode == 0, output);
+                    import = _cli.Cli("Install-AddOn", "--productId", "SampleSuite", "--productVersion", "2.1.0", "--componentPath", AddOnFile);
+                    Imports.Add(_cli, import);
+                }
+
+                return import;
             }
+        }
+
+        /// <summary>
+        /// Whether the installer's detailed list shows the component with this label as installed.
+        /// </summary>
+        private bool IsInstalled(string label)
+        {
+            string line = _cli.Cli("Get-ProductDetailedList").Output.Split('\n').First(l => l.Contains(label));
+            return line.TrimEnd().EndsWith("True");
         }
     }
 

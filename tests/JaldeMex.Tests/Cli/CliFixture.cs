@@ -27,6 +27,8 @@ namespace JaldeMex.Tests.Cli
             ServerPath = Path.Combine(RepoRoot, "stubs", "server");
             Home = Path.Combine(Path.GetTempPath(), "jaldemex-cli-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Home);
+            // Short: Mono's IPC channel sockets (the repository service's) go there, and a socket path holds 107 bytes at most.
+            TempPath = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "jm" + Guid.NewGuid().ToString("N").Substring(0, 8))).FullName;
             Run("bash", Path.Combine(ServerPath, "make.sh"), ServerPath);
             if (!IsListening())
             {
@@ -46,6 +48,8 @@ namespace JaldeMex.Tests.Cli
         public string ServerPath { get; }
 
         public string Home { get; }
+
+        public string TempPath { get; }
 
         public string SourceFile => Path.Combine(ServerPath, "ProductList.sepl");
 
@@ -71,6 +75,7 @@ namespace JaldeMex.Tests.Cli
             }
 
             Directory.Delete(Home, true);
+            Directory.Delete(TempPath, true);
         }
 
         private (int, string) Run(string program, string arguments, string workingDirectory)
@@ -82,6 +87,8 @@ namespace JaldeMex.Tests.Cli
             startInfo.EnvironmentVariables["HOME"] = Home;
             startInfo.EnvironmentVariables["XDG_DATA_HOME"] = Path.Combine(Home, "data");
             startInfo.EnvironmentVariables["XDG_CONFIG_HOME"] = Path.Combine(Home, "config");
+            // A temp folder per fixture, so runs that start the repository service at the same time don't collide.
+            startInfo.EnvironmentVariables["TMPDIR"] = TempPath;
             startInfo.EnvironmentVariables["PATH"] = workingDirectory + ":" + System.Environment.GetEnvironmentVariable("PATH");
             startInfo.EnvironmentVariables["LD_LIBRARY_PATH"] = workingDirectory;
             using (var process = Process.Start(startInfo))

@@ -578,6 +578,7 @@ namespace JaldeMex.Installer.Cli
                 _ignoreWrongChecksumOrSignature = installAddOnOptions.IgnoreWrongChecksumOrSignatures;
                 if (RetryPendingActions(installAddOnOptions.IgnorePendingActions))
                 {
+                    PrepareUninstallation(installAddOnOptions);
                     var result = _facade.ImportExternalComponent(installAddOnOptions.ComponentPath, true);
                     // A non-empty result is an error text from the import; the process ends before
                     // any component is selected.

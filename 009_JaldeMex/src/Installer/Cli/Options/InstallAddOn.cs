@@ -6,7 +6,7 @@ namespace JaldeMex.Installer.Cli.Options
     /// Install addon locally
     /// </summary>
     [Verb("Install-AddOn", HelpText = "Install AddOn from local folder")]
-    public class InstallAddOn
+    public class InstallAddOn : IUninstallDetails
     {
         /// <summary>
         /// Gets or sets the identifier.
