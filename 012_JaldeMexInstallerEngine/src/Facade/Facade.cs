@@ -316,8 +316,18 @@ namespace JaldeMex.Installer.Engine.Facade
 
         public void ExecuteComponents() => _componentService.InstallUninstallHandler.ExecuteComponents(_productService.SelectedVersion.Label);
 
-        public void UninstallProduct(string productLabel, bool removeSharedComponents) =>
+        /// <summary>
+        /// Uninstalls the product, its installed help languages with it.
+        /// </summary>
+        public void UninstallProduct(string productLabel, bool removeSharedComponents)
+        {
+            if (GetSelectedConfiguration().OnlineHelpAvailable)
+            {
+                SetSelectedHelpLanguagesForUninstallation(GetInstalledHelpLanguages());
+            }
+
             _productHandler.UninstallProduct(productLabel, removeSharedComponents);
+        }
 
         public List<string> IsSharedComponentSelectedForUninstallation(string productLabel) =>
             _productHandler.IsSharedComponentSelectedForUninstallation(productLabel);

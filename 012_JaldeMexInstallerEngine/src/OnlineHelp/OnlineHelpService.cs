@@ -69,7 +69,16 @@ namespace JaldeMex.Installer.Engine.OnlineHelp
         public HelpStandardization GetHelpStandardizationInstance() =>
             GetHelpStandardizationInstance(GetHelpDownloadPath(_productService.SelectedVersion?.Label));
 
-        public void InstallLanguageSpecificHelp(List<string> languages)
+        public void InstallLanguageSpecificHelp(List<string> languages) =>
+            RunHelpAction(languages, helpStandardization => helpStandardization.InstallLanguageSpecificHelp(languages));
+
+        public void DeleteHelpFiles(List<string> languages) =>
+            RunHelpAction(languages, helpStandardization => helpStandardization.DeleteLanguageSpecificLocalHelp(languages));
+
+        /// <summary>
+        /// Runs a help action on these languages, if any, and tells meanwhile that the help is being worked on.
+        /// </summary>
+        private void RunHelpAction(List<string> languages, Action<HelpStandardization> action)
         {
             if (languages == null || languages.Count == 0)
             {
@@ -79,7 +88,7 @@ namespace JaldeMex.Installer.Engine.OnlineHelp
             IsHelpInstallationRunning = true;
             try
             {
-                GetHelpStandardizationInstance().InstallLanguageSpecificHelp(languages);
+                action(GetHelpStandardizationInstance());
             }
             catch (Exception exception)
             {
@@ -89,16 +98,6 @@ namespace JaldeMex.Installer.Engine.OnlineHelp
             {
                 IsHelpInstallationRunning = false;
             }
-        }
-
-        public void DeleteHelpFiles(List<string> languages)
-        {
-            if (languages == null || languages.Count == 0)
-            {
-                return;
-            }
-
-            GetHelpStandardizationInstance().DeleteLanguageSpecificLocalHelp(languages);
         }
 
         /// <summary>

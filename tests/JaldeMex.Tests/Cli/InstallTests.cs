@@ -41,7 +41,9 @@ namespace JaldeMex.Tests.Cli
         public void ProductIsInstalledWithLanguagesAndFolderAndUninstalled()
         {
             string folder = Path.Combine(_cli.Home, "apps", "Suite");
-            var (exitCode, output) = _cli.Cli("Install-Product", "--productId", "SampleSuite", "--languages", "de", "--installationPathApplication", folder);
+            var (exitCode, output) = _cli.Cli("Install-Product", "--productId", "SampleSuite", "--languages", "de", "--installationPathApplication", folder,
+                "--offlineHelpLanguages", "en");
+            string help = Path.Combine(Data, "ProgramFiles", "JaldeMex", "OnlineHelp", "SampleSuite", "V2.1", "en", "BookA", "topic1.htm");
 
             Assert.True(exitCode == 0, output);
             Assert.Contains("Installation Completed Successfully", output);
@@ -49,14 +51,14 @@ namespace JaldeMex.Tests.Cli
             Assert.Contains("LANGUAGE_DE=1", parameters);
             Assert.DoesNotContain("LANGUAGE_EN=1", parameters);
             Assert.True(File.Exists(Path.Combine(folder, "SampleRuntime", "readme.txt")));
-            Assert.True(File.Exists(Library) && File.Exists(Device));
+            Assert.True(File.Exists(Library) && File.Exists(Device) && File.Exists(help));
             Assert.Matches(@"Sample Suite\s+SampleSuite\s+2\.1\.0\s+2\.1\.0\.105", Installed());
             Assert.Matches(@"SampleLibraries\s+1\.0\.0\.0\s+1\.0\.0\.100\s+SampleLibraries_1\.0\.0\.0_100\s+Product\s+True", _cli.Cli("Get-ProductDetailedList").Output);
 
             output = _cli.Cli("UnInstall-Product", "--productId", "SampleSuite", "--productVersion", "2.1.0").Output;
 
             Assert.Contains("Product uninstalled completely", output);
-            Assert.False(IsRecorded(Runtime11) || File.Exists(Library) || File.Exists(Device));
+            Assert.False(IsRecorded(Runtime11) || File.Exists(Library) || File.Exists(Device) || File.Exists(help));
             Assert.DoesNotMatch(@"Sample Suite\s+SampleSuite", Installed());
         }
 
