@@ -96,15 +96,6 @@ namespace JaldeMex.Installer.Engine.Component
 
         public event EventHandler<MsiProgressEventArgs> MsiProgressChanged;
 
-        /// <summary>
-        /// Names the product and CDS package that the log lines of the next execution belong to.
-        /// </summary>
-        public void SetLogProcess(string product, string cdsPackage)
-        {
-            productName = product;
-            cdsPackageName = cdsPackage;
-        }
-
         public void PauseExecution() => _resumeEvent.Reset();
 
         public void ResumeExecution() => _resumeEvent.Set();
