@@ -298,9 +298,10 @@ namespace JaldeMex.Installer.Engine.Component
         private void StartInstallation(InstallerProductConfiguration selectedProduct,
             ProductInstallerActionType installerActionType)
         {
+            Task helpInstallation;
             try
             {
-                Task.Factory.StartNew(() =>
+                helpInstallation = Task.Factory.StartNew(() =>
                 {
                     _onlineHelpService.InstallLanguageSpecificHelp(_onlineHelpService
                         .SelectedLanguagesForInstallation);
@@ -498,6 +499,8 @@ namespace JaldeMex.Installer.Engine.Component
                     }
                     finally
                     {
+                        // The help languages are installed beside the components; the action ends with both.
+                        helpInstallation.Wait();
                         if (installerActionType == ProductInstallerActionType.ModifyingExistedProduct)
                             // Send UpdateCompleted event only in case of user requests manually
                             _componentService.InstallationCompleted(this, new InstallerActionCompletedEventArgs(true,
@@ -652,7 +655,7 @@ namespace JaldeMex.Installer.Engine.Component
         public void UninstallComponents(string productLabel, ProductInstallerActionType installerActionType)
         {
             _componentService.UninstallationStarted(this, new UninstallationStartEventArgs(true));
-            Task.Factory.StartNew(() => { _onlineHelpService.DeleteHelpFiles(_onlineHelpService
+            var helpDeletion = Task.Factory.StartNew(() => { _onlineHelpService.DeleteHelpFiles(_onlineHelpService
                 .SelectedLanguagesForUninstallation); });
 
             var selectedProduct = _productHandler.AvailableProducts.First(x => x.Label.Equals(productLabel));
@@ -761,7 +764,7 @@ namespace JaldeMex.Installer.Engine.Component
 
                 // delay the completed message by a 1 second to avoid multiple popups
                 Thread.Sleep(1000);
-                while (_onlineHelpService.IsHelpInstallationRunning) Thread.Sleep(1000);
+                helpDeletion.Wait();
 
                 //Send completed event after all the work is done
                 if (installerActionType == ProductInstallerActionType.ModifyingExistedProduct

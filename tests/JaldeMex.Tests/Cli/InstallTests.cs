@@ -43,7 +43,8 @@ namespace JaldeMex.Tests.Cli
             string folder = Path.Combine(_cli.Home, "apps", "Suite");
             var (exitCode, output) = _cli.Cli("Install-Product", "--productId", "SampleSuite", "--languages", "de", "--installationPathApplication", folder,
                 "--offlineHelpLanguages", "en");
-            string help = Path.Combine(Data, "ProgramFiles", "JaldeMex", "OnlineHelp", "SampleSuite", "V2.1", "en", "BookA", "topic1.htm");
+            string helpLanguage = Path.Combine(Data, "ProgramFiles", "JaldeMex", "OnlineHelp", "SampleSuite", "V2.1", "en");
+            string help = Path.Combine(helpLanguage, "BookA", "topic1.htm");
 
             Assert.True(exitCode == 0, output);
             Assert.Contains("Installation Completed Successfully", output);
@@ -52,6 +53,9 @@ namespace JaldeMex.Tests.Cli
             Assert.DoesNotContain("LANGUAGE_EN=1", parameters);
             Assert.True(File.Exists(Path.Combine(folder, "SampleRuntime", "readme.txt")));
             Assert.True(File.Exists(Library) && File.Exists(Device) && File.Exists(help));
+            // The command ends only once the help is in place, with its merged search and index.
+            Assert.True(File.Exists(Path.Combine(helpLanguage, "BookB", "topic1.htm")) && File.Exists(Path.Combine(helpLanguage, "HelpBrick-search.js")) &&
+                File.Exists(Path.Combine(helpLanguage, "HelpBrick-index.js")));
             Assert.Matches(@"Sample Suite\s+SampleSuite\s+2\.1\.0\s+2\.1\.0\.105", Installed());
             Assert.Matches(@"SampleLibraries\s+1\.0\.0\.0\s+1\.0\.0\.100\s+SampleLibraries_1\.0\.0\.0_100\s+Product\s+True", _cli.Cli("Get-ProductDetailedList").Output);
 
