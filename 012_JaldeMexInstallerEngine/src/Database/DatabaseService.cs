@@ -57,7 +57,16 @@ namespace JaldeMex.Installer.Engine.Database
                 .ForMember(d => d.Build, o => o.MapFrom(s => s.XmlBuild))
                 .ForMember(d => d.ValviliaFile, o => o.MapFrom(s => s.ValviliaFile != null ? s.ValviliaFile.File : null))
                 .ForMember(d => d.Label, o => o.MapFrom(s => s.ValviliaFile != null ? Path.GetFileNameWithoutExtension(s.ValviliaFile.File) : null))
-                .ForMember(d => d.Manifest, o => o.Ignore()));
+                .ForMember(d => d.Manifest, o => o.MapFrom(s => ManifestText(s))));
+        }
+
+        /// <summary>
+        /// The package's manifest as XML text, which the item handlers read (firmware takes its name, version and category from it).
+        /// </summary>
+        private static string ManifestText(ValviliaPackage package)
+        {
+            ValviliaPackage.WriteManifestToString(out var manifest, package);
+            return manifest;
         }
 
         /// <summary>

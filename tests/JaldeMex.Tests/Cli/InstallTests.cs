@@ -35,6 +35,8 @@ namespace JaldeMex.Tests.Cli
 
         private string Device => Path.Combine(Repository, "Devices", "4096", "0000 0001", "1.0.0.0", "SampleDevice.devdesc.xml");
 
+        private string Firmware => Path.Combine(Data, "CommonApplicationData", "JaldeMex", "FirmwareRepository", "Libraries", "SampleLibraries_1.0.0.0.sefirmware");
+
         private string Installed() => _cli.Cli("Get-InstalledProductList").Output;
 
         [Fact]
@@ -52,7 +54,7 @@ namespace JaldeMex.Tests.Cli
             Assert.Contains("LANGUAGE_DE=1", parameters);
             Assert.DoesNotContain("LANGUAGE_EN=1", parameters);
             Assert.True(File.Exists(Path.Combine(folder, "SampleRuntime", "readme.txt")));
-            Assert.True(File.Exists(Library) && File.Exists(Device) && File.Exists(help));
+            Assert.True(File.Exists(Library) && File.Exists(Device) && File.Exists(Firmware) && File.Exists(help));
             // The command ends only once the help is in place, with its merged search and index.
             Assert.True(File.Exists(Path.Combine(helpLanguage, "BookB", "topic1.htm")) && File.Exists(Path.Combine(helpLanguage, "HelpBrick-search.js")) &&
                 File.Exists(Path.Combine(helpLanguage, "HelpBrick-index.js")));
@@ -62,7 +64,7 @@ namespace JaldeMex.Tests.Cli
             output = _cli.Cli("UnInstall-Product", "--productId", "SampleSuite", "--productVersion", "2.1.0").Output;
 
             Assert.Contains("Product uninstalled completely", output);
-            Assert.False(IsRecorded(Runtime11) || File.Exists(Library) || File.Exists(Device) || File.Exists(help));
+            Assert.False(IsRecorded(Runtime11) || File.Exists(Library) || File.Exists(Device) || File.Exists(Firmware) || File.Exists(help));
             Assert.DoesNotMatch(@"Sample Suite\s+SampleSuite", Installed());
         }
 
