@@ -136,7 +136,17 @@ namespace JaldeMex.Installer.Engine.Facade
 
         public void UpdateProductList(string localRepositoryPath) => _productService.UpdateProductList(localRepositoryPath);
 
-        public void CreateService(string productLabel, string productId) => _productService.CreateService(productLabel, productId);
+        public void CreateService(string productLabel, string productId)
+        {
+            try
+            {
+                _productService.CreateService(productLabel, productId);
+            }
+            catch (Cryptography.SignatureException exception)
+            {
+                throw new SignatureOrChecksumException(exception.Message, exception);
+            }
+        }
 
         public List<ProductInfoDto> GetAvailableProducts() =>
             _productService.AvailableProducts.Select(product => new ProductInfoDto

@@ -3,11 +3,13 @@ using JaldeMex.Installer.Data.Structures;
 using JaldeMex.Installer.Engine.Download;
 using JaldeMex.Installer.Engine.DTOs;
 using JaldeMex.Installer.Engine.SourceHandler;
+using JaldeMex.Installer.Environment;
 using JaldeMex.Installer.Manifest;
 using JaldeMex.Installer.Manifest.ValviliaPackage;
 using JaldeMex.Installer.Utilities;
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 
 namespace JaldeMex.Installer.Engine.Product
@@ -99,10 +101,16 @@ namespace JaldeMex.Installer.Engine.Product
         }
 
         /// <summary>
-        /// Chooses the version with this label of the product with this id, and reads its specification.
+        /// Chooses the version with this label of the product with this id, and reads its specification. A version that
+        /// the loaded catalogue doesn't hold (an installed one) is read from the files the installer stored for it.
         /// </summary>
         public void CreateService(string productLabel, string productId)
         {
+            if (GetVersionList(productId).All(v => v.Label != productLabel))
+            {
+                UpdateProductList(Path.Combine(SpecialFolders.SoMachineSharedSettingsPath.FullName, "WebInstaller", productLabel));
+            }
+
             var product = AvailableProducts.First(p => p.Id == productId);
             CreateService(product, GetVersionList(productId).First(v => v.Label == productLabel));
         }

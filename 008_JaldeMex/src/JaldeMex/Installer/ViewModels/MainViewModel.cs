@@ -249,6 +249,8 @@ namespace JaldeMex.Installer.ViewModels
                         if (_facade.IsProductMinRequirementFullFilled(selectedVersion.MeiMinimumInstalledVersion))
                         {
                             _facade.InsertProductInfoIntoDb(selectedVersion.Label);
+                            // No --languages selects every language of the version, as the command line does.
+                            _facade.UpdateInstallLanguageList(obj.Languages?.Distinct().ToList() ?? new List<string>());
                             _facade.SetCompleteInstallationType();
                             State = SimpleIoc.Default.GetInstance<FeatureSelectionViewModel>();
                             Task.Factory.StartNew(() =>
