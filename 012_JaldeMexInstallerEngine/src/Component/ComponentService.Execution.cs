@@ -96,6 +96,8 @@ namespace JaldeMex.Installer.Engine.Component
 
         public event EventHandler<MsiProgressEventArgs> MsiProgressChanged;
 
+        public event EventHandler<ProcessCompletedEventArgs> PendingActionsCompletedEvent;
+
         public void PauseExecution() => _resumeEvent.Reset();
 
         public void ResumeExecution() => _resumeEvent.Set();
@@ -209,7 +211,8 @@ namespace JaldeMex.Installer.Engine.Component
         public void ExecutePendingActions() => ExecutePendingActions(GetPendingComponentList().ToList());
 
         /// <summary>
-        /// Retries these pending actions: the uninstalls of the product they were recorded for, then its installs.
+        /// Retries these pending actions: the uninstalls of the product they were recorded for, then its installs;
+        /// PendingActionsCompletedEvent tells whether none is left.
         /// </summary>
         public void ExecutePendingActions(List<ComponentPendingAction> pendingActions)
         {
@@ -218,12 +221,23 @@ namespace JaldeMex.Installer.Engine.Component
                 return;
             }
 
-            var uninstallActions = PendingActionsHandler.GetUninstallPendingActions(pendingActions);
-            var installActions = PendingActionsHandler.GetInstallPendingActions(pendingActions);
-            string uninstallLabel = uninstallActions.FirstOrDefault()?.ProductLabel ?? installActions.First().ProductLabel;
-            string installLabel = installActions.FirstOrDefault()?.ProductLabel ?? uninstallLabel;
-            string installProductId = _productHandler.AvailableProducts.FirstOrDefault(p => p.Label == installLabel)?.Id;
-            PendingActionsHandler.ExecutePendingActions(uninstallActions, uninstallLabel, installLabel, installProductId);
+            bool isCompleted = false;
+            try
+            {
+                // The actions are retried against the source they were recorded with.
+                _productService.UpdateProductList(pendingActions.First().SourcePath);
+                var uninstallActions = PendingActionsHandler.GetUninstallPendingActions(pendingActions);
+                var installActions = PendingActionsHandler.GetInstallPendingActions(pendingActions);
+                string uninstallLabel = uninstallActions.FirstOrDefault()?.ProductLabel ?? installActions.First().ProductLabel;
+                string installLabel = installActions.FirstOrDefault()?.ProductLabel ?? uninstallLabel;
+                string installProductId = _productHandler.AvailableProducts.FirstOrDefault(p => p.Label == installLabel)?.Id;
+                PendingActionsHandler.ExecutePendingActions(uninstallActions, uninstallLabel, installLabel, installProductId);
+                isCompleted = GetPendingComponentList().Count == 0;
+            }
+            finally
+            {
+                PendingActionsCompletedEvent?.Invoke(this, new ProcessCompletedEventArgs(isCompleted));
+            }
         }
 
         /// <summary>

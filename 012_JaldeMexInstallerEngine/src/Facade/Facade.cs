@@ -408,21 +408,7 @@ namespace JaldeMex.Installer.Engine.Facade
 
         public void ClearPendingActions() => _componentService.ClearPendingActions();
 
-        public void ExecutePendingActions()
-        {
-            bool isCompleted = false;
-            try
-            {
-                // The actions are retried against the source they were recorded with.
-                _productService.UpdateProductList(GetPendingActions().First().SourcePath);
-                _componentService.ExecutePendingActions();
-                isCompleted = _componentService.GetPendingComponentList().Count == 0;
-            }
-            finally
-            {
-                PendingActionsCompletedEvent?.Invoke(this, new ActionCompletedEventArgs(isCompleted));
-            }
-        }
+        public void ExecutePendingActions() => _componentService.ExecutePendingActions();
 
         #endregion
 
@@ -512,7 +498,19 @@ namespace JaldeMex.Installer.Engine.Facade
                 .Where(c => !File.Exists(Path.Combine(folder, c.ValviliaFile ?? string.Empty))).ToList(), SourceMode.Online);
         }
 
-        public Task UpdateDestinationPath(string destinationPath) => Task.Run(() => Directory.CreateDirectory(destinationPath));
+        /// <summary>
+        /// Makes the folder; when it already holds the selected version's specification from an earlier download,
+        /// asks through PendingComponentStartDownloadConfirmationEvent, whose handler goes on with the medium.
+        /// </summary>
+        public Task UpdateDestinationPath(string destinationPath) => Task.Run(() =>
+        {
+            Directory.CreateDirectory(destinationPath);
+            var version = _productService.SelectedVersion;
+            if (version != null && File.Exists(Path.Combine(destinationPath, version.Id, version.ProductSpecification)))
+            {
+                PendingComponentStartDownloadConfirmationEvent?.Invoke(this, EventArgs.Empty);
+            }
+        });
 
         public bool IsProductSpecificationFilesExists()
         {
@@ -682,6 +680,7 @@ namespace JaldeMex.Installer.Engine.Facade
             _componentService.ExecutionCompleted += ComponentService_ExecutionCompleted;
             _componentService.RebootRequiredComponent += ComponentService_RebootRequiredComponent;
             _componentService.WrongChecksumOrSignature += ComponentService_WrongChecksumOrSignature;
+            _componentService.PendingActionsCompletedEvent += ComponentService_PendingActionsCompleted;
             _productHandler.UpgradeProcessStartedEvent += ProductHandler_UpgradeProcessStarted;
             _productHandler.UpgradeCompletedEvent += ProductHandler_UpgradeCompleted;
             _productHandler.DowngradeProcessStartedEvent += ProductHandler_DowngradeProcessStarted;
@@ -708,6 +707,7 @@ namespace JaldeMex.Installer.Engine.Facade
             _componentService.ExecutionCompleted -= ComponentService_ExecutionCompleted;
             _componentService.RebootRequiredComponent -= ComponentService_RebootRequiredComponent;
             _componentService.WrongChecksumOrSignature -= ComponentService_WrongChecksumOrSignature;
+            _componentService.PendingActionsCompletedEvent -= ComponentService_PendingActionsCompleted;
             _productHandler.UpgradeProcessStartedEvent -= ProductHandler_UpgradeProcessStarted;
             _productHandler.UpgradeCompletedEvent -= ProductHandler_UpgradeCompleted;
             _productHandler.DowngradeProcessStartedEvent -= ProductHandler_DowngradeProcessStarted;
@@ -754,6 +754,9 @@ namespace JaldeMex.Installer.Engine.Facade
         private void ComponentService_RebootRequiredComponent(object sender, RebootRequiredEventArgs e) => RebootRequiredComponentEvent?.Invoke(this, e);
 
         private void ComponentService_WrongChecksumOrSignature(object sender, WrongChecksumOrSignatureEventArgs e) => WrongChecksumOrSignatureEvent?.Invoke(this, e);
+
+        private void ComponentService_PendingActionsCompleted(object sender, ProcessCompletedEventArgs e) =>
+            PendingActionsCompletedEvent?.Invoke(this, new ActionCompletedEventArgs(e.IsProcessCompleted));
 
         private void ProductHandler_UpgradeProcessStarted(object sender, UpgradeProcessStartedEventArgs e) => UpgradeProcessStartedEvent?.Invoke(this, e);
 

@@ -44,6 +44,8 @@ namespace JaldeMex.Installer.Engine.OfflineMedium
         {
             return Task.Run(() =>
             {
+                // The programs show their progress page on the execution start, then follow the medium's own events.
+                _componentService.RaiseExecutionStartedEvent();
                 OfflineMediumCreationStarted?.Invoke(this, EventArgs.Empty);
                 var product = _productService.SelectedProduct;
                 var version = _productService.SelectedVersion;

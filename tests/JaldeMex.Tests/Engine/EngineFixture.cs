@@ -47,11 +47,16 @@ namespace JaldeMex.Tests.Engine
         /// <summary>
         /// A Facade on a fresh engine, resolved as the command line resolves it.
         /// </summary>
-        public Facade NewFacade()
+        public Facade NewFacade() => NewScope().Resolve<Facade>();
+
+        /// <summary>
+        /// A fresh engine's scope, for the services that share it with its Facade.
+        /// </summary>
+        public ILifetimeScope NewScope()
         {
             var builder = (ContainerBuilder)Type.GetType("JaldeMex.Installer.Cli.Container, JaldeMex.Installer.Cli", true)
                 .GetMethod("RegisterServices").Invoke(null, null);
-            return builder.Build().BeginLifetimeScope().Resolve<Facade>();
+            return builder.Build().BeginLifetimeScope();
         }
 
         public void Dispose()

@@ -14,9 +14,9 @@ namespace JaldeMex.Installer.Helper
     {
         /// <summary>
         /// Shows a modal pop-up titled with the localized warning text and returns the button the
-        /// user chose; OK only by default.
+        /// user chose; Yes and No by default, since the warnings without an option ask for a confirmation.
         /// </summary>
-        internal static MessageBoxResult Warning(string message, MessageBoxOption messageBoxOption = MessageBoxOption.Ok)
+        internal static MessageBoxResult Warning(string message, MessageBoxOption messageBoxOption = MessageBoxOption.YesNo)
         {
             var response = GetResponse(message, SharedStrings.Warning, messageBoxOption);
 

@@ -272,6 +272,9 @@ namespace JaldeMex.Installer.ViewModels
         public CreateOfflineMediumViewModel(Facade facade)
         {
             _facade = facade;
+            // Fills the product and version lists when a source, product or version is chosen;
+            // Cleanup detaches it again.
+            PropertyChanged += InstallProductsViewModel_PropertyChanged;
         }
 
         /// <summary>

@@ -862,7 +862,7 @@ namespace JaldeMex.Installer.ViewModels
         {
             CancelBtnStatusVisibility = Visibility.Visible;
             return PopUp.Warning(ProgressStrings.DoYouWantStopCurrentProcess,
-                       MessageBoxOption.OkCancel) == Engine.Component.MessageBoxResult.Yes;
+                       MessageBoxOption.YesNo) == Engine.Component.MessageBoxResult.Yes;
         }
 
         private void ChangeTimerAction(bool status)
