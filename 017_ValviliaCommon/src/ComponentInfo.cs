@@ -53,6 +53,9 @@ namespace JaldeMex.Installer.Data.Structures
         public bool SkipComponentOnFullUninstallation { get; set; }
         public List<ElementFileWithLang> ListAddOnReleaseNote { get; set; }
         public Requirements Requirements { get; set; }
+        public Description Description { get; set; }
+        public ClassPathes ClassPathes { get; set; }
+        public Translations Translations { get; set; }
         public InstallationItems InstallationItems { get; set; }
         public DiscSpaces RequiredDiscSpace { get; set; }
         public DiscSpaceLocationType InstallationLocationType { get; set; }
@@ -128,6 +131,9 @@ namespace JaldeMex.Installer.Data.Structures
                 Architecture = package.Architecture,
                 IsPrerequisite = package.IsPrerequisite,
                 Requirements = package.Requirements,
+                Description = package.Description,
+                ClassPathes = package.ClassPathes,
+                Translations = package.Translations,
                 InstallationItems = package.InstallationItems,
                 RequiredDiscSpace = package.RequiredDiscSpace,
                 InstallationLocationType = package.InstallationLocationType,

@@ -678,13 +678,15 @@ namespace JaldeMex.Installer.Engine.Database
         }
 
         /// <summary>
-        /// Keeps component and CDS package manifests as their XML text.
+        /// Keeps component and CDS package manifests, and the class paths and translations of a component, as their
+        /// XML text.
         /// </summary>
         private class ManifestXmlConverter : JsonConverter
         {
             public override bool CanConvert(Type objectType)
             {
-                return objectType == typeof(ValviliaPackage) || objectType == typeof(Package);
+                return objectType == typeof(ValviliaPackage) || objectType == typeof(Package) || objectType == typeof(ClassPathes) ||
+                       objectType == typeof(Translations);
             }
 
             public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
@@ -698,7 +700,7 @@ namespace JaldeMex.Installer.Engine.Database
                 {
                     using (var stringWriter = new StringWriter())
                     {
-                        new XmlSerializer(typeof(ValviliaPackage)).Serialize(stringWriter, value);
+                        new XmlSerializer(value.GetType()).Serialize(stringWriter, value);
                         xml = stringWriter.ToString();
                     }
                 }
@@ -721,7 +723,7 @@ namespace JaldeMex.Installer.Engine.Database
 
                 using (var stringReader = new StringReader(xml))
                 {
-                    return new XmlSerializer(typeof(ValviliaPackage)).Deserialize(stringReader);
+                    return new XmlSerializer(objectType).Deserialize(stringReader);
                 }
             }
         }

@@ -5,6 +5,7 @@ using JaldeMex.Installer.Engine.Component;
 using JaldeMex.Installer.Engine.Database;
 using JaldeMex.Installer.Engine.DiskSpace;
 using JaldeMex.Installer.Engine.Download;
+using JaldeMex.Installer.Engine.DTOs;
 using JaldeMex.Installer.Engine.LocalOfferCode;
 using JaldeMex.Installer.Engine.MsiSeviceHandler;
 using JaldeMex.Installer.Engine.OfflineMedium;
@@ -13,6 +14,7 @@ using JaldeMex.Installer.Engine.Product;
 using JaldeMex.Installer.Engine.SourceHandler;
 using JaldeMex.Installer.Logging;
 using JaldeMex.Installer.Manifest.CDSPackage;
+using JaldeMex.Installer.Manifest.ValviliaPackage;
 using JaldeMex.Installer.Utilities;
 using System;
 using System.Collections.Generic;
@@ -191,7 +193,9 @@ namespace JaldeMex.Installer.Engine.Facade
                     RequiredComponentList = setComponents.Select(ToComponentInfoDto).ToList(),
                     InstallationStatus = installed == 0 ? InstallationStatus.NotInstalled
                         : installed == setComponents.Count ? InstallationStatus.Installed : InstallationStatus.PartiallyInstalled,
-                    Installed = setComponents.Count > 0 && installed == setComponents.Count
+                    Installed = setComponents.Count > 0 && installed == setComponents.Count,
+                    IsInstall = setComponents.Count > 0 && setComponents.All(c => (c.IsInstalled || c.IsInstall) && !c.IsUninstall),
+                    IsUnInstall = setComponents.Any(c => c.IsUninstall)
                 };
             }).ToList();
         }
@@ -663,8 +667,41 @@ namespace JaldeMex.Installer.Engine.Facade
             IsInstall = component.IsInstall,
             IsUninstall = component.IsUninstall,
             CorrespondingProductLabel = component.CorrespondingProductLabel,
-            UncompressedSize = component.UncompressedSize
+            UncompressedSize = component.UncompressedSize,
+            Description = component.Description?.DefaultValue,
+            InstallMode = (InstallModeDto)component.InstallMode,
+            Requirements = ToRequirementsDto(component.Requirements),
+            Translations = component.Translations == null ? null : new TranslationsDTO
+            {
+                Translation = component.Translations.Translation.Select(t => new TranslationDTO { Key = t.Key, Translations = t.Translations }).ToList()
+            },
+            ClassPathes = ToClassPathListDto(component.ClassPathes)
         };
+
+        private static RequirementsDTO ToRequirementsDto(Requirements requirements)
+        {
+            var requirementsDto = new RequirementsDTO();
+            requirementsDto.AddRange((requirements ?? new Requirements()).Select(requires => new RequirementDTO
+            {
+                RequiresType = (RequiresTypeDTO)requires.RequiresType,
+                RequiresProduct = ToRequiresEntryDtos(requires.RequiresProduct),
+                RequiresValvilia = ToRequiresEntryDtos(requires.RequiresValvilia)
+            }));
+            return requirementsDto;
+        }
+
+        private static List<RequiresEntryDTO> ToRequiresEntryDtos(List<RequiresEntry> entries) =>
+            entries?.Select(e => new RequiresEntryDTO { Name = e.Name, MinVersion = e.MinVersion, MaxVersion = e.MaxVersion }).ToList() ?? new List<RequiresEntryDTO>();
+
+        private static ClassPathListDto ToClassPathListDto(ClassPathes classPathes)
+        {
+            var classPathListDto = new ClassPathListDto();
+            classPathListDto.AddRange((classPathes ?? new ClassPathes()).Select(classPath => new ClassPathDto
+            {
+                ClassPathElement = classPath.ClassPathElement.Select(e => new ClassPathElementDto { Translation = e.Translation, Weight = e.Weight }).ToList()
+            }));
+            return classPathListDto;
+        }
 
         private void SubscribeEvents()
         {
