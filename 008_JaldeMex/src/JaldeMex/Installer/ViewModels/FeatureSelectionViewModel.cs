@@ -1171,8 +1171,10 @@ namespace JaldeMex.Installer.ViewModels
                 return;
             }
 
-            // Not reached when there are no sets, because that branch returns after logging.
+            // Not reached when there are no sets, because that branch returns after logging. The
+            // sets marked above are then selected in the engine too.
             _facade.CleanUpSelection();
+            SelectedSetList.ForEach(set => _facade.SelectSetForInstallation(set.Name));
         }
 
         /// <summary>
