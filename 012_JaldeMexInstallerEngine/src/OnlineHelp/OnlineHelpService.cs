@@ -41,10 +41,19 @@ namespace JaldeMex.Installer.Engine.OnlineHelp
 
         public bool IsHelpInstallationRunning { get; set; }
 
-        public List<string> GetAvailableLanguages() => GetHelpStandardizationInstance().GetAvailableHelpLanguages();
+        /// <summary>
+        /// A version without online help has no help path and no help languages.
+        /// </summary>
+        public List<string> GetAvailableLanguages() => GetHelpDownloadPath(_productService.SelectedVersion?.Label) == null
+            ? new List<string>() : GetHelpStandardizationInstance().GetAvailableHelpLanguages();
 
         public List<string> GetInstalledHelpLanguages(string helpInstallationPath)
         {
+            if (helpInstallationPath == null)
+            {
+                return new List<string>();
+            }
+
             var helpStandardization = GetHelpStandardizationInstance(helpInstallationPath);
             return helpStandardization.GetInfoAboutInstalledHelp().Where(state => state.InstallationStatus != false)
                 .Select(state => state.Language).ToList();
