@@ -65,6 +65,19 @@ namespace JaldeMex.Tests.Cli
         public (int ExitCode, string Output) Run(string program, string arguments) =>
             Run(File.Exists(Path.Combine(Bin, program)) ? Path.Combine(Bin, program) : program, arguments, Bin);
 
+        /// <summary>
+        /// Copies a folder with all it holds, such as the sample repository before a test alters it.
+        /// </summary>
+        public static void CopyFolder(string source, string copy)
+        {
+            foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+            {
+                string target = Path.Combine(copy, file.Substring(source.Length + 1));
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(file, target);
+            }
+        }
+
         private string Bin => Path.Combine(RepoRoot, "009_JaldeMex", "bin", "Debug");
 
         public void Dispose()

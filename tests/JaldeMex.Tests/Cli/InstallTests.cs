@@ -162,12 +162,7 @@ namespace JaldeMex.Tests.Cli
         public void ComponentWithWrongChecksumIsNotInstalled()
         {
             string copy = Path.Combine(_cli.Home, "altered");
-            foreach (string file in Directory.GetFiles(_cli.ServerPath, "*", SearchOption.AllDirectories))
-            {
-                string target = Path.Combine(copy, file.Substring(_cli.ServerPath.Length + 1));
-                Directory.CreateDirectory(Path.GetDirectoryName(target));
-                File.Copy(file, target);
-            }
+            CliFixture.CopyFolder(_cli.ServerPath, copy);
             File.AppendAllText(Path.Combine(copy, "SampleSuite", "Components", "SampleRuntime_1.1.0.0_105.valvilia"), "x");
 
             var (exitCode, output) = _cli.Cli("Install-Product", "--productId", "SampleSuite", "--source", Path.Combine(copy, "ProductList.sepl"));

@@ -4,6 +4,7 @@ using System.Linq;
 using JaldeMex.Installer.Engine.Facade;
 using JaldeMex.Installer.Environment;
 using JaldeMex.Installer.Utilities;
+using JaldeMex.Tests.Cli;
 using Xunit;
 
 namespace JaldeMex.Tests.Engine
@@ -64,12 +65,7 @@ namespace JaldeMex.Tests.Engine
         public void TamperedSpecificationThrowsSignatureOrChecksumException()
         {
             string copy = Path.Combine(_fixture.Home, "tampered");
-            foreach (string file in Directory.GetFiles(_fixture.ServerPath, "*", SearchOption.AllDirectories))
-            {
-                string target = Path.Combine(copy, file.Substring(_fixture.ServerPath.Length + 1));
-                Directory.CreateDirectory(Path.GetDirectoryName(target));
-                File.Copy(file, target);
-            }
+            CliFixture.CopyFolder(_fixture.ServerPath, copy);
             string specification = Path.Combine(copy, "SampleSuite", "SampleSuite-2.0.0-2.0.0.100.xml");
             File.WriteAllText(specification, File.ReadAllText(specification).Replace("</Description>", " (altered)</Description>"));
 
