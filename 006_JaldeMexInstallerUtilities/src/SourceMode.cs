@@ -14,13 +14,13 @@ namespace JaldeMex.Installer.Utilities
         Network = 5,
         File = 6,
         // The desktop installer's names for the sources it offers: Cloud for the drives the engine lists, WebDeploymentServer
-        // for the download server; Custom and Internet are shown or matched by name, so they have values of their own.
+        // and NotSet for the download server; Custom and Internet are shown or matched by name, so they have values of their own.
         Offline = BrowseFromLocalOrNetworkFolder,
         Custom = 7,
         SOURCE_MODE_ONLINE = Online,
         Internet = 8,
         Cloud = Drive,
         WebDeploymentServer = Online,
-        NotSet = None
+        NotSet = Online
     }
 }

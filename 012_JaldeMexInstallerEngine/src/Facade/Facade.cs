@@ -347,9 +347,12 @@ namespace JaldeMex.Installer.Engine.Facade
             _productHandler.IsSharedComponentSelectedForUninstallation(productLabel);
 
         /// <summary>
-        /// Whether the selection of the selected version holds anything to install or uninstall.
+        /// Whether the selection of the selected version holds anything to install or uninstall: components, help
+        /// languages to remove, or help languages to install that are not installed yet.
         /// </summary>
-        public bool IsExecutionPossible() => GetSelectedComponents().Any(c => c.IsInstall || c.IsUninstall);
+        public bool IsExecutionPossible() => GetSelectedComponents().Any(c => c.IsInstall || c.IsUninstall) ||
+            _onlineHelpService.SelectedLanguagesForUninstallation?.Count > 0 ||
+            _onlineHelpService.SelectedLanguagesForInstallation?.Except(GetInstalledHelpLanguages()).Any() == true;
 
         /// <summary>
         /// Names a component selected for installation of which another version is installed, so installing it

@@ -71,11 +71,12 @@ namespace JaldeMex.Installer.Engine.Product
         }
 
         /// <summary>
-        /// The online source and every drive that holds a product.
+        /// The online source, every drive that holds a product, and the entry that lets the user browse for a folder.
         /// </summary>
         public IReadOnlyCollection<Source> SourceList =>
             new[] { new Source(SourceMode.Online.ToString(), SourceMode.Online) }
-                .Concat(Utility.GetDrives().Select(drive => new Source(drive, SourceMode.Drive))).ToList();
+                .Concat(Utility.GetDrives().Select(drive => new Source(drive, SourceMode.Drive)))
+                .Append(new Source("Browse from local or network folder", SourceMode.BrowseFromLocalOrNetworkFolder)).ToList();
 
         public IReadOnlyCollection<SapProduct> AvailableProducts => _sourceAndProduct.GetProductList;
 

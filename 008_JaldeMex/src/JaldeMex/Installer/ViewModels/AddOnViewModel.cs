@@ -189,7 +189,7 @@ namespace JaldeMex.Installer.ViewModels
 
         private void UpdateAddOns()
         {
-            AddOns = new ObservableCollection<AddOnEntry>(_facade.GetAvailableAddOns().Select(addOn => new AddOnEntry(addOn)));
+            AddOns = new ObservableCollection<AddOnEntry>(_facade.GetAvailableComponents().Where(component => component.IsAddOn).Select(addOn => new AddOnEntry(addOn)));
             EnableNextBtn = _facade.IsExecutionPossible();
         }
 
