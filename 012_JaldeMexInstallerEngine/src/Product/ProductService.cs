@@ -126,8 +126,19 @@ namespace JaldeMex.Installer.Engine.Product
 
         public SourceMode GetProductSourceMode(string localRepositoryPath) => _sourceAndProduct.GetSourceMode(localRepositoryPath);
 
-        public string GetReleaseNotesPath() =>
-            _releaseNotesHandler.GetOfflineReleaseNotesPath(new Version(SelectedVersion.Version), SelectedProduct.Name);
+        public string GetReleaseNotesPath()
+        {
+            var version = new Version(SelectedVersion.Version);
+            if (SourceMode == SourceMode.Online)
+            {
+                _releaseNotesHandler.DownloadReleaseNotes(SelectedVersion.ReleaseInformation, version, SelectedProduct.Name, SelectedProduct.Id);
+            }
+            else
+            {
+                _releaseNotesHandler.CopyReleaseNotes(Path.Combine(LocalRepositoryPathUri.LocalPath, SelectedProduct.Id), SelectedVersion.ReleaseInformation, version, SelectedProduct.Name);
+            }
+            return _releaseNotesHandler.GetOfflineReleaseNotesPath(version, SelectedProduct.Name);
+        }
 
         public string GetAddOnReleaseNotesPath(string addOnName) =>
             _addOnHandler.GetAddOnReleaseNoteOfflinePath(new Version(SelectedVersion.Version), SelectedProduct.Name, addOnName);

@@ -52,8 +52,7 @@ namespace JaldeMex.Installer.Engine.Product
                 foreach (string releaseNoteName in releaseInformation.Values)
                 {
                     Uri source = new Uri(serverUri, Path.Combine(productId, releaseNoteName));
-                    // Remove the path's extension
-                    _offlineReleaseNotesPath = Path.Combine(GetOfflineReleaseNotesPath(version, productName), Path.GetFileNameWithoutExtension(releaseNoteName));
+                    _offlineReleaseNotesPath = Path.Combine(GetOfflineReleaseNotesPath(version, productName), Path.GetFileName(releaseNoteName));
                     if (_downloadManager.GetServerResponse(source))
                     {
                         _downloadManager.StartDownload(source, new Uri(_offlineReleaseNotesPath));
