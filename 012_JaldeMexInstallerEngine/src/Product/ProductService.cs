@@ -23,9 +23,11 @@ namespace JaldeMex.Installer.Engine.Product
         private readonly SourceAndProduct _sourceAndProduct;
         private readonly ReleaseNotesHandler _releaseNotesHandler;
         private readonly Component.AddOnHandler _addOnHandler;
+        private readonly IProductHandler _productHandler;
 
-        public ProductService(IDownloadService downloadService)
+        public ProductService(IDownloadService downloadService, IProductHandler productHandler)
         {
+            _productHandler = productHandler;
             _sourceAndProduct = new SourceAndProduct(downloadService);
             _releaseNotesHandler = new ReleaseNotesHandler(downloadService);
             _addOnHandler = new Component.AddOnHandler(downloadService);
@@ -102,17 +104,25 @@ namespace JaldeMex.Installer.Engine.Product
 
         /// <summary>
         /// Chooses the version with this label of the product with this id, and reads its specification. A version that
-        /// the loaded catalogue doesn't hold (an installed one) is read from the files the installer stored for it.
+        /// the loaded catalogue doesn't hold (an installed one) is read from the files the installer stored for it; as
+        /// those hold no components, the repository then moves on to the source the version was installed from.
         /// </summary>
         public void CreateService(string productLabel, string productId)
         {
+            string storedPath = Path.Combine(SpecialFolders.SoMachineSharedSettingsPath.FullName, "WebInstaller", productLabel);
             if (GetVersionList(productId).All(v => v.Label != productLabel))
             {
-                UpdateProductList(Path.Combine(SpecialFolders.SoMachineSharedSettingsPath.FullName, "WebInstaller", productLabel));
+                UpdateProductList(storedPath);
             }
 
             var product = AvailableProducts.First(p => p.Id == productId);
             CreateService(product, GetVersionList(productId).First(v => v.Label == productLabel));
+            string installationPath = _productHandler.AvailableProducts.FirstOrDefault(p => p.Label == productLabel)?.InstallationPath;
+            if (LocalRepositoryPathUri == new Uri(storedPath) && !string.IsNullOrEmpty(installationPath))
+            {
+                UpdateLocalRepositoryPath(installationPath);
+                SourceMode = GetProductSourceMode(installationPath);
+            }
         }
 
         public void CreateService(IProduct product, InstallerProductConfiguration version)

@@ -78,7 +78,7 @@ namespace JaldeMex.Tests.Engine
         }
 
         // The specification files that the engine keeps per version, so the next test finds the data folder as it was.
-        private static void DeleteStoredSpecification(string label)
+        internal static void DeleteStoredSpecification(string label)
         {
             string webInstaller = Path.Combine(SpecialFolders.SoMachineSharedSettingsPath.FullName, "WebInstaller");
             foreach (string folder in new[] { Path.Combine(webInstaller, label), Path.Combine(webInstaller, "SelectedVersions", label) })
