@@ -118,9 +118,14 @@ namespace JaldeMex.RepositoryService.Client
                    typeof(IRepositoryService),
                    string.Format("ipc://{0}/{1}", RepositoryServiceChannel.Server, RepositoryServiceChannel.Uri));
 
-                RemotingConfiguration.RegisterWellKnownServiceType(
-                   typeof(RepositoryServiceMessageSink),
-                   "ServerMessageEvents", WellKnownObjectMode.Singleton);
+                // Remoting keeps this registration past a reset, and a second one throws, so a
+                // service started again in this process registers it only the first time.
+                if (Array.TrueForAll(RemotingConfiguration.GetRegisteredWellKnownServiceTypes(), entry => entry.ObjectUri != "ServerMessageEvents"))
+                {
+                    RemotingConfiguration.RegisterWellKnownServiceType(
+                       typeof(RepositoryServiceMessageSink),
+                       "ServerMessageEvents", WellKnownObjectMode.Singleton);
+                }
 
                 RepositoryServiceMessageSink sink = new RepositoryServiceMessageSink();
 
