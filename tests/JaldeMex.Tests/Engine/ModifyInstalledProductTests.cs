@@ -12,7 +12,8 @@ namespace JaldeMex.Tests.Engine
 {
     /// <summary>
     /// The desktop installer's Modify page and its start option OpenCustomizePage --installComponents, through the engine
-    /// calls they make on a product installed from the download server (which CliFixture serves).
+    /// calls they make on an installed product (the components and the help come from the download server, which
+    /// CliFixture serves).
     /// </summary>
     [Collection("Engine")]
     public class ModifyInstalledProductTests : IClassFixture<CliFixture>
@@ -64,6 +65,31 @@ namespace JaldeMex.Tests.Engine
             Assert.Empty(_fixture.NewFacade().GetInstalledVersions());
             Msiexec("/x {5D0C9E1A-7B3F-4E2A-9C61-2F8E4A7B1D03} /qn");
             SourceAndSignatureTests.DeleteStoredSpecification(version.Label);
+        }
+
+        [Fact]
+        public void HelpLanguageSelectedAloneIsExecutable()
+        {
+            var facade = _fixture.NewFacade();
+            facade.UpdateProductList(_fixture.ServerPath);
+            var version = facade.GetAvailableVersions("SampleSuite").OrderBy(v => new System.Version(v.Build)).Last();
+            facade.CreateService(version.Label, version.Id);
+            facade.InsertIntoDb(new List<string> { "en" });
+            facade.SetCompleteInstallationType();
+            facade.InstallLatestComponents(version.Label, new[] { "SampleRuntime" }, SortTypeDto.Name);
+
+            facade = _fixture.NewFacade();
+            facade.SetCustomInstallationType();
+            facade.UpdateProductList(_fixture.ServerPath);
+            facade.CreateService(version.Label, version.Id);
+            Assert.False(facade.IsExecutionPossible());
+            facade.SetSelectedHelpLanguagesForInstallation(new List<string> { "en" });
+            Assert.True(facade.IsExecutionPossible());
+            facade.ExecuteComponents();
+
+            Assert.Equal(new[] { "en" }, facade.GetInstalledHelpLanguages());
+            facade.UninstallProduct(version.Label, true);
+            Assert.Empty(facade.GetInstalledHelpLanguages());
         }
 
         private void Msiexec(string arguments)
