@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using System.Xml;
 
 namespace Evberen.XO.Valvilia
@@ -83,9 +84,9 @@ namespace Evberen.XO.Valvilia
             {
                 xmlDocument.Load(filePath);
             }
-            catch
+            catch (Exception e) when (e is FileNotFoundException || e is DirectoryNotFoundException || e is XmlException)
             {
-                // any error loads means file not found, or content not valid, so create a fresh document
+                // file not found, or content not valid, so create a fresh document
                 xmlDocument.AppendChild(xmlDocument.CreateNode(XmlNodeType.Element, "InstalledComponentPackages", null));
             }
         }
@@ -182,8 +183,8 @@ namespace Evberen.XO.Valvilia
 
         public IEnumerator<InstalledValviliaMarkerEntry> GetEnumerator()
         {
-            // Enumeration reloads the file each time it runs. A missing or unreadable file yields
-            // an empty sequence instead of an error.
+            // Enumeration reloads the file each time it runs. A missing file, or one whose content is
+            // not valid XML, yields an empty sequence instead of an error.
             LoadDocument();
             foreach (XmlNode node in xmlDocument.DocumentElement.ChildNodes)
             {
