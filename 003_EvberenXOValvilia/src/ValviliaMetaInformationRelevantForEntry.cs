@@ -59,7 +59,7 @@ namespace Evberen.XO.Valvilia
                 return false;
             }
 
-            if ((maxVersion != null) && (toolVersion > maxVersion))
+            if ((maxVersion != null) && (toolVersion > new Version(maxVersion.Major, maxVersion.Minor, Math.Max(maxVersion.Build, 0), Math.Max(maxVersion.Revision, 0))))
             {
                 return false;
             }
