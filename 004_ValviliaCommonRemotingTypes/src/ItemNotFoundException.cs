@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 
 namespace Valvilia.Common.RemotingTypes
 {
@@ -10,6 +11,11 @@ namespace Valvilia.Common.RemotingTypes
     public sealed class ItemNotFoundException : Exception
     {
         public ItemNotFoundException()
+        {
+        }
+
+        private ItemNotFoundException(SerializationInfo info, StreamingContext context)
+            : base(info, context)
         {
         }
     }
