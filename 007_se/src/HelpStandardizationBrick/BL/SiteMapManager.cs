@@ -247,7 +247,7 @@ namespace HelpStandardizationBrick.BL
 
         private void ProcessStructureLevel(XElement serverStructureParentElement, XElement localStructureParentElement, HelpStructItem parent)
         {
-            foreach (var serverStructureElement in serverStructureParentElement.Elements())
+            foreach (var serverStructureElement in serverStructureParentElement.Elements().ToList())
             {   // the folder and HelpBook elements 
                 // Only Folder and HelpBook children are merged. Any other element is ignored on
                 // the server side and kept as-is locally.
