@@ -699,9 +699,9 @@ namespace HelpStandardizationBrick
             catch (Exception e)
             {
                 HelpBrickLogger.Info("Error while trying to initialize helpManagement " + e);
-                // On failure, initialization is retried by calling itself again, with no delay or
-                // limit, until it succeeds.
-                InitializeHelpManagement();
+                // On failure, initialization is retried on a new task, with no delay or limit,
+                // until it succeeds.
+                Task.Run(InitializeHelpManagement);
             }
         }
 
@@ -1196,13 +1196,14 @@ namespace HelpStandardizationBrick
 
             // The deletion's finished handler has already re-enabled the controls, so the cancel
             // flag and the UI locks are set again before the install step starts.
+            var canceledDuringDeletion = _progressWasCanceled;
             _progressWasCanceled = false;
             EnableLanguageChange = false;
             EnableCancel = true;
             EnableApplyChanges = false;
             EnableAllCheckboxes(false);
 
-            if (listOfHelpBooksToDownload.Any() &&  !_progressWasCanceled)
+            if (listOfHelpBooksToDownload.Any() &&  !canceledDuringDeletion && !_progressWasCanceled)
             {
                 HelpStandardization.Instance.InstallHelpBooks(SelectedLanguage, listOfHelpBooksToDownload);
             }
