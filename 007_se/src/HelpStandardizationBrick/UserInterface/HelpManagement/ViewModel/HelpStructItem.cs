@@ -324,7 +324,9 @@ namespace HelpStandardizationBrick
                 foreach (var helpStructItemChild in HelpStructItemChilds)
                 {
                     // Each child is cloned recursively, so the copy covers the whole subtree.
-                    clone.HelpStructItemChilds.Add((HelpStructItem)helpStructItemChild.Clone());
+                    var childClone = (HelpStructItem)helpStructItemChild.Clone();
+                    childClone.Parent = clone;
+                    clone.HelpStructItemChilds.Add(childClone);
                 }
                 return clone;
             }
