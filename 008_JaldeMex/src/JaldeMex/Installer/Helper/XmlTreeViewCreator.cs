@@ -140,7 +140,7 @@ namespace JaldeMex.Installer.Helper
                 catch (Exception ex)
                 {
                     UpdateLog.Error(ex.Message + "\n" + ex.StackTrace);
-                    return _rootNodes;
+                    continue;
                 }
             }
 
