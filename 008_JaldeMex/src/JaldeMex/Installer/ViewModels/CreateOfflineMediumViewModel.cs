@@ -226,9 +226,11 @@ namespace JaldeMex.Installer.ViewModels
             SourceList = new ObservableCollection<Source>();
             ProductList = new ObservableCollection<ProductInfoDto>();
             VersionList = new ObservableCollection<VersionInfoDto>();
-            // Each load adds one more subscription and Cleanup removes only one, so loading the
-            // view twice without Cleanup makes the confirmation prompt run twice.
+            // Removing before adding keeps a single subscription however often the view loads.
+            _facade.PendingComponentStartDownloadConfirmationEvent -= Facade_PendingComponentStartDownloadConfirmationEvent;
             _facade.PendingComponentStartDownloadConfirmationEvent += Facade_PendingComponentStartDownloadConfirmationEvent;
+            this.PropertyChanged -= InstallProductsViewModel_PropertyChanged;
+            this.PropertyChanged += InstallProductsViewModel_PropertyChanged;
 
             var filePath = "Downloads";
             // The parent of the Personal folder is taken, so a Documents folder under the user
@@ -272,9 +274,6 @@ namespace JaldeMex.Installer.ViewModels
         public CreateOfflineMediumViewModel(Facade facade)
         {
             _facade = facade;
-            // Fills the product and version lists when a source, product or version is chosen;
-            // Cleanup detaches it again.
-            PropertyChanged += InstallProductsViewModel_PropertyChanged;
         }
 
         /// <summary>
