@@ -5,6 +5,7 @@ using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Xml;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
@@ -1383,7 +1384,13 @@ namespace JaldeMex.Installer.ViewModels
 
                 EnableNextBtn = true;
                 IsBusy = false;
-            });
+            }).Unwrap().ContinueWith(task =>
+            {
+                UpdateLog.Error(task.Exception.ToString());
+                PopUp.Error(SharedStrings.InstallationWasNotSuccessful + " " + task.Exception.GetBaseException().Message);
+                EnableNextBtn = true;
+                IsBusy = false;
+            }, System.Threading.Tasks.TaskContinuationOptions.OnlyOnFaulted);
         }
 
         /// <summary>
