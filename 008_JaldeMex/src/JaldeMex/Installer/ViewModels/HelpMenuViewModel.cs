@@ -226,9 +226,11 @@ namespace JaldeMex.Installer.ViewModels
             SimpleIoc.Default.Unregister<HelpMenuViewModel>();
             PropertyChanged -= HelpMenuViewModel_PropertyChanged;
             UnSubscribeProductHandlerEvents();
-            // Only the Elapsed handler is removed; the 100 ms timer keeps running. The connection
-            // timer is neither stopped nor unsubscribed here.
+            // All timers are stopped and their handlers removed.
             _offlineMediumObserverTimer.Elapsed -= _offlineMediumObserverTimer_Elapsed;
+            _offlineMediumObserverTimer.Stop();
+            _internetConnectionStatusTimer.Tick -= OnTimerTick;
+            _internetConnectionStatusTimer.Stop();
             _advancedSettingsShowTimer.Tick -= AdvancedSettingsShowTimer_Tick;
             _advancedSettingsShowTimer.Stop();
         }
