@@ -618,6 +618,7 @@ namespace JaldeMex.Installer.ViewModels
                                           {
                                               EnableNextBtn = false;
                                               PopUp.Error("Signature of product specification files not correct. Please contact support", MessageBoxOption.Ok);
+                                              IsBusy = false;
                                               return;
                                           }
 
@@ -650,8 +651,8 @@ namespace JaldeMex.Installer.ViewModels
 
                                           // True means an installed product matched by version;
                                           // the user has either answered the up/downgrade prompt
-                                          // or hit the same-build case, and the page stays put
-                                          // either way.
+                                          // or hit the same-build case, and a Yes has already
+                                          // moved on to the next page.
                                           if (ExecuteUpOrDowngrade())
                                           {
                                               IsBusy = false;
@@ -700,10 +701,11 @@ namespace JaldeMex.Installer.ViewModels
 
                 if (PopUp.Warning(message, MessageBoxOption.YesNo) == MessageBoxResult.Yes)
                 {
-                    // A Yes only records the choice and detaches the handler; the page itself does
-                    // not change here.
+                    // A Yes records the choice, detaches the handler and moves on to language
+                    // selection.
                     PropertyChanged -= InstallNewSoftwareViewModel_PropertyChanged;
                     _facade.InsertProductInfoIntoDb(SelectedVersion.Label);
+                    StateService.State = SimpleIoc.Default.GetInstance<SelectLanguageViewModel>();
                 }
                 return true;
             }
