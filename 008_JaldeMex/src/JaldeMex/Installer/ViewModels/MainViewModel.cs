@@ -239,9 +239,9 @@ namespace JaldeMex.Installer.ViewModels
                         }
                         catch (SignatureOrChecksumException)
                         {
-                            // Execution carries on after a signature or checksum failure, so the
-                            // requirement check below still runs.
+                            // A signature or checksum failure abandons the install.
                             ChangeState();
+                            return;
                         }
 
                         // When the requirement is met, the feature-selection page is set and the
@@ -257,11 +257,12 @@ namespace JaldeMex.Installer.ViewModels
                             {
                                 _facade.InstallFullProduct(selectedVersion.Label);
                             });
+                            return;
                         }
                     }
 
-                    // This runs whether or not the install started, so the state then moves again
-                    // to the recovery or landing page.
+                    // This runs only when the install did not start, so the state moves to the
+                    // recovery or landing page.
                     ChangeState();
                 }
                 else
