@@ -42,15 +42,14 @@ namespace JaldeMex.Installer.ViewModels
                 int langKey;
                 // Uses the 32-bit registry view under HKLM, matching the write in NavigateNext.
                 var key = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32).OpenSubKey(@"Software\JaldeMex\Machine Expert Installer");
-                if (key != null)
+                if (key?.GetValue("SCM_Language") != null)
                 {
-                    // The value is stored as an LCID string. If the key exists but the value does
-                    // not, ToString throws, and the catch leaves Language unchanged.
+                    // The value is stored as an LCID string.
                     langKey = Convert.ToInt32(key.GetValue("SCM_Language").ToString());
                 }
                 else
                 {
-                    // With no key, the code falls back to LCID 9.
+                    // With no key or no value, the code falls back to LCID 9.
                     langKey = 9;
                 }
                 Language = new CultureInfo(langKey);
