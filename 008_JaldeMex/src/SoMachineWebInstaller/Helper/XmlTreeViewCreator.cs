@@ -121,9 +121,10 @@ namespace SoMachineWebInstaller.Helper
 
             // Components that could not be placed on this pass are retried through a recursive
             // pass with isAddOn false. That pass resets _unAddedComponents before it runs, so the
-            // loop ends once a pass adds nothing new. A component that stays unplaced is queued
-            // again on every pass, so the loop does not end.
-            while (_unAddedComponents.Count > 0)
+            // loop ends once a pass adds nothing new. A retry pass that leaves as many components
+            // unplaced as it was given does not retry again.
+            if (_unAddedComponents.Count > 0 &&
+                (isAddOn || _unAddedComponents.Distinct().Count() < components.Distinct().Count()))
             {
                 CreateXmlTreeView(_unAddedComponents, false);
             }
@@ -361,8 +362,10 @@ namespace SoMachineWebInstaller.Helper
                             // nestedDummy is not null-checked here, unlike the duplicate branch
                             // above.
                             if (childNode.ChildNodes.Item(item).HasChildNodes)
-                                AddXmlChildNodesToParentNode(childNode.ChildNodes.Item(item).ChildNodes.Item(0),
-                                    nestedDummy.SubOrdinates.ElementAt(0));
+                                AddXmlChildNodesToParentNode(childNode.ChildNodes.Item(item),
+                                    parentNode.SubOrdinates[parentNode.SubOrdinates.Count - 1] == nestedDummy
+                                        ? nestedDummy.SubOrdinates.Last()
+                                        : nestedDummy.SubOrdinates.ElementAt(0));
                         }
                     }
                     catch (Exception exception)
