@@ -275,6 +275,7 @@ namespace SoMachineWebInstaller.ViewModels
             Url = Translations.CreateOfflineMediumStrings.ChangeDestinationFolder;
             // Loading starts in the constructor, so the product list refresh begins as soon as the
             // view model is resolved.
+            PropertyChanged += InstallProductsViewModel_PropertyChanged;
             UserControlLoaded();
         }
 
@@ -394,6 +395,7 @@ namespace SoMachineWebInstaller.ViewModels
             Url = Translations.CreateOfflineMediumStrings.ChangeDestinationFolder;
             IsPathSelected = true;
             SelectedDestinationPath = folderBrowserDialog.SelectedPath;
+            UpdateVersionList();
             await CheckIfSelectedVersionIsAlreadyDownloaded();
         }
 
@@ -446,9 +448,9 @@ namespace SoMachineWebInstaller.ViewModels
                         SelectedVersion = VersionList.First();
                     }
 
-                    // SelectedVersion is dereferenced even when the list came back empty, so a
-                    // previously held selection is tested in that case.
-                    if (SelectedVersion.IsInstalled)
+                    // SelectedVersion is tested even when the list came back empty, so a
+                    // previously held selection, if any, is tested in that case.
+                    if (SelectedVersion != null && SelectedVersion.IsInstalled)
                     {
                         EnableNextBtn = false;
                     }
