@@ -682,7 +682,7 @@ namespace SoMachineWebInstaller.ViewModels
                 else if (sourceMode == SourceMode.OfflineMode)
                 {
                     helpStandardization.OfflineHelpManagment = true;
-                    var path = _productHandler.AvailableProducts.Products.Count(x => x.Key.Equals(_productService.SelectedVersion.ProductLabel)) > 0 ? _productHandler.AvailableProducts.Products[_productService.SelectedVersion.ProductLabel].InstallationPath : _productService.LocalRepositoryPathUri.AbsolutePath;
+                    var path = _productHandler.AvailableProducts.Products.Count(x => x.Key.Equals(_productService.SelectedVersion.ProductLabel)) > 0 ? _productHandler.AvailableProducts.Products[_productService.SelectedVersion.ProductLabel].InstallationPath : _productService.LocalRepositoryPathUri.LocalPath;
                     // A null DocumentationPath is replaced by an empty string, so the offline help
                     // then points at the product id folder itself.
                     var productPath = Path.Combine(path, _productService.SelectedProduct.Id, _productService.SelectedVersion.DocumentationPath ?? string.Empty);
