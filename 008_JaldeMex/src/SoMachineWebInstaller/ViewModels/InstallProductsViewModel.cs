@@ -796,7 +796,7 @@ namespace SoMachineWebInstaller.ViewModels
           await UpdateService(Path.Combine(
             WorkingDirectory,
             this.SelectedVersion.ProductLabel));
-        }).Wait();
+        }).Unwrap().Wait();
 
         if (!IsBasicProductSpecificationFilesExistsOrNot())
         {
@@ -999,10 +999,9 @@ namespace SoMachineWebInstaller.ViewModels
               return true;
             }
 
-            // CreateService runs first. Its continuation then deletes the per-label folder without
-            // checking that it exists, so Directory.Delete throws DirectoryNotFoundException if
-            // the folder is absent. Wait() blocks until both parts finish, but an exception inside
-            // the async continuation is not surfaced by the Wait.
+            // CreateService runs first. Its continuation then replaces the per-label folder with
+            // the cached copy when that copy exists. Wait() blocks until both parts finish,
+            // including the async continuation, and surfaces its exceptions.
             Task.Factory.StartNew(() =>
             {
               this._productService.CreateService(
@@ -1010,11 +1009,18 @@ namespace SoMachineWebInstaller.ViewModels
                 this.SelectedVersion);
             }).ContinueWith(async result =>
             {
-              Directory.Delete(
-                WorkingDirectory + this.SelectedVersion.ProductLabel,
-                true);
+              if (Directory.Exists(sourcePath))
+              {
+                if (Directory.Exists(
+                  WorkingDirectory + this.SelectedVersion.ProductLabel))
+                {
+                  Directory.Delete(
+                    WorkingDirectory + this.SelectedVersion.ProductLabel,
+                    true);
+                }
 
-              Utility.CopyFilesRecursively(sourcePath, localRespository);
+                Utility.CopyFilesRecursively(sourcePath, localRespository);
+              }
 
               await UpdateInstalledComponentsView(
                 this.SelectedVersion.ProductLabel);
@@ -1024,7 +1030,7 @@ namespace SoMachineWebInstaller.ViewModels
                 this.SelectedVersion);
 
               this.IsBusy = false;
-            }).Wait();
+            }).Unwrap().Wait();
           }
           else
           {
@@ -1145,7 +1151,7 @@ namespace SoMachineWebInstaller.ViewModels
             {
               // Clearing the old collection before replacing it empties any view still bound to
               // that old instance.
-              this.ProductList.Clear();
+              this.ProductList?.Clear();
 
               this.ProductList =
                 new ObservableCollection<IProduct>(
@@ -1311,7 +1317,7 @@ namespace SoMachineWebInstaller.ViewModels
             {
               return;
             }
-            this.VersionList.Clear();
+            this.VersionList?.Clear();
 
             this.VersionList =
               new ObservableCollection<IVersion>(
@@ -1449,10 +1455,14 @@ namespace SoMachineWebInstaller.ViewModels
             }
           }
 
-          foreach (var p in noVersionProducts)
-          {
-            this.ProductList.Remove(p);
-          }
+          Application.Current.Dispatcher.Invoke(
+            delegate
+            {
+              foreach (var p in noVersionProducts)
+              {
+                this.ProductList.Remove(p);
+              }
+            });
 
           // The first installed or partial version wins. If a version with the requested label
           // exists, that version is selected instead.
@@ -1929,8 +1939,8 @@ namespace SoMachineWebInstaller.ViewModels
             newMajor = -1;
           }
 
-          // A build of, say, 17.12 passes this check because each part is compared separately.
-          if (installedMajor <= 18 && installedBuild <= 9)
+          // Any build below 18.10, such as 17.12, passes this check.
+          if (installedMajor < 18 || installedMajor == 18 && installedBuild <= 9)
           {
             if (newMajor == 18 && newBuild > 9 || newMajor > 18)
             {
