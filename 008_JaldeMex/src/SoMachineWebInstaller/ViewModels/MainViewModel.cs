@@ -254,12 +254,12 @@ namespace SoMachineWebInstaller.ViewModels
                             // The install runs in the background after the customization page is
                             // set.
                             Task.Factory.StartNew(() => { _componentService.InstallFullProduct(_productService.SelectedVersion.ProductLabel); });
-
+                            return;
                         }
                     }
                 }
-                // Reached after a started install too, so State moves to the recovery or landing
-                // page right after the customization page.
+                // Reached only when no install is started, so State moves to the recovery or
+                // landing page.
                 ChangeState();
             }
         }
