@@ -408,7 +408,7 @@ namespace SoMachineWebInstaller.ViewModels
         /// </summary>
         private void ComponentService_InstallationCompletedEvent(object sender, InstallerActionCompletedEventArgs e)
         {
-            if (e.IsProcessInterrupted)
+            if (!e.IsProcessInterrupted)
             {
                 PopUp.Info(SharedStrings.InstallationCompletedSuccessfully, MessageBoxOption.OK, PopUpType.MessageBox);
                 ProgressFinished = true;
@@ -457,7 +457,7 @@ namespace SoMachineWebInstaller.ViewModels
         /// </summary>
         private void ComponentService_UninstallationCompletedEvent(object sender, InstallerActionCompletedEventArgs e)
         {
-            if (e.IsProcessInterrupted)
+            if (!e.IsProcessInterrupted)
             {
                 InstallProgress = 100;
                 PopUp.Info(SharedStrings.UninstallationCompletedSuccessfully, MessageBoxOption.OK, PopUpType.MessageBox);
