@@ -36,7 +36,7 @@ namespace SoMachineWebInstaller.ViewModels
 
         /// <summary>
         /// The value is read from the 32-bit HKLM view, the same view that NavigateNext writes.
-        /// Without the key, LCID 9 is used. A key without a value throws, and the exception is only
+        /// Without the key or its value, LCID 9 is used. Other read errors are only
         /// logged.
         /// </summary>
         private void GetCurrentLanguage()
@@ -49,7 +49,7 @@ namespace SoMachineWebInstaller.ViewModels
 
                 if (reg != null)
                 {
-                    groupPolicyLanguage = Convert.ToInt32(reg.GetValue("SCM_Language").ToString());
+                    groupPolicyLanguage = Convert.ToInt32(reg.GetValue("SCM_Language", 9).ToString());
                 }
                 else
                 {
