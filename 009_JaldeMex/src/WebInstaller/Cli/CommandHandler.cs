@@ -643,6 +643,10 @@ namespace JaldeMex.WebInstaller.Cli
 
                     _componentService.ExecuteAddOns(addOns, null);
                 }
+                else
+                {
+                    Environment.Exit(-1);
+                }
             }
             catch (Exception e)
             {
@@ -685,6 +689,10 @@ namespace JaldeMex.WebInstaller.Cli
 
                     // A null install list together with a label list means uninstall only.
                     _componentService.ExecuteAddOns(null, addOns);
+                }
+                else
+                {
+                    Environment.Exit(-1);
                 }
             }
             catch (Exception e)
@@ -846,9 +854,8 @@ namespace JaldeMex.WebInstaller.Cli
                         Console.WriteLine(Resources.NoNewerBuildIsAvailable);
                         Environment.Exit(-1);
                     }
-                    // This returns the last listed entry of that version, not necessarily the
-                    // build that was compared above. It depends on the order of GetVersionList.
-                    return existingProducts.Last(x => x.Version.ToString().Equals(versionNumber));
+                    // This returns the requested build that was compared above.
+                    return newProductVersion;
                 }
 
                 // Explicit version and build must both match exactly as strings. Build "010" does
@@ -1006,18 +1013,18 @@ namespace JaldeMex.WebInstaller.Cli
                 }
                 else
                 {                    
-                    // Versions are sorted descending and builds ascending, so Last gives the
-                    // lowest version with its highest build. That entry is what gets compared and
+                    // Versions and builds are sorted ascending, so Last gives the
+                    // highest version with its highest build. That entry is what gets compared and
                     // picked below.
                     var listOfAvailableAddOns = _productService.AddOnComponentList
                         .Where(x => x.ContainerComponent.Manifest.Name.Equals(addOn))
-                        .OrderByDescending(x => new Version(x.ContainerComponent.Manifest.XmlVersion))
+                        .OrderBy(x => new Version(x.ContainerComponent.Manifest.XmlVersion))
                         .ThenBy(x => new Version(x.ContainerComponent.Manifest.XmlBuild)).ToList();
                     var listOfInstalledAddOns = _databaseService
                             .GetParentAddons(_productHandler.AvailableProducts.Products[
                                 _productService.SelectedVersion.ProductLabel])
                         .Where(x => x.Name.Equals(addOn))
-                        .OrderByDescending(x => new Version(x.Manifest.XmlVersion))
+                        .OrderBy(x => new Version(x.Manifest.XmlVersion))
                         .ThenBy(x => new Version(x.Manifest.XmlBuild)).ToList();
                     if (listOfAvailableAddOns.Count > 0)
                     {
