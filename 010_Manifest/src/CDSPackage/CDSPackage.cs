@@ -279,7 +279,7 @@ namespace JaldeMex.Installer.Manifest.CDSPackage
             {
                 return value;
             }
-            return Regex.Replace(value, "\\$([0-9]*)", m =>
+            return Regex.Replace(value, "\\$([0-9]+)", m =>
             {
                 if (TargetDirectoryDefinitions != null)
                 {

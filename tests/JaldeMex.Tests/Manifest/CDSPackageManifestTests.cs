@@ -33,6 +33,7 @@ namespace JaldeMex.Tests.Manifest
             Assert.Equal("Sample Tools", read.General.NameNeutral);
             Assert.Equal(new[] { "Library", "File", "Folder" }, read.Components.Single().Items.InstallableItems.Select(i => i.TypeName));
             Assert.Equal("Samples/Folder", read.ResolveTargetDirectoryReference(((PackageComponentItemsFolder)read.Components[0].Items.Items[2]).TargetFolder));
+            Assert.Equal("Costs in $", read.ResolveTargetDirectoryReference("Costs in $"));
         }
 
         [Fact]
