@@ -278,7 +278,7 @@ namespace JaldeMex.Installer.Manifest.ValviliaPackage
                     foreach (XmlElement translatedElement in XmlTranslation)
                     {
                         Translation translation = new Translation();
-                        translation.Key = translatedElement.Name;
+                        translation.Key = translatedElement.GetAttribute("Key");
                         // Every child node is cast to XmlElement, so a text or comment node
                         // between the language elements throws InvalidCastException.
                         foreach (XmlElement translatedValue in translatedElement.ChildNodes)

@@ -47,6 +47,7 @@ namespace JaldeMex.Tests.Engine
             var core = Open(true).GetInstalledVersions().Single(v => v.Id == "SampleTools").Components.Single(c => c.Name == "SampleToolsCore");
 
             Assert.Equal(new[] { "Tools", "SampleToolsCore" }, core.ClassPathes.Single().ClassPathElement.Select(e => e.Translation));
+            Assert.Equal("Tools", core.Translations.Translation.Single().Key);
             Assert.Equal("Werkzeuge", core.Translations.Translation.Single().Translations["de"]);
             Assert.Equal("Sample tools core (stand-in MSI).", core.Description);
             Assert.Empty(core.Requirements.RequiresProduct);
