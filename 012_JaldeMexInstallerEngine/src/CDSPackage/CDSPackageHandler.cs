@@ -304,8 +304,8 @@ namespace JaldeMex.Installer.Engine.CDSPackage
         /// </summary>
         private string GetCustomInstallationFolderName(InstallerProductConfiguration productConfiguration)
         {
-            var parts = productConfiguration.ProductSpecification.Split('/');
-            return parts[0];
+            var parts = productConfiguration?.ProductSpecification.Split('/');
+            return parts?[0];
         }
 
         /// <summary>
