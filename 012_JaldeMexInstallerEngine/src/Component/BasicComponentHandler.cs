@@ -319,8 +319,8 @@ namespace JaldeMex.Installer.Engine.Component
                         installationItem.Clone(), ComponentInfo.ConvertManifestToXmlDocument(component));
 
                     // Only results outside Failed, FileNotFound and Skipped are recorded in the
-                    // database. A failure without an exception and a skipped item are passed over
-                    // silently and get no ownership record.
+                    // database. A skipped item is passed over silently and gets no ownership
+                    // record.
                     switch (remotingResult.RepositoryActionResult)
                     {
                         case Valvilia.Common.RemotingTypes.RepositoryActionResult.Failed:
@@ -331,7 +331,7 @@ namespace JaldeMex.Installer.Engine.Component
                                 throw remotingResult.Exception;
                             }
 
-                            break;
+                            throw new ComponentServiceException("Item installation failed in the repository service.");
                         case Valvilia.Common.RemotingTypes.RepositoryActionResult.FileNotFound:
                             if (remotingResult.Exception != null)
                             {
