@@ -316,9 +316,9 @@ namespace JaldeMex.Installer.Engine.Component
             // An add-on that is not itself a container pulls in the first component that lists it
             // as contained. That container is marked without the latest-version preference.
             if (selectedComponent.IsAddOn && !selectedComponent.IsContainerValvilia &&
-                product.Components.Count(x => x.ContainedComponents.Select(y => y.Label).Contains(selectedComponent.Label)) > 0)
+                product.Components.Count(x => x.ContainedComponents != null && x.ContainedComponents.Select(y => y.Label).Contains(selectedComponent.Label)) > 0)
             {
-                var containedComponent = product.Components.First(x => x.ContainedComponents.Select(y => y.Label).Contains(selectedComponent.Label));
+                var containedComponent = product.Components.First(x => x.ContainedComponents != null && x.ContainedComponents.Select(y => y.Label).Contains(selectedComponent.Label));
                 if (!containedComponent.IsInstall)
                 {
                     UpdateComponentStatus(product, containedComponent.Label, containedComponent.Label, true, false);
@@ -405,6 +405,11 @@ namespace JaldeMex.Installer.Engine.Component
 
         private bool IsRequiredValviliaAnyComponentForSpecifiedComponentSelected(InstallerProductConfiguration product, ComponentInfo selectedComponent)
         {
+            if (selectedComponent.Requirements == null)
+            {
+                return false;
+            }
+
             foreach (var requiredValviliaAnyComponent in selectedComponent.Requirements.RequiresValviliaAny)
             {
                 if (product.Components.Count(c => c.Name == requiredValviliaAnyComponent.Name) > 0
@@ -608,6 +613,11 @@ namespace JaldeMex.Installer.Engine.Component
             if (productLabel == null || _productHandler.AvailableProducts.Count(x => x.Label.Equals(productLabel)) <= 0) return;
 
             var selectedComponents = _productHandler.AvailableProducts.First(x => x.Label.Equals(productLabel)).Components;
+
+            foreach (var component in selectedComponents)
+            {
+                component.ResetActions();
+            }
 
             foreach (var component in selectedComponents)
             {
