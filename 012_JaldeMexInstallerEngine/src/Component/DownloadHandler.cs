@@ -125,7 +125,7 @@ namespace JaldeMex.Installer.Engine.Component
 
                             _componentService.RaiseDownloadAction(index, InstallerAction.Downloading, InstallerStatus.Running);
                             var componentFileResponse = DownloadComponent(selectedProduct, _componentService.InstallableComponents[index]);
-                            if (_componentService.InstallableComponents[index].IsContainerValvilia && componentFileResponse?.Path != null)
+                            if (_componentService.InstallableComponents[index].IsContainerValvilia && !string.IsNullOrEmpty(componentFileResponse?.Path))
                             {
                                 var valviliaPackageInformation = JaldeMex.Installer.Data.Structures.ComponentInfo
                                     .ReadManifestFromString(ZipHandler.GetManifest(new FileInfo(componentFileResponse.Path)));
