@@ -162,7 +162,13 @@ namespace JaldeMex.Installer.Engine.Component
 
                     foreach (var file in Directory.GetFiles(sourcePath, "*.*", SearchOption.AllDirectories))
                     {
-                        File.Copy(file, file.Replace(Path.Combine(sourcePath, "ReleaseNotes"), destinationDirInfo.FullName), true);
+                        var targetFile = file.Replace(Path.Combine(sourcePath, "ReleaseNotes"), destinationDirInfo.FullName);
+                        if (targetFile == file)
+                        {
+                            targetFile = file.Replace(sourcePath, destinationDirInfo.FullName);
+                        }
+                        Directory.CreateDirectory(Path.GetDirectoryName(targetFile));
+                        File.Copy(file, targetFile, true);
                         File.SetAttributes(file, FileAttributes.Normal);
                     }
                 }
