@@ -531,10 +531,17 @@ namespace JaldeMex.Installer.Engine.Component
 
             if (!_componentService.InstallableComponents[componentIndex].ComponentFileResponse.IsFileExisted &&
                 _componentService.InstallableComponents[componentIndex].ComponentFileResponse.Exception == null)
+            {
                 while (!_componentService.InstallableComponents[componentIndex].ComponentFileResponse.IsFileExisted &&
                        _componentService.InstallableComponents[componentIndex]
                            .ComponentFileResponse.Exception == null)
                     Thread.Sleep(100);
+                var downloadException = _componentService.InstallableComponents[componentIndex]
+                    .ComponentFileResponse.Exception;
+                if (!_componentService.InstallableComponents[componentIndex].ComponentFileResponse.IsFileExisted &&
+                    downloadException != null && downloadException.GetType() != typeof(TaskCanceledException))
+                    throw downloadException;
+            }
             else if (_componentService.InstallableComponents[componentIndex].ComponentFileResponse.IsFileExisted)
                 return;
             else
