@@ -182,7 +182,7 @@ namespace JaldeMex.Installer.Engine.Component
                 // A product known only from the version list cannot be checked yet, so its entries
                 // stay as they are.
                 if (_productHandler.AvailableProducts.Count(x => x.Label.Equals(pendingAction.ProductLabel)) < 1 &&
-                    _productService.GetVersionList(_productService.SelectedProduct.Id).Count(x => x.Label.Equals(pendingAction.ProductLabel)) >= 1)
+                    _productService.GetVersionList(_productService.SelectedProduct?.Id).Count(x => x.Label.Equals(pendingAction.ProductLabel)) >= 1)
                 {
                     continue;
                 }
