@@ -127,7 +127,8 @@ namespace JaldeMex.Installer.Engine.DiskSpace
                 else
                     parsedDiskSpace[DiscSpaceType.OnlineHelpDir] += helpSizeForSelectedLanguages;
                 var helpDriveForSelectedLanguages =
-                    Path.GetPathRoot(_onlineHelpService.GetHelpDownloadPath(selectedVersion.Label));
+                    Path.GetPathRoot(_onlineHelpService.GetHelpDownloadPath(selectedVersion.Label))
+                        ?.ToUpper(CultureInfo.CurrentCulture);
 
                 // A relative or rootless download path gives an empty root, so the help size is
                 // charged to the system drive instead.
