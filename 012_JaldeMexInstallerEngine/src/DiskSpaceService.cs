@@ -175,6 +175,7 @@ namespace JaldeMex.Installer.Engine
         {
             double requiredSpaceInGb = 0.0d;
             bool providedSpaceOnDrive = false;
+            bool missingSpaceOnDrive = false;
 
             _productLabel = productLabel; 
 
@@ -207,23 +208,30 @@ namespace JaldeMex.Installer.Engine
 
             foreach (var drive in drives)
             {
-                // The total is cumulative, so each drive is checked against everything summed so
-                // far, including download size. providedSpaceOnDrive reflects only the last drive
-                // matched.
-                requiredSpaceInGb += discSpace[drive] / 1024.0f / 1024 / 1024;
+                // The total is cumulative, including download size, while each drive is checked
+                // against its own need. Space counts as provided only if no matched drive is short.
+                float requiredOnDriveInGb = discSpace[drive] / 1024.0f / 1024 / 1024;
+                requiredSpaceInGb += requiredOnDriveInGb;
 
                 foreach (DriveInfo driveInfo in DriveInfo.GetDrives())
                 {
                     if (driveInfo.RootDirectory.FullName.Equals(drive, StringComparison.OrdinalIgnoreCase))
                     {
                         float availableSpaceInGb = driveInfo.AvailableFreeSpace / 1024f / 1024f / 1024f;
-                        providedSpaceOnDrive = !(requiredSpaceInGb > availableSpaceInGb);
+                        if (requiredOnDriveInGb > availableSpaceInGb)
+                        {
+                            missingSpaceOnDrive = true;
+                        }
+                        else
+                        {
+                            providedSpaceOnDrive = true;
+                        }
                         break;
                     }
                 }
             }
 
-            return new RequiredSpaceResponse(providedSpaceOnDrive, requiredSpaceInGb);
+            return new RequiredSpaceResponse(providedSpaceOnDrive && !missingSpaceOnDrive, requiredSpaceInGb);
         }
 
         protected virtual void Dispose(bool disposing)
