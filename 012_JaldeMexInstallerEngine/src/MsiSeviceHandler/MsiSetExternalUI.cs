@@ -181,14 +181,14 @@ namespace JaldeMex.Installer.Engine.MsiSeviceHandler
                         try
                         {
                             var sb = new StringBuilder();
-                            var fieldBufferSize = (uint) sb1.Capacity;
-                            var retVal = NativeMethods.MsiRecordGetString(hRecord, 1, sb, ref fieldBufferSize);
+                            var fieldBufferSize = (uint) sb.Capacity;
+                            var retVal = NativeMethods.MsiRecordGetString(hRecord, (uint) i, sb, ref fieldBufferSize);
 
                             if (retVal == MsiError.MoreData)
                             {
                                 fieldBufferSize++;
                                 sb.Length = (int) fieldBufferSize;
-                                retVal = NativeMethods.MsiRecordGetString(hRecord, 1, sb, ref fieldBufferSize);
+                                retVal = NativeMethods.MsiRecordGetString(hRecord, (uint) i, sb, ref fieldBufferSize);
                             }
 
                             if (retVal == 0)
@@ -216,14 +216,14 @@ namespace JaldeMex.Installer.Engine.MsiSeviceHandler
                     for (var i = 1; i < fieldsCount; ++i)
                     {
                         var fieldBuffer = new StringBuilder();
-                        var fieldBufferSize = (uint) sb1.Capacity;
-                        var retVal = NativeMethods.MsiRecordGetString(hRecord, 1, fieldBuffer, ref fieldBufferSize);
+                        var fieldBufferSize = (uint) fieldBuffer.Capacity;
+                        var retVal = NativeMethods.MsiRecordGetString(hRecord, (uint) i, fieldBuffer, ref fieldBufferSize);
 
                         if (retVal == MsiError.MoreData)
                         {
                             fieldBufferSize++;
                             fieldBuffer.Length = (int) fieldBufferSize;
-                            retVal = NativeMethods.MsiRecordGetString(hRecord, 1, fieldBuffer, ref fieldBufferSize);
+                            retVal = NativeMethods.MsiRecordGetString(hRecord, (uint) i, fieldBuffer, ref fieldBufferSize);
                         }
 
                         if (retVal == 0)
