@@ -427,8 +427,7 @@ namespace JaldeMex.Installer.Engine.Product
                         DeleteOldProductFromDb(_oldProduct.Label);
                         UpdateProductBasicComponentsLabel(_oldProduct.Label, _newerProductLabel);
                         StoreProductMetaData(localRepositoryPath, _newerProductLabel);
-                        // Languages are carried over only on this path; the path without
-                        // uninstalls does not copy them.
+                        // Languages are carried over to the new product.
                         UpdateProductInstalledLanguages(_oldProduct, _newerProductLabel);
                     }
                     else
@@ -436,6 +435,7 @@ namespace JaldeMex.Installer.Engine.Product
                         DeleteOldProductFromDb(_oldProduct.Label);
                         UpdateProductBasicComponentsLabel(_oldProduct.Label, _newerProductLabel);
                         StoreProductMetaData(localRepositoryPath, _newerProductLabel);
+                        UpdateProductInstalledLanguages(_oldProduct, _newerProductLabel);
                     }
 
                     return true;
@@ -450,10 +450,9 @@ namespace JaldeMex.Installer.Engine.Product
 
                     var isInstallCompleted = false;
 
-                    // Nothing to remove or install means the products differ only in metadata, so
-                    // the new product simply inherits the old installed state.
-                    if (_oldProductComponentsUninstallList.Count < 1 &&
-                        _newerProductComponentsInstallationList.Count < 1)
+                    // Nothing to install means the remaining components already match, so the new
+                    // product simply inherits the old installed state.
+                    if (_newerProductComponentsInstallationList.Count < 1)
                     {
                         _databaseService.UpdateProductStatus(
                             AvailableProducts.First(x => x.Label.Equals(_newerProductLabel)), _oldProduct.IsInstalled,
@@ -721,16 +720,15 @@ namespace JaldeMex.Installer.Engine.Product
                     {
                         var requiredProduct = productRequirements.First();
 
-                        // A requirement with no MaxVersion never counts as satisfied by another
-                        // product here, so such add-ons are always removed.
+                        // A requirement with no MaxVersion has no upper bound.
                         if (AvailableProducts.Count(x =>
                                 x.Label != productLabel &&
                                 x.Name == requiredProduct.Name &&
                                 new Version(x.Version)
                                     .CompareTo(requiredProduct.MinVersion) >= 0 &&
-                                requiredProduct.MaxVersion != null &&
+                                (requiredProduct.MaxVersion == null ||
                                 new Version(x.Version)
-                                    .CompareTo(requiredProduct.MaxVersion) <= 0) ==
+                                    .CompareTo(requiredProduct.MaxVersion) <= 0)) ==
                             0)
                         {
                             uninstallableAddons.Add(addOn);
