@@ -59,18 +59,21 @@ namespace JaldeMex.RepositoryService.CoDeSys
 
          // The access list is applied only when the folder is created here. A folder that already
          // exists at this path, such as one left behind by an earlier process with the same pid,
-         // is reused with whatever permissions it already has.
+         // is removed first so that the folder is always created here.
+         if (Directory.Exists(profilePath))
+         {
+            Directory.Delete(profilePath, true);
+         }
          if (!Directory.Exists(profilePath))
          {
-            // Four rules follow, each granting FullControl: to the World SID, Creator Owner,
-            // Builtin Users and Builtin Administrators. ContainerInherit plus ObjectInherit
+            // Three rules follow, each granting FullControl: to Creator Owner,
+            // Local System and Builtin Administrators. ContainerInherit plus ObjectInherit
             // carries every rule down to all subfolders and files created later in the profile.
-            System.Security.Principal.SecurityIdentifier sec = new System.Security.Principal.SecurityIdentifier(System.Security.Principal.WellKnownSidType.WorldSid, null);
+            System.Security.Principal.SecurityIdentifier sec = new System.Security.Principal.SecurityIdentifier(System.Security.Principal.WellKnownSidType.CreatorOwnerSid, null);
             System.Security.AccessControl.DirectorySecurity acl = new System.Security.AccessControl.DirectorySecurity();
+            acl.SetAccessRuleProtection(true, false);
             acl.AddAccessRule(new System.Security.AccessControl.FileSystemAccessRule(sec, System.Security.AccessControl.FileSystemRights.FullControl, System.Security.AccessControl.InheritanceFlags.ContainerInherit | System.Security.AccessControl.InheritanceFlags.ObjectInherit, System.Security.AccessControl.PropagationFlags.None, System.Security.AccessControl.AccessControlType.Allow));
-            sec = new System.Security.Principal.SecurityIdentifier(System.Security.Principal.WellKnownSidType.CreatorOwnerSid, null);
-            acl.AddAccessRule(new System.Security.AccessControl.FileSystemAccessRule(sec, System.Security.AccessControl.FileSystemRights.FullControl, System.Security.AccessControl.InheritanceFlags.ContainerInherit | System.Security.AccessControl.InheritanceFlags.ObjectInherit, System.Security.AccessControl.PropagationFlags.None, System.Security.AccessControl.AccessControlType.Allow));
-            sec = new System.Security.Principal.SecurityIdentifier(System.Security.Principal.WellKnownSidType.BuiltinUsersSid, null);
+            sec = new System.Security.Principal.SecurityIdentifier(System.Security.Principal.WellKnownSidType.LocalSystemSid, null);
             acl.AddAccessRule(new System.Security.AccessControl.FileSystemAccessRule(sec, System.Security.AccessControl.FileSystemRights.FullControl, System.Security.AccessControl.InheritanceFlags.ContainerInherit | System.Security.AccessControl.InheritanceFlags.ObjectInherit, System.Security.AccessControl.PropagationFlags.None, System.Security.AccessControl.AccessControlType.Allow));
             sec = new System.Security.Principal.SecurityIdentifier(System.Security.Principal.WellKnownSidType.BuiltinAdministratorsSid, null);
             acl.AddAccessRule(new System.Security.AccessControl.FileSystemAccessRule(sec, System.Security.AccessControl.FileSystemRights.FullControl, System.Security.AccessControl.InheritanceFlags.ContainerInherit | System.Security.AccessControl.InheritanceFlags.ObjectInherit, System.Security.AccessControl.PropagationFlags.None, System.Security.AccessControl.AccessControlType.Allow));
