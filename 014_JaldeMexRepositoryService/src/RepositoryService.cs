@@ -648,12 +648,13 @@ namespace JaldeMex.RepositoryService
         #region Fire Methods
 
         /// <summary>
-        /// The Fire methods raise dialogs on whatever client subscribed. A handler must already be
-        /// attached, because invoking an event with no subscribers throws a NullReferenceException.
+        /// The Fire methods raise dialogs on whatever client subscribed. A message with no
+        /// subscriber is dropped; a prompt needs a handler already attached, because invoking an
+        /// event with no subscribers throws a NullReferenceException.
         /// </summary>
         public static void Fire_Error_Message(string stMessage)
         {
-            Error_Message_Event.Invoke(stMessage);
+            Error_Message_Event?.Invoke(stMessage);
         }
 
         /// <summary>
@@ -662,7 +663,7 @@ namespace JaldeMex.RepositoryService
         /// </summary>
         public static void Fire_Error_Message_MessageKey_MessageArguments(string stMessage, string stMessageKey, params object[] messageArguments)
         {
-            Error_Message_MessageKey_MessageArguments_Event.Invoke(stMessage, stMessageKey, messageArguments);
+            Error_Message_MessageKey_MessageArguments_Event?.Invoke(stMessage, stMessageKey, messageArguments);
         }
 
         /// <summary>
@@ -671,32 +672,32 @@ namespace JaldeMex.RepositoryService
         /// </summary>
         public static void Fire_ErrorWithDetails_Message_DetailsClickHandler_DetailsClickArgs(string stMessage, EventHandler detailsClickHandler, EventArgs detailsClickArgs)
         {
-            ErrorWithDetails_Message_DetailsClickHandler_DetailsClickArgs_Event.Invoke(stMessage, detailsClickHandler, detailsClickArgs);
+            ErrorWithDetails_Message_DetailsClickHandler_DetailsClickArgs_Event?.Invoke(stMessage, detailsClickHandler, detailsClickArgs);
         }
 
         public static void Fire_ErrorWithDetails_Message_DetailsClickHandler_DetailsClickArgs_MessageKey_MessageArguments(string stMessage, EventHandler detailsClickHandler, EventArgs detailsClickArgs, string stMessageKey, params object[] messageArguments)
         {
-            ErrorWithDetails_Message_DetailsClickHandler_DetailsClickArgs_MessageKey_MessageArguments_Event.Invoke(stMessage, detailsClickHandler, detailsClickArgs, stMessageKey, messageArguments);
+            ErrorWithDetails_Message_DetailsClickHandler_DetailsClickArgs_MessageKey_MessageArguments_Event?.Invoke(stMessage, detailsClickHandler, detailsClickArgs, stMessageKey, messageArguments);
         }
 
         public static void Fire_Information_Message(string stMessage)
         {
-            Information_Message_Event.Invoke(stMessage);
+            Information_Message_Event?.Invoke(stMessage);
         }
 
         public static void Fire_Information_Message_MessageKey_MessageArguments(string stMessage, string stMessageKey, params object[] messageArguments)
         {
-            Information_Message_MessageKey_MessageArguments_Event.Invoke(stMessage, stMessageKey, messageArguments);
+            Information_Message_MessageKey_MessageArguments_Event?.Invoke(stMessage, stMessageKey, messageArguments);
         }
 
         public static void Fire_InformationWithDetails_Message_DetailsClickHandler_DetailsClickArgs(string stMessage, EventHandler detailsClickHandler, EventArgs detailsClickArgs)
         {
-            InformationWithDetails_Message_DetailsClickHandler_DetailsClickArgs_Event.Invoke(stMessage, detailsClickHandler, detailsClickArgs);
+            InformationWithDetails_Message_DetailsClickHandler_DetailsClickArgs_Event?.Invoke(stMessage, detailsClickHandler, detailsClickArgs);
         }
 
         public static void Fire_InformationWithDetails_Message_DetailsClickHandler_DetailsClickArgs_MessageKey_MessageArguments(string stMessage, EventHandler detailsClickHandler, EventArgs detailsClickArgs, string stMessageKey, params object[] messageArguments)
         {
-            InformationWithDetails_Message_DetailsClickHandler_DetailsClickArgs_MessageKey_MessageArguments_Event.Invoke(stMessage, detailsClickHandler, detailsClickArgs, stMessageKey, messageArguments);
+            InformationWithDetails_Message_DetailsClickHandler_DetailsClickArgs_MessageKey_MessageArguments_Event?.Invoke(stMessage, detailsClickHandler, detailsClickArgs, stMessageKey, messageArguments);
         }
 
         /// <summary>
@@ -790,27 +791,27 @@ namespace JaldeMex.RepositoryService
         /// </summary>
         public static void Fire_ResetStoredResult_StoredResultKey(string stStoredResultKey)
         {
-            ResetStoredResult_StoredResultKey_Event.Invoke(stStoredResultKey);
+            ResetStoredResult_StoredResultKey_Event?.Invoke(stStoredResultKey);
         }
 
         public static void Fire_Warning_Message(string stMessage)
         {
-            Warning_Message_Event.Invoke(stMessage);
+            Warning_Message_Event?.Invoke(stMessage);
         }
 
         public static void Fire_Warning_Message_MessageKey_MessageArguments(string stMessage, string stMessageKey, params object[] messageArguments)
         {
-            Warning_Message_MessageKey_MessageArguments_Event.Invoke(stMessage, stMessageKey, messageArguments);
+            Warning_Message_MessageKey_MessageArguments_Event?.Invoke(stMessage, stMessageKey, messageArguments);
         }
 
         public static void Fire_WarningWithDetails_Message_DetailsClickHandler_DetailsClickArgs(string stMessage, EventHandler detailsClickHandler, EventArgs detailsClickArgs)
         {
-            WarningWithDetails_Message_DetailsClickHandler_DetailsClickArgs_Event.Invoke(stMessage, detailsClickHandler, detailsClickArgs);
+            WarningWithDetails_Message_DetailsClickHandler_DetailsClickArgs_Event?.Invoke(stMessage, detailsClickHandler, detailsClickArgs);
         }
 
         public static void Fire_WarningWithDetails_Message_DetailsClickHandler_DetailsClickArgs_MessageKey_MessageArguments(string stMessage, EventHandler detailsClickHandler, EventArgs detailsClickArgs, string stMessageKey, params object[] messageArguments)
         {
-            WarningWithDetails_Message_DetailsClickHandler_DetailsClickArgs_MessageKey_MessageArguments_Event.Invoke(stMessage, detailsClickHandler, detailsClickArgs, stMessageKey, messageArguments);
+            WarningWithDetails_Message_DetailsClickHandler_DetailsClickArgs_MessageKey_MessageArguments_Event?.Invoke(stMessage, detailsClickHandler, detailsClickArgs, stMessageKey, messageArguments);
         }
 
         #endregion
