@@ -10,26 +10,32 @@ namespace JaldeMex.RepositoryService.Client
 
     /// <summary>
     /// Static registry holding one handler per common path, so locks and version caches are shared
-    /// by all callers for the same path. The Dictionary itself is not synchronised.
+    /// by all callers for the same path. Access to the Dictionary is synchronised by locking on it.
     /// </summary>
     private static Dictionary<string, PlugInHandler> plugInHandlers = new Dictionary<string, PlugInHandler>();
 
     public static PlugInHandler GetPlugInHandler(string logicBuilderCommonPath)
     {
       PlugInHandler plugInHandler;
-      if (!plugInHandlers.TryGetValue(logicBuilderCommonPath, out plugInHandler))
+      lock (plugInHandlers)
       {
-        plugInHandler = new PlugInHandler(logicBuilderCommonPath);
-        plugInHandlers.Add(logicBuilderCommonPath, plugInHandler);
+        if (!plugInHandlers.TryGetValue(logicBuilderCommonPath, out plugInHandler))
+        {
+          plugInHandler = new PlugInHandler(logicBuilderCommonPath);
+          plugInHandlers.Add(logicBuilderCommonPath, plugInHandler);
+        }
       }
       return plugInHandler;
     }
 
     public static void ClearPlugInVersionCaches()
     {
-      foreach (var item in plugInHandlers)
+      lock (plugInHandlers)
       {
-        item.Value.ClearPlugInVersionCache();
+        foreach (var item in plugInHandlers)
+        {
+          item.Value.ClearPlugInVersionCache();
+        }
       }
     }
 
