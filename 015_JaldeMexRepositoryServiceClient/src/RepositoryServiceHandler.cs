@@ -267,8 +267,8 @@ namespace JaldeMex.RepositoryService.Client
 
                 Product = product;
                 Version = version;
-                RepositoryServicePath = path;
             }
+            RepositoryServicePath = path;
 
             Process.GetCurrentProcess().EnableRaisingEvents = true;
 
@@ -310,8 +310,14 @@ namespace JaldeMex.RepositoryService.Client
                             // service holds the mutex.
                             RepositoryServiceRepositoryServiceMutex = OpenRepositoryServiceMutex();
                             RepositoryServiceRepositoryServiceMutex.WaitOne();
-                            RaiseRepositoryServicePresentEvent();
-                            RepositoryServiceRepositoryServiceMutex.ReleaseMutex();
+                            try
+                            {
+                                RaiseRepositoryServicePresentEvent();
+                            }
+                            finally
+                            {
+                                RepositoryServiceRepositoryServiceMutex.ReleaseMutex();
+                            }
                         }
                         catch(Exception)
                         {
