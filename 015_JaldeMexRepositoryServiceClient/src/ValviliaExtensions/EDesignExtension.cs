@@ -102,9 +102,11 @@ namespace JaldeMex.RepositoryService.Client.ValviliaExtensions
                 reader.ReadToFollowing("ModuleIdentification");
                 reader.ReadToDescendant("Title");
                 title = reader.ReadElementContentAsString();
-                reader.ReadToNextSibling("Version");
+                if (!reader.IsStartElement("Version"))
+                    reader.ReadToNextSibling("Version");
                 version = reader.ReadElementContentAsString();
-                reader.ReadToNextSibling("Vendor");
+                if (!reader.IsStartElement("Vendor"))
+                    reader.ReadToNextSibling("Vendor");
                 vendor = reader.ReadElementContentAsString();
             }
 
