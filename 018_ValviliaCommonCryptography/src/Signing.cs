@@ -62,6 +62,16 @@ namespace JaldeMex.Installer.Cryptography
                     m_rsacsp.ImportCspBlob(Base32.FromBase32String(m_rsa));
                 }
                 signedXml.LoadXml((XmlElement)signatureNode);
+                bool coversDocument = false;
+                foreach (Reference reference in signedXml.SignedInfo.References)
+                {
+                    if (reference.Uri == "")
+                        coversDocument = true;
+                }
+                if (!coversDocument)
+                {
+                    throw new SignatureException("Signature does not reference the whole document.");
+                }
                 if (signedXml.CheckSignature(key ?? m_rsacsp) == false)
                 {
                     throw new SignatureException("Signature check failed.");
