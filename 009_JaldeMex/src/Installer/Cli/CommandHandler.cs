@@ -637,14 +637,16 @@ namespace JaldeMex.Installer.Cli
                     }
                     _facade.ExecuteComponents();
                 }
+                else
+                {
+                    Environment.Exit(-1);
+                }
             }
             catch (Exception exception)
             {
                 ErrorMessage(exception, string.Format(Resources.AddOn_InstallationError, string.Join(", ", installLatestAddOns.AddOns)));
                 Environment.Exit(-1);
             }
-            // Also printed when pending actions could not be run and nothing was installed,
-            // because this method has no else branch that exits.
             Console.WriteLine(Resources.AddOnInstallationCompleted);
         }
 
@@ -681,6 +683,10 @@ namespace JaldeMex.Installer.Cli
                     }
                     _facade.ExecuteComponents();
                 }
+                else
+                {
+                    Environment.Exit(-1);
+                }
             }
             catch (Exception exception)
             {
@@ -688,7 +694,6 @@ namespace JaldeMex.Installer.Cli
                 Environment.Exit(-1);
             }
 
-            // Also printed when the pending-action check failed and nothing was removed.
             Console.WriteLine(Resources.AddOnUninstallationCompleted);
 
         }
