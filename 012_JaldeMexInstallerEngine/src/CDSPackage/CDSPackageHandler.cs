@@ -344,12 +344,12 @@ namespace JaldeMex.Installer.Engine.CDSPackage
             }
             catch { }
 
-            using (ZipFile zip1 = ZipFile.Read(cdsPackageFilePath))
+            using (ZipFile zip = ZipFile.Read(cdsPackageFilePath))
             {
                 // Every entry is selected and extracted, keeping the archive's folder structure
                 // under the extraction folder.
-                zip1.SelectEntries("*");
-                zip1.ExtractSelectedEntries("*", null, extractionDirectory);
+                zip.SelectEntries("*");
+                zip.ExtractSelectedEntries("*", null, extractionDirectory);
             }
 
             return extractionDirectory;
@@ -390,9 +390,9 @@ namespace JaldeMex.Installer.Engine.CDSPackage
             // Looks the product up by label; if none is found, null package data is passed to the
             // compatibility check.
             var selectedProduct = _productHandler.AvailableProducts.Find(p => p.Label == productLabel);
-            var isPackageCompatibleWithProduct = new PackageCompatibility(selectedProduct?.CodesysPackages);
+            var packageCompatibility = new PackageCompatibility(selectedProduct?.CodesysPackages);
 
-            if (!isPackageCompatibleWithProduct.IsPackageCompatible(package, productName, productVersion))
+            if (!packageCompatibility.IsPackageCompatible(package, productName, productVersion))
             {
                 throw new Exception(Properties.Resources.CoDeSysPackageIsNotCompatible + package.General.NameNeutral + " " + package.General.Version);
             }

@@ -108,14 +108,14 @@ namespace JaldeMex.Installer.Engine.Component
                 isValidProductVersion = result.Response;
                 if (isValidProductVersion)
                 {
-                    InstallerProductConfiguration hvac =
+                    InstallerProductConfiguration installedProduct =
                         (InstallerProductConfiguration) result.Output;
-                    productLabel = hvac.Label;
+                    productLabel = installedProduct.Label;
                     this._productService.UpdateServiceBasicRequirements(
                         Path.Combine(SpecialFolders.SoMachineSharedSettingsPath.FullName, "WebInstaller", productLabel),
                         InstallationType.CustomEdition);
-                    this._productService.CreateService(productLabel, hvac.Id);
-                    this._productService.UpdateLocalRepositoryPath(hvac.InstallationPath);
+                    this._productService.CreateService(productLabel, installedProduct.Id);
+                    this._productService.UpdateLocalRepositoryPath(installedProduct.InstallationPath);
                 }
                 else
                 {
@@ -392,15 +392,15 @@ namespace JaldeMex.Installer.Engine.Component
             {
                 return string.Empty;
             }
-            string versionSting = @"V" + version.Major + "." + version.Minor;
-            string releaseNodeOfflinePath = Path.Combine(SpecialFolders.DocumentsPathAllUsers.FullName, productName, versionSting, "Documents", "AddOn", addOnName, "ReleaseNotes");
+            string versionString = @"V" + version.Major + "." + version.Minor;
+            string releaseNoteOfflinePath = Path.Combine(SpecialFolders.DocumentsPathAllUsers.FullName, productName, versionString, "Documents", "AddOn", addOnName, "ReleaseNotes");
             //Check if directory exist, otherwise create new directory
-            if (!Directory.Exists(releaseNodeOfflinePath))
+            if (!Directory.Exists(releaseNoteOfflinePath))
             {
-                Directory.CreateDirectory(releaseNodeOfflinePath);
+                Directory.CreateDirectory(releaseNoteOfflinePath);
             }
 
-            return releaseNodeOfflinePath;
+            return releaseNoteOfflinePath;
         }
 
         /// <summary>
@@ -427,10 +427,10 @@ namespace JaldeMex.Installer.Engine.Component
                 Uri serverLocation = this._downloadManager.GetServerUri();
                 foreach (ElementFileWithLang releaseNote in addOnComponent.ListAddOnReleaseNote)
                 {
-                    Uri srv = new Uri(serverLocation, Path.Combine(this._productService.SelectedProduct.Id, releaseNote.File));
-                    if (this._downloadManager.GetServerResponse(srv))
+                    Uri releaseNoteUri = new Uri(serverLocation, Path.Combine(this._productService.SelectedProduct.Id, releaseNote.File));
+                    if (this._downloadManager.GetServerResponse(releaseNoteUri))
                     {
-                        this._downloadManager.StartDownload(srv, new Uri(localLocation + Path.DirectorySeparatorChar), null);
+                        this._downloadManager.StartDownload(releaseNoteUri, new Uri(localLocation + Path.DirectorySeparatorChar), null);
                     }
                     else
                     {

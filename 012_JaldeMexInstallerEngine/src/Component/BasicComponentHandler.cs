@@ -130,13 +130,13 @@ namespace JaldeMex.Installer.Engine.Component
 
                 softwareTargetConfiguration.CustomInstallationFolderName = productConfiguration.CustomInstallFolder;
                 repositoryTargetConfiguration.CustomInstallationFolderName = productConfiguration.CustomInstallFolder;
-                var installationcompleted = InstallInstallationItems(softwareTargetConfiguration,
+                var installationCompleted = InstallInstallationItems(softwareTargetConfiguration,
                     repositoryTargetConfiguration, productConfiguration.Label, component);
 
                 // The unpacked files are deleted only after every item installed. On failure the
                 // catch is reached first and the directory stays.
                 Utility.DeleteDirectory(component.UnpackedDirectoryPath);
-                if (installationcompleted)
+                if (installationCompleted)
                 {
                     OnInstallerProgressValueChanged(this, new InstallerProgressEventArgs(100, InstallerAction.Install, true));
                 }

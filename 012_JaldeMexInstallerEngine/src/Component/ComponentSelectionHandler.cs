@@ -318,10 +318,10 @@ namespace JaldeMex.Installer.Engine.Component
             if (selectedComponent.IsAddOn && !selectedComponent.IsContainerValvilia &&
                 product.Components.Count(x => x.ContainedComponents != null && x.ContainedComponents.Select(y => y.Label).Contains(selectedComponent.Label)) > 0)
             {
-                var containedComponent = product.Components.First(x => x.ContainedComponents != null && x.ContainedComponents.Select(y => y.Label).Contains(selectedComponent.Label));
-                if (!containedComponent.IsInstall)
+                var containerComponent = product.Components.First(x => x.ContainedComponents != null && x.ContainedComponents.Select(y => y.Label).Contains(selectedComponent.Label));
+                if (!containerComponent.IsInstall)
                 {
-                    UpdateComponentStatus(product, containedComponent.Label, containedComponent.Label, true, false);
+                    UpdateComponentStatus(product, containerComponent.Label, containerComponent.Label, true, false);
                 }
             }
 
@@ -484,23 +484,23 @@ namespace JaldeMex.Installer.Engine.Component
         private bool IsRequiredComponentInComponentsRequiredValviliaAllList(IComponentInfo requiredComponent,
                                                                         ComponentInfo component)
         {
-            var iRequiredComponentFound = false;
+            var isRequiredComponentFound = false;
 
             if (component.Requirements?.RequiresValviliaAll == null)
             {
                 return false;
             }
             
-            foreach (var component1 in component.Requirements.RequiresValviliaAll)
+            foreach (var requiredValviliaAllComponent in component.Requirements.RequiresValviliaAll)
             {
-                if (component1.Name == requiredComponent.Name && !component.IsUninstall)
+                if (requiredValviliaAllComponent.Name == requiredComponent.Name && !component.IsUninstall)
                 {
-                    iRequiredComponentFound = true;
+                    isRequiredComponentFound = true;
                     break;
                 }
             }
 
-            return iRequiredComponentFound;
+            return isRequiredComponentFound;
         }
 
         /// <summary>
@@ -596,11 +596,11 @@ namespace JaldeMex.Installer.Engine.Component
             UpdateComponentStatus(productToUpdate, componentToChange.Label, componentToChange.Label, false, false);
 
             componentToChange.IsDependency = false;
-            foreach (var depencies in componentToChange.RequiredComponents)
+            foreach (var requiredComponent in componentToChange.RequiredComponents)
             {
                 // This re-evaluates the direct requirements only. Deeper requirements keep their
                 // current flags.
-                depencies.IsDependency = IsRequiredComponentRequiredByOtherComponents(productLabel, depencies);
+                requiredComponent.IsDependency = IsRequiredComponentRequiredByOtherComponents(productLabel, requiredComponent);
             }
         }
 

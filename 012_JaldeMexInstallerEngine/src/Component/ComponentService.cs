@@ -50,23 +50,23 @@ namespace JaldeMex.Installer.Engine.Component
             // Raised before the log process name is set.
             ExecutionStarted?.Invoke(this, EventArgs.Empty);
 
-            var str = "";
+            var processName = "";
 
             if (productName != null)
             {
-                str += " / " + productName;
+                processName += " / " + productName;
             }
 
             if (cdsPackageName != null)
             {
-                str += " / " + cdsPackageName;
+                processName += " / " + cdsPackageName;
             }
 
-            if (!string.IsNullOrEmpty(str))
+            if (!string.IsNullOrEmpty(processName))
             {
                 // Produces "product / package" from the fields that are set; TrimStart removes the
                 // leading " / ".
-                UpdateLog.SetProcess(str.TrimStart(new[] { ' ', '/', ' ' }));
+                UpdateLog.SetProcess(processName.TrimStart(new[] { ' ', '/', ' ' }));
             }
         }
 

@@ -49,7 +49,7 @@ namespace JaldeMex.Installer.Engine.Component
 
             _extractor.UnpackZip(componentPath, temporaryPath);
 
-            ExtractChildSecosToGlobalResposiory(componentPath, temporaryPath);
+            ExtractChildSecosToGlobalRepository(componentPath, temporaryPath);
             ExtractReleaseNotes(componentPath, temporaryPath);
 
             // directory needs to classed in the calling method
@@ -58,15 +58,15 @@ namespace JaldeMex.Installer.Engine.Component
 
         public void StartExtraction(int componentIndex)
         {
-            var compomentFilePath = _componentService.InstallableComponents[componentIndex].ComponentFileResponse.Path;
-            _extractor.UnpackZip(compomentFilePath, Path.Combine(_productService.DefaultPathUri.LocalPath,
+            var componentFilePath = _componentService.InstallableComponents[componentIndex].ComponentFileResponse.Path;
+            _extractor.UnpackZip(componentFilePath, Path.Combine(_productService.DefaultPathUri.LocalPath,
                 _componentService.InstallableComponents[componentIndex].Label));
         }
 
         public void StartExtraction(ComponentInfo component)
         {
-            var compomentFilePath = component.ComponentFileResponse.Path;
-            _extractor.UnpackZip(compomentFilePath, Path.Combine(_productService.DefaultPathUri.LocalPath,
+            var componentFilePath = component.ComponentFileResponse.Path;
+            _extractor.UnpackZip(componentFilePath, Path.Combine(_productService.DefaultPathUri.LocalPath,
                 component.Label));
         }
 
@@ -84,7 +84,7 @@ namespace JaldeMex.Installer.Engine.Component
             return temporaryPath;
         }
 
-        private static void ExtractChildSecosToGlobalResposiory(string componentPath, string temporaryPath)
+        private static void ExtractChildSecosToGlobalRepository(string componentPath, string temporaryPath)
         {
             var files = Directory.GetFiles(temporaryPath, "*.valvilia", SearchOption.AllDirectories);
 

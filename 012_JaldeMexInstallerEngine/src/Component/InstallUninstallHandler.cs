@@ -618,16 +618,16 @@ namespace JaldeMex.Installer.Engine.Component
             {
                 foreach (var component in components)
                 {
-                    var unAvailableComponent = (sortType.Equals(SortType.Name)
+                    var matchingComponents = (sortType.Equals(SortType.Name)
                         ? availableComponents.Where(c => c.Name == component).OrderByDescending(c => c.Version)
                             .ThenByDescending(c => c.Build)
                             .Select(c => c).ToList()
                         : availableComponents.Where(c => c.Label == component).Select(c => c)
                             .ToList());
-                    if (unAvailableComponent.Count > 0)
+                    if (matchingComponents.Count > 0)
                     {
-                        if (unAvailableComponent[0].IsInstalled)
-                            _componentService.UnselectComponent(productLabel, unAvailableComponent[0].Label);
+                        if (matchingComponents[0].IsInstalled)
+                            _componentService.UnselectComponent(productLabel, matchingComponents[0].Label);
                     }
                     else
                     {

@@ -91,7 +91,7 @@ namespace JaldeMex.Installer.Engine.Component
 
             if (_componentService.UnInstallableComponents == null || _componentService.UnInstallableComponents.Count == 0)
             {
-                AddInstallablePendingActionsFoInstallationList(installComponentProductLabel);
+                AddInstallablePendingActionsToInstallationList(installComponentProductLabel);
             }
 
             ExecuteUnInstallPendingActions(unInstallComponentProductLabel, installComponentProductLabel);
@@ -122,20 +122,16 @@ namespace JaldeMex.Installer.Engine.Component
         public List<ComponentPendingAction> GetUninstallPendingActions(IReadOnlyCollection<ComponentPendingAction> pendingActions)
         {
             // Enum.Parse throws when a stored Action string names no InstallerAction member.
-            var unInstallPendingActions = pendingActions
+            return pendingActions
                 .Where(component => (InstallerAction)Enum.Parse(typeof(InstallerAction), component.Action) == InstallerAction.Uninstall)
                 .Select(uninstallComponent => uninstallComponent).ToList();
-
-            return unInstallPendingActions;
         }
 
         public List<ComponentPendingAction> GetInstallPendingActions(IReadOnlyCollection<ComponentPendingAction> pendingActions)
         {
-            var installPendingActions = pendingActions
+            return pendingActions
                 .Where(component => (InstallerAction)Enum.Parse(typeof(InstallerAction), component.Action) == InstallerAction.Install)
                 .Select(installComponent => installComponent).ToList();
-
-            return installPendingActions;
         }
 
         public void ClearPendingActions()
@@ -149,14 +145,14 @@ namespace JaldeMex.Installer.Engine.Component
         /// </summary>
         public void AddPendingActions(string productLabel)
         {
-            foreach (var components in _componentService.UnInstallableComponents)
+            foreach (var component in _componentService.UnInstallableComponents)
             {
-                _productHandler.AddPendingAction(productLabel, _productService.LocalRepositoryPathUri.LocalPath, components, InstallerAction.Uninstall);
+                _productHandler.AddPendingAction(productLabel, _productService.LocalRepositoryPathUri.LocalPath, component, InstallerAction.Uninstall);
             }
 
-            foreach (var components in _componentService.InstallableComponents)
+            foreach (var component in _componentService.InstallableComponents)
             {
-                _productHandler.AddPendingAction(productLabel, _productService.LocalRepositoryPathUri.LocalPath, components, InstallerAction.Install);
+                _productHandler.AddPendingAction(productLabel, _productService.LocalRepositoryPathUri.LocalPath, component, InstallerAction.Install);
             }
         }
 
@@ -210,7 +206,7 @@ namespace JaldeMex.Installer.Engine.Component
             return _databaseService.GetPendingActions();
         }
 
-        private void AddInstallablePendingActionsFoInstallationList(string installComponentProductLabel)
+        private void AddInstallablePendingActionsToInstallationList(string installComponentProductLabel)
         {
             // Clearing the selection first keeps repeated calls from adding the same components
             // twice.
@@ -304,7 +300,7 @@ namespace JaldeMex.Installer.Engine.Component
                 // entries are collected for whichever label is given.
                 if (oldProductLabel == newProductLabel || string.IsNullOrEmpty(oldProductLabel) || string.IsNullOrEmpty(newProductLabel))
                 {
-                    AddInstallablePendingActionsFoInstallationList(string.IsNullOrEmpty(oldProductLabel) ? newProductLabel : oldProductLabel);
+                    AddInstallablePendingActionsToInstallationList(string.IsNullOrEmpty(oldProductLabel) ? newProductLabel : oldProductLabel);
                     return;
                 }
 
@@ -327,7 +323,7 @@ namespace JaldeMex.Installer.Engine.Component
                 _productHandler.StoreProductMetaData(localRepositoryPath, newProductLabel);
                 _productHandler.UpdateProductInstalledLanguages(oldProduct, newProductLabel);
 
-                AddInstallablePendingActionsFoInstallationList(newProductLabel);
+                AddInstallablePendingActionsToInstallationList(newProductLabel);
             }
             catch (Exception ex)
             {

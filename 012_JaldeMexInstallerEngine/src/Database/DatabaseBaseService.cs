@@ -225,7 +225,7 @@ namespace JaldeMex.Installer.Engine.Database
         /// </summary>
         public abstract void VerifyExistedProductDataValidOrNot();
 
-        #region "Sprint 26"
+        #region Container installation status
         /// <summary>
         /// Update the container's installation status.
         /// </summary>

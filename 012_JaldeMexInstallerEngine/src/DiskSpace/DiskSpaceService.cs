@@ -157,11 +157,11 @@ namespace JaldeMex.Installer.Engine.DiskSpace
                     break;
                 }
 
-                var systemDrive = drives.First(x => x.RootDirectory.FullName.Equals(necessaryDiskSpaceDrive.Key));
+                var matchingDrive = drives.First(x => x.RootDirectory.FullName.Equals(necessaryDiskSpaceDrive.Key));
 
                 // AvailableFreeSpace respects the current user's quota, unlike the TotalFreeSpace
                 // used in IsEnoughDiskSpaceAvailable.
-                if (necessaryDiskSpaceDrive.Value > systemDrive.AvailableFreeSpace)
+                if (necessaryDiskSpaceDrive.Value > matchingDrive.AvailableFreeSpace)
                 {
                     isEnough = false;
                     break;

@@ -98,14 +98,14 @@ namespace JaldeMex.Installer.Engine.Extractor
                     // Example: 300 bytes done of 1,000 total plus 50 written in the current entry
                     // gives (300 + 50) * 100 / 1000 = 35. A zero total reports 0 to avoid division
                     // by zero.
-                    int _progress =
+                    int progress =
                         (_totalBytesToWrite != 0) ?
                         (int)((_totalBytesWritten + e.BytesTransferred) * 100 / _totalBytesToWrite) :
                         0;
-                    if (_progress != _extractProgress)
+                    if (progress != _extractProgress)
                     {
-                        _extractProgress = _progress;
-                        RaiseProgressValueChanged(this, new InstallerProgressEventArgs(_progress, InstallerAction.Extract, false));
+                        _extractProgress = progress;
+                        RaiseProgressValueChanged(this, new InstallerProgressEventArgs(progress, InstallerAction.Extract, false));
                     }
 
                     break;

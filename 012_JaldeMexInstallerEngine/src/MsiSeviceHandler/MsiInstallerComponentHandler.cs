@@ -177,7 +177,7 @@ namespace JaldeMex.Installer.Engine.MsiSeviceHandler
 
                     // 3010 means success with a reboot required; REBOOT=ReallySuppress defers that
                     // reboot.
-                    if (returnValue == MsiError.SuccessCompletion || (int)returnValue == 3010)
+                    if (returnValue == MsiError.SuccessCompletion || returnValue == MsiError.ErrorSuccessRebootRequired)
                     {
                         // The start handler is detached before the final 100% event, so it is
                         // raised once by this call and not again by the MSI UI.
@@ -251,7 +251,7 @@ namespace JaldeMex.Installer.Engine.MsiSeviceHandler
             else
                 returnValue = MsiHandler.UnInstallMsi(component.ProductCode, InstallLevel.Maximum, InstallState.Absent, _msiSetExternalUi.InstallUiHandlerRecordProperty, installParameters);
 
-            if (returnValue == MsiError.SuccessCompletion || (int)returnValue == 3010)
+            if (returnValue == MsiError.SuccessCompletion || returnValue == MsiError.ErrorSuccessRebootRequired)
             {
                 _msiSetExternalUi.MsiInstallerProgressStartEvent -= RaiseUninstallProcessStartedEvent;
                 RaiseUninstallProcessStartedEvent(this, new MsiEventArgs(100, true));

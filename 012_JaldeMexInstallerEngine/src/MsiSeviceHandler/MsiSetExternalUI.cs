@@ -131,24 +131,24 @@ namespace JaldeMex.Installer.Engine.MsiSeviceHandler
             // The first call uses the builder's default capacity. On MoreData, cchBuf holds the
             // required length without the terminating null, so one is added and the builder is
             // resized before the second call.
-            var sb1 = new StringBuilder();
-            var cchBuf = (uint) sb1.Capacity;
+            var messageBuffer = new StringBuilder();
+            var cchBuf = (uint) messageBuffer.Capacity;
 
-            var result = NativeMethods.MsiFormatRecord(context, hRecord, sb1, ref cchBuf);
+            var result = NativeMethods.MsiFormatRecord(context, hRecord, messageBuffer, ref cchBuf);
 
             // According char buffer size
             if (result == MsiError.MoreData)
             {
                 cchBuf++;
-                sb1.Length = (int) cchBuf;
-                result = NativeMethods.MsiFormatRecord(context, hRecord, sb1, ref cchBuf);
+                messageBuffer.Length = (int) cchBuf;
+                result = NativeMethods.MsiFormatRecord(context, hRecord, messageBuffer, ref cchBuf);
             }
 
             // If formatting fails, the message stays empty but is still logged and dispatched
             // below.
             if (result == 0)
             {
-                message = sb1.ToString();
+                message = messageBuffer.ToString();
             }
 
             switch (messageType)

@@ -19,15 +19,15 @@ namespace JaldeMex.Installer.Engine.Product
         {
             // On 64-bit Windows this variable names the 32-bit Program Files folder, where x86
             // products go.
-            const string ProductFiles64 = "ProgramFiles(x86)";
-            const string ProductFiles32 = "ProgramFiles";
+            const string ProgramFiles64 = "ProgramFiles(x86)";
+            const string ProgramFiles32 = "ProgramFiles";
             bool isUpgradeCodeInstalled;
 
             try
             {
                 // A malformed upgrade code makes the Guid constructor throw, which is treated as
                 // not installed.
-                isUpgradeCodeInstalled = MsiHandler.IsUpgradeCodeInstalled(new Guid(upgradeCode), out string utilityVersion);
+                isUpgradeCodeInstalled = MsiHandler.IsUpgradeCodeInstalled(new Guid(upgradeCode), out string productCode);
             }
             catch (Exception)
             {
@@ -35,8 +35,8 @@ namespace JaldeMex.Installer.Engine.Product
             }
 
             string filePath = Path.Combine(Environment.Is64BitOperatingSystem
-                    ? Environment.GetEnvironmentVariable(ProductFiles64)
-                    : Environment.GetEnvironmentVariable(ProductFiles32),
+                    ? Environment.GetEnvironmentVariable(ProgramFiles64)
+                    : Environment.GetEnvironmentVariable(ProgramFiles32),
                 "JaldeMex", productName);
 
             // With no installed version, the default folder "Program Files\JaldeMex\<productName>"
@@ -61,8 +61,8 @@ namespace JaldeMex.Installer.Engine.Product
         {
             // This variable names the 64-bit Program Files folder even when read by a 32-bit
             // process, which would get the x86 folder from "ProgramFiles".
-            const string ProductFiles64 = "ProgramW6432";
-            const string ProductFiles32 = "ProgramFiles";
+            const string ProgramFiles64 = "ProgramW6432";
+            const string ProgramFiles32 = "ProgramFiles";
             bool isUpgradeCodeInstalled; string installationDriveAndPath;
 
             try
@@ -77,8 +77,8 @@ namespace JaldeMex.Installer.Engine.Product
 
             string filePath = Path.Combine(
                 Environment.Is64BitOperatingSystem
-                    ? Environment.GetEnvironmentVariable(ProductFiles64)
-                    : Environment.GetEnvironmentVariable(ProductFiles32),
+                    ? Environment.GetEnvironmentVariable(ProgramFiles64)
+                    : Environment.GetEnvironmentVariable(ProgramFiles32),
                 "JaldeMex", productName);
 
             if (!isVersionInstalled && !isUpgradeCodeInstalled)
@@ -103,7 +103,7 @@ namespace JaldeMex.Installer.Engine.Product
 
             try
             {
-                isUpgradeCodeInstalled = MsiHandler.IsUpgradeCodeInstalled(new Guid(upgradeCode), out string utilityVersion);
+                isUpgradeCodeInstalled = MsiHandler.IsUpgradeCodeInstalled(new Guid(upgradeCode), out string productCode);
             }
             catch (Exception)
             {

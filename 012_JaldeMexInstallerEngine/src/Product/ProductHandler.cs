@@ -98,9 +98,7 @@ namespace JaldeMex.Installer.Engine.Product
                 {
                     foreach (var requiresEntry in component.Requirements.RequiresProduct)
                     {
-                        var componentName = product.Name;
-
-                        if (product.IsInstalled && requiresEntry.Name == componentName)
+                        if (product.IsInstalled && requiresEntry.Name == product.Name)
                         {
                             if (requiresEntry.MinVersion <= new Version(product.Version))
                             {
@@ -123,9 +121,7 @@ namespace JaldeMex.Installer.Engine.Product
             {
                 foreach (var requiresEntry in requirements.RequiresProduct)
                 {
-                    var componentName = product.Name;
-
-                    if (product.IsInstalled && requiresEntry.Name == componentName)
+                    if (product.IsInstalled && requiresEntry.Name == product.Name)
                     {
                         if (requiresEntry.MinVersion <= new Version(product.Version))
                         {
@@ -617,7 +613,7 @@ namespace JaldeMex.Installer.Engine.Product
             var componentLabels = unInstallableComponents.Select(component => component.Label).ToList();
             var dependencies = _componentDependencyExtractor.GetDependencies(components, unInstallableComponents);
 
-            var hasDependencyUpgradeCode = new List<ComponentInfo>();
+            var prerequisiteComponents = new List<ComponentInfo>();
 
             var uninstallableDependencyComponents = new List<ComponentInfo>();
 
@@ -630,7 +626,7 @@ namespace JaldeMex.Installer.Engine.Product
                 var component  = unInstallableComponents.Find(x => x.Label == dependency.Label);
                                         
                 if (component.UpgradeCode != null && IsPrerequisite(component))
-                    hasDependencyUpgradeCode.Add(component);
+                    prerequisiteComponents.Add(component);
 
                 else
                     uninstallableDependencyComponents.Add(component);
@@ -638,7 +634,7 @@ namespace JaldeMex.Installer.Engine.Product
             
             uninstallableDependencyComponents.Reverse();
 
-            foreach (var prerequisiteComponent in hasDependencyUpgradeCode)
+            foreach (var prerequisiteComponent in prerequisiteComponents)
                 uninstallableDependencyComponents.Add(prerequisiteComponent);
 
             // Distinct drops repeats in case the extractor returns a component more than once.
@@ -746,7 +742,7 @@ namespace JaldeMex.Installer.Engine.Product
         /// </summary>
         public List<string> IsSharedComponentSelectedForUninstallation(string productLabel)
         {
-            var uniqueProductTilesSelected = new List<string>();
+            var sharedComponentNames = new List<string>();
 
 
             var uninstallableComponents = AvailableProducts.First(x => x.Label.Equals(productLabel)).Components
@@ -758,9 +754,9 @@ namespace JaldeMex.Installer.Engine.Product
             uninstallableComponents.AddRange(GetAddOnsForUninstallation(productLabel));
 
             if (uninstallableComponents.Count(x => IsSharedComponent(x)) > 0)
-                uniqueProductTilesSelected = uninstallableComponents.Where(x => IsSharedComponent(x)).ToList().Select(x => x.Name).ToList();
+                sharedComponentNames = uninstallableComponents.Where(x => IsSharedComponent(x)).ToList().Select(x => x.Name).ToList();
 
-            return uniqueProductTilesSelected;
+            return sharedComponentNames;
         }
 
         public void UninstallProduct(string productLabel, bool forceUninstallationOfSharedComponents = false)
@@ -813,11 +809,11 @@ namespace JaldeMex.Installer.Engine.Product
 
         public event EventHandler<UninstallProductEventArgs> ProductUninstallationStartEvent;
 
-        private List<ComponentInfo> GetComponents(string localRepositoryPath, string productionSpecificationFilePath)
+        private List<ComponentInfo> GetComponents(string localRepositoryPath, string productSpecificationFilePath)
         {
             
             var productComponentList = GenericSerializer<ProductComponentList>.ReadManifestFromFile(
-                Path.Combine(localRepositoryPath, productionSpecificationFilePath), typeof(ProductComponentList));
+                Path.Combine(localRepositoryPath, productSpecificationFilePath), typeof(ProductComponentList));
 
             return Mapper.Map<List<ValviliaPackage>, List<ComponentInfo>>(productComponentList.ComponentList);
         }
@@ -1062,11 +1058,11 @@ namespace JaldeMex.Installer.Engine.Product
         {
             foreach (var product in AvailableProducts)
             {
-                var installedX64Component = product.Components.Count(x =>
+                var installedX64ComponentCount = product.Components.Count(x =>
                     x.Architecture != null && x.Architecture.Equals("x64") && !string.IsNullOrEmpty(x.UpgradeCode) &&
                     x.IsInstalled && x.InstallMode != InstallMode.Shared);
 
-                if (installedX64Component > 0)
+                if (installedX64ComponentCount > 0)
                 {
                     var comp = product.Components.First(x =>
                         x.Architecture != null && x.Architecture.Equals("x64") && !string.IsNullOrEmpty(x.UpgradeCode) &&
@@ -1076,11 +1072,11 @@ namespace JaldeMex.Installer.Engine.Product
                         comp.UpgradeCode);
                 }
 
-                var installedComponent = product.Components.Count(x =>
+                var installedComponentCount = product.Components.Count(x =>
                     string.IsNullOrEmpty(x.Architecture) && !string.IsNullOrEmpty(x.UpgradeCode) && x.IsInstalled &&
                     x.InstallMode != InstallMode.Shared);
 
-                if (installedComponent > 0)
+                if (installedComponentCount > 0)
                 {
                     var comp = product.Components.First(x =>
                         string.IsNullOrEmpty(x.Architecture) && !string.IsNullOrEmpty(x.UpgradeCode) && x.IsInstalled &&
@@ -1097,13 +1093,13 @@ namespace JaldeMex.Installer.Engine.Product
                         !string.IsNullOrEmpty(x.InstallerParameter) &&
                         x.InstallerParameter.Contains("%ProgramFiles%") && !string.IsNullOrEmpty(x.UpgradeCode) &&
                         x.IsInstalled) <= 0) continue;
-                var comonent = product.Components?.First(x =>
+                var component = product.Components?.First(x =>
                     !string.IsNullOrEmpty(x.InstallerParameter) && x.InstallerParameter.Contains("%ProgramFiles%") &&
                     !string.IsNullOrEmpty(x.UpgradeCode) && x.IsInstalled);
 
                 product.InstallationDriveAdditionalComponents =
                     InstallationPathHandler.GetInstallationDriveAdditionalComponents(product.IsInstalled,
-                        comonent.UpgradeCode);
+                        component.UpgradeCode);
             }
         }
 
@@ -1291,13 +1287,13 @@ namespace JaldeMex.Installer.Engine.Product
 
         public void UpdateAddOnComponentList(string productLabel)
         {
-            var onlineProductList = AvailableProducts.First(x => x.Label.Equals(productLabel));
+            var product = AvailableProducts.First(x => x.Label.Equals(productLabel));
 
-            foreach (var addOn in _databaseService.GetAddOns(onlineProductList))
+            foreach (var addOn in _databaseService.GetAddOns(product))
             {
-                if (addOn.Name != null && onlineProductList.Components.Count(c => c.Label == addOn.Label) == 0)
+                if (addOn.Name != null && product.Components.Count(c => c.Label == addOn.Label) == 0)
                 {
-                    onlineProductList.Components.Add(addOn);
+                    product.Components.Add(addOn);
                 }
             }
 
@@ -1312,9 +1308,7 @@ namespace JaldeMex.Installer.Engine.Product
                 
                     foreach (var requiresEntry in manifest.Requirements.RequiresProduct)
                     {
-                        var componentName = product.Name;
-
-                        if (product.IsInstalled && requiresEntry.Name == componentName)
+                        if (product.IsInstalled && requiresEntry.Name == product.Name)
                         {
                             if (requiresEntry.MinVersion <= new Version(product.Version))
                             {

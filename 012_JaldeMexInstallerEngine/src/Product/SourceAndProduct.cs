@@ -138,11 +138,11 @@ namespace JaldeMex.Installer.Engine.Product
                 // Replaces the empty dictionary set in the initializer; release notes are keyed by
                 // language.
                 versionList.Last().ReleaseInformation = new Dictionary<string, string>();
-                foreach (var iReleaseInformation in productVersion.ReleaseInformation)
+                foreach (var releaseInformation in productVersion.ReleaseInformation)
                 {
                     // Null entries are skipped, but a repeated language makes Add throw.
-                    if (iReleaseInformation != null)
-                        versionList.Last().ReleaseInformation.Add(iReleaseInformation.Language, iReleaseInformation.File);
+                    if (releaseInformation != null)
+                        versionList.Last().ReleaseInformation.Add(releaseInformation.Language, releaseInformation.File);
                 }
             }
 

@@ -222,7 +222,7 @@ namespace JaldeMex.Installer.Engine.Product
         /// write a product list holding only this product and a version list holding only this
         /// specification.
         /// </summary>
-        private void CreateBasicProductSpecificationFiles(IProduct product, string productSpecifictaionFile)
+        private void CreateBasicProductSpecificationFiles(IProduct product, string productSpecificationFile)
         {
             // Don't create XML files when it is an admin-deploy installation
             if (this.InstallationType != InstallationType.Admin)
@@ -259,7 +259,7 @@ namespace JaldeMex.Installer.Engine.Product
                 existedNode = GetChildXmlNodeGetResponse(
                     Path.Combine(this._localRepositoryPathUri.LocalPath, product.Id,
                     ProductVersionListFileName), "Version", "file",
-                    productSpecifictaionFile, "childNode");
+                    productSpecificationFile, "childNode");
 
                 CreateXmlFile(customFilePath, existedNode, "ProductVersionList");
             }
@@ -346,12 +346,12 @@ namespace JaldeMex.Installer.Engine.Product
             }
         }
 
-        private void ReadProductComponentListXml(string productSpecifictaionFile)
+        private void ReadProductComponentListXml(string productSpecificationFile)
         {
-            string filePath = Path.Combine(this._localRepositoryPathUri.LocalPath, this._product.Id, productSpecifictaionFile);
+            string filePath = Path.Combine(this._localRepositoryPathUri.LocalPath, this._product.Id, productSpecificationFile);
             // Left null when the file cannot be read, so readers must check for null.
             this.ProductComponentList = null;
-            this.ProductComponentList = (ProductComponentList)GenericSerializer<ProductComponentList>.ReadManifestFromFile(filePath, typeof(ProductComponentList));
+            this.ProductComponentList = GenericSerializer<ProductComponentList>.ReadManifestFromFile(filePath, typeof(ProductComponentList));
             // The add-on list is reset here because UpdateAddOnList only appends to it.
             this.AddOnComponentManifestList = new List<ComponentInfo>();
             this.AddPrerequisites();
@@ -430,9 +430,7 @@ namespace JaldeMex.Installer.Engine.Product
             }
 
             Uri fileDestinationUri = new Uri(destinationPath);
-            DownloadFileResponseEventArgs downloadedInfo = this._downloadManager.StartDownload(fileServerUri, fileDestinationUri);
-
-            return downloadedInfo.IsFileReadyToUse;
+            return this._downloadManager.StartDownload(fileServerUri, fileDestinationUri).IsFileReadyToUse;
         }
 
         /// <summary>

@@ -55,7 +55,7 @@ namespace JaldeMex.Installer.Engine.SourceHandler
           {
               // WMI polls every 3 seconds, so drive changes can be reported that much later. Drive
               // types 0, 1 and 4 (unknown, no root directory and network) are excluded.
-              var dvdDrive = new WqlEventQuery
+              var driveEventQuery = new WqlEventQuery
               {
                   EventClassName = "__InstanceOperationEvent",
                   WithinInterval = new TimeSpan(0, 0, 3),
@@ -71,7 +71,7 @@ namespace JaldeMex.Installer.Engine.SourceHandler
               };
 
               var scope = new ManagementScope(@"\root\CIMV2", connectOptions);
-              _dvdDriveEventWatcher = new ManagementEventWatcher(scope, dvdDrive);
+              _dvdDriveEventWatcher = new ManagementEventWatcher(scope, driveEventQuery);
               // The handler runs on a WMI thread, not the UI thread.
               _dvdDriveEventWatcher.EventArrived += DVDDrive_Event;
           }
