@@ -167,8 +167,7 @@ namespace Evberen.XO.Valvilia
             }
 
             var identification = new ValviliaIdentification(name, version, vendor, category);
-            InstalledValviliaMarkerEntry entry = new InstalledValviliaMarkerEntry(identification, installedByTool, installedByVersion);
-            return entry;
+            return new InstalledValviliaMarkerEntry(identification, installedByTool, installedByVersion);
         }
 
         private bool IsPackageNode(XmlNode node)

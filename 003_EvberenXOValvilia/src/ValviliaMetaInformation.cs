@@ -33,7 +33,7 @@ namespace Evberen.XO.Valvilia
                 description = packageElement["Description"].InnerText;
                 // Only "true" or "false", in any case, are accepted; a missing element or any
                 // other text fails the whole manifest.
-                isProgrammingSytemRelevant = bool.Parse(packageElement["IsProgrammingSystemRelevant"].InnerText);
+                isProgrammingSystemRelevant = bool.Parse(packageElement["IsProgrammingSystemRelevant"].InnerText);
                 // GetElementsByTagName searches the whole subtree, not just direct children. Tool
                 // is required; missing min and max mean no bound on that side.
                 foreach (XmlNode node in packageElement.GetElementsByTagName("RelevantFor"))
@@ -49,7 +49,7 @@ namespace Evberen.XO.Valvilia
 
                 // handling of [Obsolete] property: if xml file holds the outdated flag "<IsProgrammingSystemRelevant>true</IsProgrammingSystemRelevant>" and no
                 // relevantFor-entries are in place: accept this setting but create a generic SoMM relevant entry automatically
-                if ((relevantForEntries.Count == 0) && isProgrammingSytemRelevant)
+                if ((relevantForEntries.Count == 0) && isProgrammingSystemRelevant)
                 {
                     ValviliaMetaInformationRelevantForEntry entry = new ValviliaMetaInformationRelevantForEntry("SoMM", null, null);
                     relevantForEntries.Add(entry);
@@ -84,8 +84,7 @@ namespace Evberen.XO.Valvilia
             }
 
             // System.Version needs between two and four numeric parts, so "1" or "1.0.x" throws.
-            Version version = new Version(versionString);
-            return version;
+            return new Version(versionString);
         }
 
         /// <summary>
@@ -141,7 +140,7 @@ namespace Evberen.XO.Valvilia
         [Obsolete("Use RelevantForEntries instead")]
         public bool IsProgrammingSytemRelevant
         {
-            get { return isProgrammingSytemRelevant; }
+            get { return isProgrammingSystemRelevant; }
         }
 
         /// <summary>
@@ -208,9 +207,9 @@ namespace Evberen.XO.Valvilia
                     XmlAttribute versionAttribute = singleArtifactNode.Attributes["version"];
                     XmlAttribute descriptionAttribute = singleArtifactNode.Attributes["description"];
 
-                    var description = new ValviliaMetaInformationArtifactDescription(typeAttribute != null ? typeAttribute.InnerText : null, artifactPathAttribute != null ? artifactPathAttribute.InnerText : null
+                    var artifactDescription = new ValviliaMetaInformationArtifactDescription(typeAttribute != null ? typeAttribute.InnerText : null, artifactPathAttribute != null ? artifactPathAttribute.InnerText : null
                         , versionAttribute != null ? ParseVersion(versionAttribute.InnerText) : null, descriptionAttribute != null ? descriptionAttribute.InnerText : null);
-                    entries.Add(description);
+                    entries.Add(artifactDescription);
                 }
                 catch
                 {
@@ -224,7 +223,7 @@ namespace Evberen.XO.Valvilia
 
         private ValviliaIdentification identification;
         private string description;
-        private bool isProgrammingSytemRelevant;
+        private bool isProgrammingSystemRelevant;
         private List<ValviliaMetaInformationRelevantForEntry> relevantForEntries = new List<ValviliaMetaInformationRelevantForEntry>();
     } // end of class ValviliaMetaInformation
 }

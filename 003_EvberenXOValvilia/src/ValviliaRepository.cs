@@ -40,14 +40,13 @@ namespace Evberen.XO.Valvilia
             {
                 // The opened key is never disposed; a value of a type other than string gives
                 // null.
-                RegistryKey iRoot = Registry.LocalMachine.OpenSubKey(KEY_VENDOR);
-                if (iRoot == null)
+                RegistryKey vendorKey = Registry.LocalMachine.OpenSubKey(KEY_VENDOR);
+                if (vendorKey == null)
                 {
                     return null;
                 }
 
-                string repositoryPath = iRoot.GetValue(VALUE_REPOSITORY_PATH) as string;
-                return repositoryPath;
+                return vendorKey.GetValue(VALUE_REPOSITORY_PATH) as string;
             }
             set
             {
@@ -58,8 +57,8 @@ namespace Evberen.XO.Valvilia
 
                 // Writing under HKEY_LOCAL_MACHINE usually needs administrator rights; without
                 // them this throws.
-                RegistryKey iRoot = Registry.LocalMachine.CreateSubKey(KEY_VENDOR);
-                iRoot.SetValue(VALUE_REPOSITORY_PATH, value, RegistryValueKind.String);
+                RegistryKey vendorKey = Registry.LocalMachine.CreateSubKey(KEY_VENDOR);
+                vendorKey.SetValue(VALUE_REPOSITORY_PATH, value, RegistryValueKind.String);
             }
         }
 

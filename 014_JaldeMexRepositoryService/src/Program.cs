@@ -90,19 +90,19 @@ namespace JaldeMex.RepositoryService
 
 			CoDeSysFacade = new CoDeSysFacade();
 
-			var serverProv = new BinaryServerFormatterSinkProvider();
-			serverProv.TypeFilterLevel = TypeFilterLevel.Low;
+			var serverProvider = new BinaryServerFormatterSinkProvider();
+			serverProvider.TypeFilterLevel = TypeFilterLevel.Low;
 
 			var props = new Hashtable();
 			props["portName"] = RepositoryServiceChannel.Server;
-			IpcChannel chnl = new IpcChannel(props, null, serverProv);
-			ChannelServices.RegisterChannel(chnl, false);
+			IpcChannel channel = new IpcChannel(props, null, serverProvider);
+			ChannelServices.RegisterChannel(channel, false);
 			RemotingConfiguration.RegisterWellKnownServiceType(typeof(RepositoryService), RepositoryServiceChannel.Uri, WellKnownObjectMode.Singleton);
 
 			repositoryServiceMutex.ReleaseMutex();
 
-			Thread t = new Thread(RepositoryActionEvents.DoEvents);
-			t.Start();
+			Thread doEventsThread = new Thread(RepositoryActionEvents.DoEvents);
+			doEventsThread.Start();
 
 			// Wait for repository action requests until termination ...
 			RepositoryActions repositoryAction;
@@ -144,7 +144,7 @@ namespace JaldeMex.RepositoryService
 				}
 			}
 
-			t.Abort();
+			doEventsThread.Abort();
 
 			repositoryServiceMutex.Close();
 			repositoryServiceMutex.Dispose();

@@ -121,10 +121,9 @@ namespace JaldeMex.RepositoryService.Client
       if (m_baseValviliaHandler != null)
         m_baseValviliaHandler.Dispose();
 
-      foreach (string plugInEntry in m_resetPlugInCacheList)
+      foreach (string logicBuilderCommonPath in m_resetPlugInCacheList)
       {
-        PlugInHandler ph = PlugInHandler.GetPlugInHandler(plugInEntry);
-        ph.ResetPlugInCache();
+        PlugInHandler.GetPlugInHandler(logicBuilderCommonPath).ResetPlugInCache();
       }
     }
   }

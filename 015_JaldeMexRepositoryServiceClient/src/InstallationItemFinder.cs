@@ -42,11 +42,11 @@ namespace JaldeMex.RepositoryService.Client
         /// Only direct subfolders are examined; loose files at the package root are never
         /// candidates. Folders with no matching extension are silently skipped.
         /// </summary>
-        public ValviliaPackage.InstallationItems FindCandidates(string unpackedValviliaFilePath)
+        public ValviliaPackage.InstallationItems FindCandidates(string unpackedValviliaDirectoryPath)
         {
             ValviliaPackage.InstallationItems retVal = new ValviliaPackage.InstallationItems();
 
-            foreach (var directoryPath in Directory.EnumerateDirectories(unpackedValviliaFilePath))
+            foreach (var directoryPath in Directory.EnumerateDirectories(unpackedValviliaDirectoryPath))
             {
                 string directoryName = Path.GetFileName(directoryPath);
                 IValviliaExtension valviliaExtension = GetValviliaExtension(directoryName);

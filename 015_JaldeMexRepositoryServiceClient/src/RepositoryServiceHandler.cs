@@ -192,11 +192,11 @@ namespace JaldeMex.RepositoryService.Client
 
             if (RepositoryServiceLostEvent != null)
             {
-                RepositoryServiceLostEventArgs RepositoryServiceLostEventArgs = new RepositoryServiceLostEventArgs(false);
-                RepositoryServiceLostEvent(RepositoryServiceProcess, RepositoryServiceLostEventArgs);
+                RepositoryServiceLostEventArgs lostEventArgs = new RepositoryServiceLostEventArgs(false);
+                RepositoryServiceLostEvent(RepositoryServiceProcess, lostEventArgs);
                 // A lost-event handler asks for a restart by setting Restart to true on the shared
                 // args object.
-                return RepositoryServiceLostEventArgs.Restart;
+                return lostEventArgs.Restart;
             }
 
             return false;

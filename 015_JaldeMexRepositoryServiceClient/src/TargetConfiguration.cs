@@ -122,11 +122,11 @@ namespace JaldeMex.RepositoryService.Client
 
         private string LegacyFolderNameCreation()
         {
-            String[] digits = ProductVersion.ToString().Split('.');
+            String[] versionParts = ProductVersion.ToString().Split('.');
 
             // Version.ToString prints only the components that were set, so a three-part version
             // such as 4.3.2 yields three fields and is rejected here.
-            if (digits.Length != 4)
+            if (versionParts.Length != 4)
             {
                 throw new InvalidOperationException("target configuration product version does not match expected format");
             }
@@ -135,15 +135,15 @@ namespace JaldeMex.RepositoryService.Client
 
             folderName.Append('V');
 
-            folderName.Append(digits[0]);
+            folderName.Append(versionParts[0]);
             folderName.Append('.');
-            folderName.Append(digits[1]);
+            folderName.Append(versionParts[1]);
 
             // Most products do not have 0 as the service pack, so when we find that, don't include it in the name
-            if (digits[2] != "0")
+            if (versionParts[2] != "0")
             {
                 folderName.Append(" SP");
-                folderName.Append(digits[2]);
+                folderName.Append(versionParts[2]);
             }
 
             // The match ignores case and looks for the substring anywhere in the name, so

@@ -36,22 +36,22 @@ namespace JaldeMex.RepositoryService.Client.InstallationItemHandlers
 		/// </summary>
 		public RemotingResult Install(string tempDirPath, XmlDocument manifest)
 		{
-			string text = Path.Combine(tempDirPath, this.installationItem.LocalPath);
-			if (!File.Exists(text))
+			string sourcePath = Path.Combine(tempDirPath, this.installationItem.LocalPath);
+			if (!File.Exists(sourcePath))
 			{
 				return new RemotingResult(RepositoryActionResult.FailedWithWarning, string.Empty, string.Empty);
 			}
-			IRemotingResult remotingResult = RepositoryServiceHandler.ServiceClient.InstallDeviceDescription(text, this.GetTargetRepositoryDirectoryPath());
+			IRemotingResult remotingResult = RepositoryServiceHandler.ServiceClient.InstallDeviceDescription(sourcePath, this.GetTargetRepositoryDirectoryPath());
 			this.installationItem.DisplayName = remotingResult.DisplayName;
 			this.installationItem.UniqueId = remotingResult.DeviceID;
-			return (RemotingResult)(object)remotingResult;
+			return (RemotingResult)remotingResult;
 		}
 
 		public RemotingResult Uninstall()
 		{
 			// Uses the UniqueId recorded by Install. If Install never ran for this item, the
 			// service gets whatever UniqueId the item already held.
-			return (RemotingResult)(object)RepositoryServiceHandler.ServiceClient.UninstallDeviceDescription(this.installationItem.UniqueId, this.GetTargetRepositoryDirectoryPath());
+			return (RemotingResult)RepositoryServiceHandler.ServiceClient.UninstallDeviceDescription(this.installationItem.UniqueId, this.GetTargetRepositoryDirectoryPath());
 		}
 
 		public ItemAvailability CheckAvailability()

@@ -37,17 +37,17 @@ namespace JaldeMex.RepositoryService.Client.InstallationItemHandlers
 		/// </summary>
 		public RemotingResult Install(string tempDirPath, XmlDocument manifest)
 		{
-			string text = Path.Combine(tempDirPath, this.installationItem.LocalPath);
-			if (!File.Exists(text))
+			string sourcePath = Path.Combine(tempDirPath, this.installationItem.LocalPath);
+			if (!File.Exists(sourcePath))
 			{
 				return new RemotingResult(RepositoryActionResult.FailedWithWarning, string.Empty, string.Empty);
 			}
 			IRemotingResult remotingResult = this.installationItem.ArtifactType == ArtifactType.EdesignRuleAssembly
-				? RepositoryServiceHandler.ServiceClient.InstallEdesignRuleAssembly(text, this.GetTargetRepositoryDirectoryPath())
-				: RepositoryServiceHandler.ServiceClient.InstallEdesignModuleDescription(text, this.GetTargetRepositoryDirectoryPath());
+				? RepositoryServiceHandler.ServiceClient.InstallEdesignRuleAssembly(sourcePath, this.GetTargetRepositoryDirectoryPath())
+				: RepositoryServiceHandler.ServiceClient.InstallEdesignModuleDescription(sourcePath, this.GetTargetRepositoryDirectoryPath());
 			this.installationItem.DisplayName = remotingResult.DisplayName;
 			this.installationItem.UniqueId = remotingResult.DisplayName;
-			return (RemotingResult)(object)remotingResult;
+			return (RemotingResult)remotingResult;
 		}
 
 		public RemotingResult Uninstall()
@@ -55,7 +55,7 @@ namespace JaldeMex.RepositoryService.Client.InstallationItemHandlers
 			IRemotingResult remotingResult = this.installationItem.ArtifactType == ArtifactType.EdesignRuleAssembly
 				? RepositoryServiceHandler.ServiceClient.UninstallEdesignRuleAssembly(this.installationItem.UniqueId, this.GetTargetRepositoryDirectoryPath())
 				: RepositoryServiceHandler.ServiceClient.UninstallEdesignModuleDescription(this.installationItem.UniqueId, this.GetTargetRepositoryDirectoryPath());
-			return (RemotingResult)(object)remotingResult;
+			return (RemotingResult)remotingResult;
 		}
 
 		public ItemAvailability CheckAvailability()

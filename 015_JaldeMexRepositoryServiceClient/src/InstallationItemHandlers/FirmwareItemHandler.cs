@@ -39,7 +39,7 @@ namespace JaldeMex.RepositoryService.Client.InstallationItemHandlers
 			ValviliaMetaInformation valviliaMetaInformation = new ValviliaMetaInformation(manifest);
 			// An LMCFW artifact, matched without regard to case, supplies the version and an
 			// optional description for the display name. Without one, the package version is used.
-			ValviliaMetaInformationArtifactDescription valviliaMetaInformationArtifactDescription = valviliaMetaInformation.ArtifactDescriptions.FirstOrDefault((ValviliaMetaInformationArtifactDescription item) => item.Type.Equals("LMCFW", StringComparison.OrdinalIgnoreCase));
+			ValviliaMetaInformationArtifactDescription valviliaMetaInformationArtifactDescription = valviliaMetaInformation.ArtifactDescriptions.FirstOrDefault((ValviliaMetaInformationArtifactDescription item) => item.Type.Equals(LMCFW, StringComparison.OrdinalIgnoreCase));
 			if (valviliaMetaInformationArtifactDescription == null)
 			{
 				installationItem.DisplayName = string.Format("{0}, {1} ({2})", valviliaMetaInformation.Name, valviliaMetaInformation.Version, valviliaMetaInformation.Vendor);
@@ -57,17 +57,17 @@ namespace JaldeMex.RepositoryService.Client.InstallationItemHandlers
 			string fileName = $"{valviliaMetaInformation.Name}_{valviliaMetaInformation.Version}.sefirmware";
 			installationItem.UniqueId = Path.Combine(valviliaMetaInformation.Category, fileName);
 			string firmwareRepositoryBasePath = this.GetFirmwareRepositoryBasePath();
-			string text = Path.Combine(firmwareRepositoryBasePath, installationItem.UniqueId);
+			string destinationPackageFilePath = Path.Combine(firmwareRepositoryBasePath, installationItem.UniqueId);
 			// Category and Name come from the manifest. A value such as "..\" could place the file
 			// outside the repository, so such paths are refused with Failed.
-			if (!FirmwareItemHandler.IsWithinDirectory(firmwareRepositoryBasePath, text))
+			if (!FirmwareItemHandler.IsWithinDirectory(firmwareRepositoryBasePath, destinationPackageFilePath))
 			{
 				return new RemotingResult(RepositoryActionResult.Failed, string.Empty, string.Empty);
 			}
 			try
 			{
-				Directory.CreateDirectory(Path.GetDirectoryName(text));
-				FirmwareItemHandler.RepackageFirmwareTo(tempDirPath, text);
+				Directory.CreateDirectory(Path.GetDirectoryName(destinationPackageFilePath));
+				FirmwareItemHandler.RepackageFirmwareTo(tempDirPath, destinationPackageFilePath);
 				return new RemotingResult(RepositoryActionResult.Success, string.Empty, string.Empty);
 			}
 			catch (Exception e)
@@ -121,7 +121,7 @@ namespace JaldeMex.RepositoryService.Client.InstallationItemHandlers
 
 		private string GetFirmwareRepositoryBasePath()
 		{
-			return Path.Combine(SpecialFolders.SoMachineSharedSettingsPath.FullName, "FirmwareRepository");
+			return Path.Combine(SpecialFolders.SoMachineSharedSettingsPath.FullName, FIRMWAREREPOSITORY_DIRECTORY_NAME);
 		}
 
 		private static bool IsWithinDirectory(string basePath, string path)
@@ -143,25 +143,25 @@ namespace JaldeMex.RepositoryService.Client.InstallationItemHandlers
 			}
 			using (ZipFile zipFile = new ZipFile(destinationPackageFilePath))
 			{
-				string directoryPath = Path.Combine(sourceTempDirPath, "META-INF");
-				zipFile.AddDirectory(directoryPath, "META-INF");
-				string text = Path.Combine(sourceTempDirPath, "PacDriveMapping");
-				if (Directory.Exists(text))
+				string directoryPath = Path.Combine(sourceTempDirPath, META_INF_DIRECTORY_NAME);
+				zipFile.AddDirectory(directoryPath, META_INF_DIRECTORY_NAME);
+				string pacDriveMappingDirectoryPath = Path.Combine(sourceTempDirPath, PDMAPPING_DIRECTORY_NAME);
+				if (Directory.Exists(pacDriveMappingDirectoryPath))
 				{
-					zipFile.AddDirectory(text, "PacDriveMapping");
+					zipFile.AddDirectory(pacDriveMappingDirectoryPath, PDMAPPING_DIRECTORY_NAME);
 				}
 				// Only files with the listed firmware extensions are taken from "content", at any
 				// depth. Each one is placed straight under "content" in the archive, dropping its
 				// subfolders.
-				string[] files = Directory.EnumerateFiles(Path.Combine(sourceTempDirPath, "content"), "*", SearchOption.AllDirectories).ToArray();
-				foreach (string text2 in files)
+				string[] files = Directory.EnumerateFiles(Path.Combine(sourceTempDirPath, CONTENT_DIRECTORY_NAME), "*", SearchOption.AllDirectories).ToArray();
+				foreach (string filePath in files)
 				{
-					string text3 = Path.GetExtension(text2).ToLower();
-					if (!(text3 == ".fw") && !(text3 == ".dat") && !(text3 == ".zip") && !(text3 == ".bpd") && !(text3 == ".cmds") && !(text3 == ".blh"))
+					string extension = Path.GetExtension(filePath).ToLower();
+					if (!(extension == ".fw") && !(extension == ".dat") && !(extension == ".zip") && !(extension == ".bpd") && !(extension == ".cmds") && !(extension == ".blh"))
 					{
 						continue;
 					}
-					zipFile.AddFile(text2, "content");
+					zipFile.AddFile(filePath, CONTENT_DIRECTORY_NAME);
 				}
 				zipFile.Save();
 			}

@@ -36,20 +36,20 @@ namespace JaldeMex.RepositoryService.Client.InstallationItemHandlers
 		/// </summary>
 		public RemotingResult Install(string tempDirPath, XmlDocument manifest)
 		{
-			string text = Path.Combine(tempDirPath, this.installationItem.LocalPath);
-			if (!File.Exists(text))
+			string sourcePath = Path.Combine(tempDirPath, this.installationItem.LocalPath);
+			if (!File.Exists(sourcePath))
 			{
 				return new RemotingResult(RepositoryActionResult.FailedWithWarning, "", "");
 			}
-			IRemotingResult remotingResult = RepositoryServiceHandler.ServiceClient.InstallLibrary(text, this.GetTargetRepositoryDirectoryPath());
+			IRemotingResult remotingResult = RepositoryServiceHandler.ServiceClient.InstallLibrary(sourcePath, this.GetTargetRepositoryDirectoryPath());
 			this.installationItem.DisplayName = remotingResult.DisplayName;
 			this.installationItem.UniqueId = remotingResult.DisplayName;
-			return (RemotingResult)(object)remotingResult;
+			return (RemotingResult)remotingResult;
 		}
 
 		public RemotingResult Uninstall()
 		{
-			return (RemotingResult)(object)RepositoryServiceHandler.ServiceClient.UninstallLibrary(this.installationItem.UniqueId, this.GetTargetRepositoryDirectoryPath());
+			return (RemotingResult)RepositoryServiceHandler.ServiceClient.UninstallLibrary(this.installationItem.UniqueId, this.GetTargetRepositoryDirectoryPath());
 		}
 
 		public ItemAvailability CheckAvailability()

@@ -132,8 +132,8 @@ namespace JaldeMex.RepositoryService.Client.InstallationItemHandlers
 
             // A missing or non-numeric revision counts as 0, so such an item never replaces an
             // entry recorded with a positive revision.
-            bool targetArtifactsXmlRevisionPresent = int.TryParse(this.installationItem.Revision, out artifactFileRevision);
-            this.itemRevision = targetArtifactsXmlRevisionPresent ? artifactFileRevision : 0;
+            bool isItemRevisionNumeric = int.TryParse(this.installationItem.Revision, out artifactFileRevision);
+            this.itemRevision = isItemRevisionNumeric ? artifactFileRevision : 0;
 
             // Entries are keyed as "language" + separator + "file name", for example
             // "en\index.htm" on Windows; every lookup, set and remove must build the same key.
@@ -187,7 +187,7 @@ namespace JaldeMex.RepositoryService.Client.InstallationItemHandlers
                         var creatorSid = new SecurityIdentifier(WellKnownSidType.CreatorOwnerSid, null);
 
                         // Grant Users read and execute access
-                        var authenticatedUsersSid = new SecurityIdentifier(WellKnownSidType.BuiltinUsersSid, null);
+                        var usersSid = new SecurityIdentifier(WellKnownSidType.BuiltinUsersSid, null);
 
                         // Grant Administrators full control
                         var administratorsSid = new SecurityIdentifier(WellKnownSidType.BuiltinAdministratorsSid, null);
@@ -198,7 +198,7 @@ namespace JaldeMex.RepositoryService.Client.InstallationItemHandlers
                         var worldSecurity = new DirectorySecurity();
                         worldSecurity.AddAccessRule(new FileSystemAccessRule(systemSid, FileSystemRights.FullControl, InheritanceFlags.ObjectInherit | InheritanceFlags.ContainerInherit, PropagationFlags.None, AccessControlType.Allow));
                         worldSecurity.AddAccessRule(new FileSystemAccessRule(creatorSid, FileSystemRights.FullControl, InheritanceFlags.ObjectInherit | InheritanceFlags.ContainerInherit, PropagationFlags.None, AccessControlType.Allow));
-                        worldSecurity.AddAccessRule(new FileSystemAccessRule(authenticatedUsersSid, FileSystemRights.ReadAndExecute, InheritanceFlags.ObjectInherit | InheritanceFlags.ContainerInherit, PropagationFlags.None, AccessControlType.Allow));
+                        worldSecurity.AddAccessRule(new FileSystemAccessRule(usersSid, FileSystemRights.ReadAndExecute, InheritanceFlags.ObjectInherit | InheritanceFlags.ContainerInherit, PropagationFlags.None, AccessControlType.Allow));
                         worldSecurity.AddAccessRule(new FileSystemAccessRule(administratorsSid, FileSystemRights.FullControl, InheritanceFlags.ObjectInherit | InheritanceFlags.ContainerInherit, PropagationFlags.None, AccessControlType.Allow));
 
                         Directory.CreateDirectory(Path.GetDirectoryName(this.absTargetDirectoryPath), worldSecurity);
@@ -213,7 +213,7 @@ namespace JaldeMex.RepositoryService.Client.InstallationItemHandlers
                         var creatorSid = new SecurityIdentifier(WellKnownSidType.CreatorOwnerSid, null);
 
                         // Grant Users read and execute access
-                        var authenticatedUsersSid = new SecurityIdentifier(WellKnownSidType.BuiltinUsersSid, null);
+                        var usersSid = new SecurityIdentifier(WellKnownSidType.BuiltinUsersSid, null);
 
                         // Grant Administrators full control
                         var administratorsSid = new SecurityIdentifier(WellKnownSidType.BuiltinAdministratorsSid, null);
@@ -221,13 +221,12 @@ namespace JaldeMex.RepositoryService.Client.InstallationItemHandlers
                         var worldSecurity = new DirectorySecurity();
                         worldSecurity.AddAccessRule(new FileSystemAccessRule(systemSid, FileSystemRights.FullControl, InheritanceFlags.ObjectInherit | InheritanceFlags.ContainerInherit, PropagationFlags.None, AccessControlType.Allow));
                         worldSecurity.AddAccessRule(new FileSystemAccessRule(creatorSid, FileSystemRights.FullControl, InheritanceFlags.ObjectInherit | InheritanceFlags.ContainerInherit, PropagationFlags.None, AccessControlType.Allow));
-                        worldSecurity.AddAccessRule(new FileSystemAccessRule(authenticatedUsersSid, FileSystemRights.ReadAndExecute, InheritanceFlags.ObjectInherit | InheritanceFlags.ContainerInherit, PropagationFlags.None, AccessControlType.Allow));
+                        worldSecurity.AddAccessRule(new FileSystemAccessRule(usersSid, FileSystemRights.ReadAndExecute, InheritanceFlags.ObjectInherit | InheritanceFlags.ContainerInherit, PropagationFlags.None, AccessControlType.Allow));
                         worldSecurity.AddAccessRule(new FileSystemAccessRule(administratorsSid, FileSystemRights.FullControl, InheritanceFlags.ObjectInherit | InheritanceFlags.ContainerInherit, PropagationFlags.None, AccessControlType.Allow));
 
                         Directory.CreateDirectory(this.absTargetDirectoryPath, worldSecurity);
                     }
 
-                    ArtifactsXmlDocument targetArtifactsXmlDocument = this.targetArtifactsXml;
                     // Equal revisions are reinstalled; only a strictly higher recorded revision
                     // blocks the copy, and the directories may already have been created by then.
                     if (this.isTargetFileExisting && this.existingTargetFileRevision > this.itemRevision)
@@ -242,9 +241,9 @@ namespace JaldeMex.RepositoryService.Client.InstallationItemHandlers
 
                     // The recorded revision becomes the item revision even when it is lower than a
                     // file that exists on disk but was not listed.
-                    targetArtifactsXmlDocument.SetArtifact(this.languageDirNameFromItem + Path.DirectorySeparatorChar + this.artifactFileNameFromItem, this.itemRevision);
+                    this.targetArtifactsXml.SetArtifact(this.languageDirNameFromItem + Path.DirectorySeparatorChar + this.artifactFileNameFromItem, this.itemRevision);
 
-                    ArtifactsXmlDocument.Save(targetArtifactsXmlDocument, this.targetArtifactsXmlFilePath);
+                    ArtifactsXmlDocument.Save(this.targetArtifactsXml, this.targetArtifactsXmlFilePath);
                     remotingResult = new RemotingResult(RepositoryActionResult.ACTION_SUCCEEDED, string.Empty, string.Empty);
                 }
                 catch (Exception e)

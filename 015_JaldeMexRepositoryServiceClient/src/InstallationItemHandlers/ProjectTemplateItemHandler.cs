@@ -17,7 +17,7 @@ namespace JaldeMex.RepositoryService.Client.InstallationItemHandlers
 		/// The root is rebuilt on every access from the target configuration, so a different
 		/// version gets its own template folder.
 		/// </summary>
-		protected override string DestinationPathRoot => Path.Combine(SpecialFolders.DocumentsPathAllUsers.FullName, this.targetConfiguration.ProductName, this.targetConfiguration.GetVersionDirectoryName(), "Project Templates");
+		protected override string DestinationPathRoot => Path.Combine(SpecialFolders.DocumentsPathAllUsers.FullName, this.targetConfiguration.ProductName, this.targetConfiguration.GetVersionDirectoryName(), ProjectTemplatesDirectoryName);
 
 		protected override bool KeepLocalValviliaFileStructure => true;
 

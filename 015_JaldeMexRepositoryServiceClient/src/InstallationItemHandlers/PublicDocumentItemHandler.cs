@@ -17,7 +17,7 @@ namespace JaldeMex.RepositoryService.Client.InstallationItemHandlers
 		/// " Motion " is replaced by a single space in the product name, so "A Motion B" gives the
 		/// folder "A B".
 		/// </summary>
-		protected override string DestinationPathRoot => Path.Combine(SpecialFolders.DocumentsPathAllUsers.FullName, this.targetConfiguration.ProductName.Replace(" Motion ", " "), this.targetConfiguration.GetVersionDirectoryName(), "Documents");
+		protected override string DestinationPathRoot => Path.Combine(SpecialFolders.DocumentsPathAllUsers.FullName, this.targetConfiguration.ProductName.Replace(" Motion ", " "), this.targetConfiguration.GetVersionDirectoryName(), PublicDocumentsDirectoryName);
 
 		protected override bool KeepLocalValviliaFileStructure => true;
 

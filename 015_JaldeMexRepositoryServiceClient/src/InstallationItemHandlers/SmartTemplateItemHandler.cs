@@ -36,8 +36,8 @@ namespace JaldeMex.RepositoryService.Client.InstallationItemHandlers
 		/// </summary>
 		public RemotingResult Install(string tempDirPath, XmlDocument manifest)
 		{
-			string text = Path.Combine(tempDirPath, this.installationItem.LocalPath);
-			if (!File.Exists(text))
+			string sourcePath = Path.Combine(tempDirPath, this.installationItem.LocalPath);
+			if (!File.Exists(sourcePath))
 			{
 				return new RemotingResult(RepositoryActionResult.FailedWithWarning, "", "");
 			}
@@ -45,16 +45,13 @@ namespace JaldeMex.RepositoryService.Client.InstallationItemHandlers
 			switch (installationItem.ArtifactType)
 			{
 			case ArtifactType.SmartTemplateModule:
-				remotingResult = RepositoryServiceHandler.ServiceClient.InstallSmartTemplateModule(text, this.GetTargetRepositoryDirectoryPath());
+				remotingResult = RepositoryServiceHandler.ServiceClient.InstallSmartTemplateModule(sourcePath, this.GetTargetRepositoryDirectoryPath());
 				break;
 			case ArtifactType.SmartTemplatePlugin:
-			{
-				string targetRepositoryDirectoryPath = this.GetTargetRepositoryDirectoryPath();
-				remotingResult = RepositoryServiceHandler.ServiceClient.InstallSmartTemplatePlugin(text, targetRepositoryDirectoryPath);
+				remotingResult = RepositoryServiceHandler.ServiceClient.InstallSmartTemplatePlugin(sourcePath, this.GetTargetRepositoryDirectoryPath());
 				break;
-			}
 			case ArtifactType.SmartTemplateCommon:
-				remotingResult = RepositoryServiceHandler.ServiceClient.InstallSmartTemplateCommon(text, this.GetTargetRepositoryDirectoryPath());
+				remotingResult = RepositoryServiceHandler.ServiceClient.InstallSmartTemplateCommon(sourcePath, this.GetTargetRepositoryDirectoryPath());
 				break;
 			}
 			if (remotingResult == null)
@@ -66,7 +63,7 @@ namespace JaldeMex.RepositoryService.Client.InstallationItemHandlers
 			// find it.
 			this.installationItem.DisplayName = remotingResult.DisplayName;
 			this.installationItem.UniqueId = remotingResult.DisplayName;
-			return (RemotingResult)(object)remotingResult;
+			return (RemotingResult)remotingResult;
 		}
 
 		/// <summary>
@@ -92,7 +89,7 @@ namespace JaldeMex.RepositoryService.Client.InstallationItemHandlers
 			{
 				return new RemotingResult(RepositoryActionResult.Failed, string.Empty, string.Empty);
 			}
-			return (RemotingResult)(object)remotingResult;
+			return (RemotingResult)remotingResult;
 		}
 
 		/// <summary>
@@ -100,20 +97,20 @@ namespace JaldeMex.RepositoryService.Client.InstallationItemHandlers
 		/// </summary>
 		public ItemAvailability CheckAvailability()
 		{
-			bool flag = false;
+			bool isInstalled = false;
 			switch (installationItem.ArtifactType)
 			{
 			case ArtifactType.SmartTemplateModule:
-				flag = RepositoryServiceHandler.ServiceClient.IsSmartTemplateModuleInstalled(this.installationItem.UniqueId, this.GetTargetRepositoryDirectoryPath());
+				isInstalled = RepositoryServiceHandler.ServiceClient.IsSmartTemplateModuleInstalled(this.installationItem.UniqueId, this.GetTargetRepositoryDirectoryPath());
 				break;
 			case ArtifactType.SmartTemplatePlugin:
-				flag = RepositoryServiceHandler.ServiceClient.IsSmartTemplatePluginInstalled(this.installationItem.UniqueId, this.GetTargetRepositoryDirectoryPath());
+				isInstalled = RepositoryServiceHandler.ServiceClient.IsSmartTemplatePluginInstalled(this.installationItem.UniqueId, this.GetTargetRepositoryDirectoryPath());
 				break;
 			case ArtifactType.SmartTemplateCommon:
-				flag = RepositoryServiceHandler.ServiceClient.IsSmartTemplateCommonInstalled(this.installationItem.UniqueId, this.GetTargetRepositoryDirectoryPath());
+				isInstalled = RepositoryServiceHandler.ServiceClient.IsSmartTemplateCommonInstalled(this.installationItem.UniqueId, this.GetTargetRepositoryDirectoryPath());
 				break;
 			}
-			if (!flag)
+			if (!isInstalled)
 			{
 				return ItemAvailability.NotAvailable;
 			}

@@ -79,8 +79,7 @@ namespace JaldeMex.RepositoryService.Client.ValviliaExtensions
                         continue;
                 }
                 // UniqueId, Revision and DisplayName stay unset here, unlike the other extensions.
-                string uniqueIdAndLocalPath = PathHelper.GetRelativePath(path, filePath);
-                item.LocalPath = uniqueIdAndLocalPath;
+                item.LocalPath = PathHelper.GetRelativePath(path, filePath);
                 yield return item;
             }
         }

@@ -28,11 +28,11 @@ namespace JaldeMex.RepositoryService.Client.ValviliaExtensions
 
             List<ValviliaPackage.InstallationItem> retVal = new List<ValviliaPackage.InstallationItem>();
 
-            string[] artifactsXmlFilenames = Directory.GetFiles(path, "artifacts.xml", System.IO.SearchOption.AllDirectories);
+            string[] artifactsXmlFilePaths = Directory.GetFiles(path, "artifacts.xml", System.IO.SearchOption.AllDirectories);
 
-            if (artifactsXmlFilenames.Length > 0)
+            if (artifactsXmlFilePaths.Length > 0)
             {
-                foreach (string artifactsXmlFilePath in artifactsXmlFilenames)
+                foreach (string artifactsXmlFilePath in artifactsXmlFilePaths)
                 {
                     var candidates = AddOnlineHelpArtifactCandidatesForSingleArtifactsXml(path, artifactsXmlFilePath);
                     retVal.AddRange(candidates);

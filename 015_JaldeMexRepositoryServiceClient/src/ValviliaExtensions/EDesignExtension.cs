@@ -110,8 +110,7 @@ namespace JaldeMex.RepositoryService.Client.ValviliaExtensions
                 vendor = reader.ReadElementContentAsString();
             }
 
-            var moduleIdentification = Tuple.Create(title, version, vendor);
-            return moduleIdentification;
+            return Tuple.Create(title, version, vendor);
         }
 
         #endregion

@@ -147,15 +147,14 @@ namespace JaldeMex.RepositoryService.CoDeSys.Artifacts
 				var firstRepository = libraryManager.GetRepository(0);
 				if (firstRepository.Name == TARGET_REPOSITORY_NAME)
 				{
-					var repository = firstRepository;
-					if (repository.RootFolder == this.TargetRepositoryPath)
+					if (firstRepository.RootFolder == this.TargetRepositoryPath)
 					{
-						return repository;
+						return firstRepository;
 					}
 					else
 					{
-						repository.RootFolder = this.TargetRepositoryPath;
-						return repository;
+						firstRepository.RootFolder = this.TargetRepositoryPath;
+						return firstRepository;
 					}
 				}
 			}
