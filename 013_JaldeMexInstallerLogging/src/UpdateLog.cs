@@ -125,16 +125,16 @@ namespace JaldeMex.Installer.Logging
         /// </summary>
         public static void CreateLogFile()
         {
-            string sourcefile = GetMachineExpertLogFilePath();
+            string logFilePath = GetMachineExpertLogFilePath();
 
             try
             {
-                Directory.CreateDirectory(Path.GetDirectoryName(sourcefile));
-                if (!File.Exists(sourcefile))
+                Directory.CreateDirectory(Path.GetDirectoryName(logFilePath));
+                if (!File.Exists(logFilePath))
                 {
                     // The using block disposes the handle right away, so log4net can open the file
                     // afterwards.
-                    using (File.Create(sourcefile)) 
+                    using (File.Create(logFilePath)) 
                     {
                     }
                 }
@@ -163,12 +163,12 @@ namespace JaldeMex.Installer.Logging
             try
             {
                 // Reading from the calling assembly's directory
-                string currentMachine = Directory.GetParent(Assembly.GetCallingAssembly().Location).FullName;
+                string assemblyDirectory = Directory.GetParent(Assembly.GetCallingAssembly().Location).FullName;
                 // Configure loads appenders and loggers from Log4NetConfig.xml beside the calling
                 // assembly, so the appender lookup and both static loggers only write once this
                 // has run. Its file names are laid under the folder set here.
                 log4net.GlobalContext.Properties["LogFolder"] = Path.GetDirectoryName(UpdateLog.GetMachineExpertLogFilePath());
-                log4net.Config.XmlConfigurator.Configure(new FileInfo(Path.Combine(currentMachine, "Log4NetConfig.xml")));
+                log4net.Config.XmlConfigurator.Configure(new FileInfo(Path.Combine(assemblyDirectory, "Log4NetConfig.xml")));
                 // The host property is set after configuration, so it is present only for messages
                 // logged after this point.
                 log4net.GlobalContext.Properties["host"] = System.Environment.MachineName;

@@ -27,7 +27,7 @@ namespace HelpStandardizationBrick
         private static object _hms;
         internal static HelpManagementWindowView Hms { get => (HelpManagementWindowView)_hms; set => _hms = value; }
 
-        internal SiteMapManager SmM;
+        internal SiteMapManager SiteMap;
         private readonly DownloadChannel _dc;
         private bool _stopProgressAsap;
 
@@ -58,9 +58,9 @@ namespace HelpStandardizationBrick
             // the flag between steps, so the current item may still finish.
             _dc.StopDownloadAsap();
             _stopProgressAsap = true;
-            var progressEventArgsObjWillBeReset = HelpStandardization.Instance.ProgressEventHandlerReset();
-            progressEventArgsObjWillBeReset.ProgressType = Stopped;
-            UpdateHelpEvent(progressEventArgsObjWillBeReset);
+            var progressEventArgs = HelpStandardization.Instance.ProgressEventHandlerReset();
+            progressEventArgs.ProgressType = Stopped;
+            UpdateHelpEvent(progressEventArgs);
             MergeIndexAndSearchFiles();
         }
         internal void RefreshSettingsOfDownloadChannel()
@@ -142,8 +142,8 @@ namespace HelpStandardizationBrick
                     Logger.Info("Directory " + versionSubDir.LocalPath + " was created.");
                 }
 
-                var siteMapSubDir = Path.GetTempPath();
-                var cacheSubDir = new Uri(siteMapSubDir + HelpStandardization.Instance.Product + "/" + HelpStandardization.Instance.ProductVersion + "/" + SiteMapManagement);
+                var tempPath = Path.GetTempPath();
+                var cacheSubDir = new Uri(tempPath + HelpStandardization.Instance.Product + "/" + HelpStandardization.Instance.ProductVersion + "/" + SiteMapManagement);
                 if (!Directory.Exists(cacheSubDir.LocalPath))
                 {
                     Directory.CreateDirectory(cacheSubDir.LocalPath);
@@ -182,15 +182,15 @@ namespace HelpStandardizationBrick
             RefreshSettingsOfDownloadChannel();
             VerifyLocalHelpPath();
             //Retry if failed first time.
-            SmM = GetHelpBrickSiteMap() ?? GetHelpBrickSiteMap();
+            SiteMap = GetHelpBrickSiteMap() ?? GetHelpBrickSiteMap();
         }
         private void ModifyAndCopySiteMap(List<string> languageList)
         {
             var subFolder = new Uri(HelpStandardization.Instance.Product + "/" + HelpStandardization.Instance.ProductVersion + "/", UriKind.Relative);
             var destination = new Uri(HelpStandardization.Instance.OfflineHelpDestinationPath, subFolder);
 
-            var siteMapSubDir = Path.GetTempPath();
-            var cacheSubDir = new Uri(siteMapSubDir + HelpStandardization.Instance.Product + "/" + HelpStandardization.Instance.ProductVersion + "/" + SiteMapManagement+"/"+HelpBrickSiteMapFileName);
+            var tempPath = Path.GetTempPath();
+            var cacheSubDir = new Uri(tempPath + HelpStandardization.Instance.Product + "/" + HelpStandardization.Instance.ProductVersion + "/" + SiteMapManagement+"/"+HelpBrickSiteMapFileName);
 
             try
             {
@@ -219,7 +219,7 @@ namespace HelpStandardizationBrick
 
             var listOfHelpBooks = new List<string>();
 
-            foreach (var helpBook in SmM.BookXElements)
+            foreach (var helpBook in SiteMap.BookXElements)
             {
                 var relativePath = helpBook.Value.Descendants("RelativePath").First().Value;
                 if (String.IsNullOrEmpty(language))
@@ -244,7 +244,7 @@ namespace HelpStandardizationBrick
 
             var helpInfoList = new List<HelpLanguageInstallState>();
 
-            foreach (var languageColl in SmM.LanguageStructItems)
+            foreach (var languageColl in SiteMap.LanguageStructItems)
             {
                 var info = new HelpLanguageInstallState
                 {
@@ -339,7 +339,7 @@ namespace HelpStandardizationBrick
 
             try
             {
-                foreach (var lang in SmM.LanguageStructItems)
+                foreach (var lang in SiteMap.LanguageStructItems)
                 {
                     listOfLanguages.Add(lang.Language);
                 }
@@ -357,16 +357,16 @@ namespace HelpStandardizationBrick
 
             double folderSize = 0;
 
-            foreach (var helpBook in SmM.BookXElements)
+            foreach (var helpBook in SiteMap.BookXElements)
             {
                 var name = helpBook.Value.Attribute("name")?.Value;
 
                 var relativePath = helpBook.Value.Descendants("RelativePath").First().Value;
                 var size = Convert.ToDouble(helpBook.Value.Descendants("FolderSize").First().Value);
-                var visibility = helpBook.Value.Attribute("type")?.Value;
+                var bookType = helpBook.Value.Attribute("type")?.Value;
 
                 // PDF books are never counted in the size.
-                if (visibility != null && visibility.Equals("PdfHelpFile")) continue;
+                if (bookType != null && bookType.Equals("PdfHelpFile")) continue;
                 //All books are selected to be downloaded (single click on install all help or generate offline help)
                 if (String.IsNullOrEmpty(language) && helpBookList == null)
                 {
@@ -443,10 +443,10 @@ namespace HelpStandardizationBrick
         {
             try
             {
-                var progressEventArgsObjWillBeReset = HelpStandardization.Instance.ProgressEventHandlerReset();
-                progressEventArgsObjWillBeReset.ProgressType = Deletion;
-                progressEventArgsObjWillBeReset.ProgressInPercent = 0;
-                UpdateHelpEvent(progressEventArgsObjWillBeReset);
+                var progressEventArgs = HelpStandardization.Instance.ProgressEventHandlerReset();
+                progressEventArgs.ProgressType = Deletion;
+                progressEventArgs.ProgressInPercent = 0;
+                UpdateHelpEvent(progressEventArgs);
 
                 var downloadFileSubDir = new Uri($"{HelpStandardization.Instance.BaseFileUri}/{HelpStandardization.Instance.Product}/");
                 if (Directory.Exists(downloadFileSubDir.LocalPath))
@@ -455,8 +455,8 @@ namespace HelpStandardizationBrick
                     Directory.Delete(downloadFileSubDir.LocalPath, true);
                 }
 
-                progressEventArgsObjWillBeReset.ProgressInPercent = 100;
-                UpdateHelpEvent(progressEventArgsObjWillBeReset);
+                progressEventArgs.ProgressInPercent = 100;
+                UpdateHelpEvent(progressEventArgs);
 
                 MergeIndexAndSearchFiles();
                 HelpStandardization.Instance.HelpProgressingFinishedSuccessfullyChanged(true);
@@ -473,10 +473,10 @@ namespace HelpStandardizationBrick
             {
                 _stopProgressAsap = false;
 
-                var progressEventArgsObjWillBeReset = HelpStandardization.Instance.ProgressEventHandlerReset();
-                progressEventArgsObjWillBeReset.ProgressType = Deletion;
-                progressEventArgsObjWillBeReset.ProgressInPercent = 0;
-                UpdateHelpEvent(progressEventArgsObjWillBeReset);
+                var progressEventArgs = HelpStandardization.Instance.ProgressEventHandlerReset();
+                progressEventArgs.ProgressType = Deletion;
+                progressEventArgs.ProgressInPercent = 0;
+                UpdateHelpEvent(progressEventArgs);
  
                 var downloadFileSubDir = new Uri($"{HelpStandardization.Instance.BaseFileUri}/{HelpStandardization.Instance.Product}/{HelpStandardization.Instance.ProductVersion}");
                 for (var languageIndex = 0; languageIndex < languageList.Count; languageIndex++)
@@ -487,9 +487,9 @@ namespace HelpStandardizationBrick
                         // Percent is set by language position. For example, language 2 of 3 gives
                         // 66.67. UpdateHelpEvent recomputes it from book counts, which are zero
                         // here, so 0 is what gets reported.
-                        progressEventArgsObjWillBeReset.ProgressInPercent = Math.Round(100.00 / languageList.Count * (languageIndex + 1), 2);
-                        progressEventArgsObjWillBeReset.CurrentHelpLanguage = language;
-                        UpdateHelpEvent(progressEventArgsObjWillBeReset);
+                        progressEventArgs.ProgressInPercent = Math.Round(100.00 / languageList.Count * (languageIndex + 1), 2);
+                        progressEventArgs.CurrentHelpLanguage = language;
+                        UpdateHelpEvent(progressEventArgs);
                         var localLanguageFolder = new Uri($"{downloadFileSubDir}/{language}/");
                         var localLandingPagesFolder = new Uri($"{downloadFileSubDir}/LandingPages/{language}");
 
@@ -521,11 +521,11 @@ namespace HelpStandardizationBrick
             {
                 _stopProgressAsap = false;
 
-                var progressEventArgsObjWillBeReset = HelpStandardization.Instance.ProgressEventHandlerReset();
-                progressEventArgsObjWillBeReset.ProgressType = Deletion;
-                progressEventArgsObjWillBeReset.ProgressInPercent = 0;
-                progressEventArgsObjWillBeReset.TotalHelpBookCount = helpBookList.Count;
-                UpdateHelpEvent(progressEventArgsObjWillBeReset);
+                var progressEventArgs = HelpStandardization.Instance.ProgressEventHandlerReset();
+                progressEventArgs.ProgressType = Deletion;
+                progressEventArgs.ProgressInPercent = 0;
+                progressEventArgs.TotalHelpBookCount = helpBookList.Count;
+                UpdateHelpEvent(progressEventArgs);
 
                 var langFilesSubDir = new Uri($"{HelpStandardization.Instance.BaseFileUri}/{HelpStandardization.Instance.Product}/{HelpStandardization.Instance.ProductVersion}/{language}");
                 var landingPageFilesSubDir = new Uri($"{HelpStandardization.Instance.BaseFileUri}/{HelpStandardization.Instance.Product}/{HelpStandardization.Instance.ProductVersion}/LandingPages/{language}");
@@ -536,13 +536,13 @@ namespace HelpStandardizationBrick
                     {
                         var name = helpBookList[i];
 
-                        progressEventArgsObjWillBeReset.CurrentHelpLanguage = language;
-                        progressEventArgsObjWillBeReset.ProgressedHelpBookStatus.NameOfHelpBook = name;
-                        progressEventArgsObjWillBeReset.ProgressedHelpBookStatus.SuccessfullyProgressed = false;
-                        progressEventArgsObjWillBeReset.CurrentHelpBookNumber = i + 1;
-                        progressEventArgsObjWillBeReset.ProgressedHelpBookStatus.NameOfHelpBook = name;
+                        progressEventArgs.CurrentHelpLanguage = language;
+                        progressEventArgs.ProgressedHelpBookStatus.NameOfHelpBook = name;
+                        progressEventArgs.ProgressedHelpBookStatus.SuccessfullyProgressed = false;
+                        progressEventArgs.CurrentHelpBookNumber = i + 1;
+                        progressEventArgs.ProgressedHelpBookStatus.NameOfHelpBook = name;
 
-                        UpdateHelpEvent(progressEventArgsObjWillBeReset);
+                        UpdateHelpEvent(progressEventArgs);
 
                         //Delete HelpBookInCollectionFolder
                         var localHelpBook = new Uri($"{langFilesSubDir}/{name}/");
@@ -565,13 +565,13 @@ namespace HelpStandardizationBrick
                                 Directory.Delete(localLandingPage.LocalPath, true);
                             }
 
-                            progressEventArgsObjWillBeReset.ProgressedHelpBookStatus.SuccessfullyProgressed = true;
-                            UpdateHelpEvent(progressEventArgsObjWillBeReset);
+                            progressEventArgs.ProgressedHelpBookStatus.SuccessfullyProgressed = true;
+                            UpdateHelpEvent(progressEventArgs);
                         }
                         catch (Exception ex)
                         {
-                            progressEventArgsObjWillBeReset.ProgressedHelpBookStatus.ExceptionCaughtDuringProgressing = ex;
-                            UpdateHelpEvent(progressEventArgsObjWillBeReset);
+                            progressEventArgs.ProgressedHelpBookStatus.ExceptionCaughtDuringProgressing = ex;
+                            UpdateHelpEvent(progressEventArgs);
                         }
                     }
                 }
@@ -714,7 +714,7 @@ namespace HelpStandardizationBrick
             }
             ObservableCollection<string> alreadyAppearedHelpBooks = new ObservableCollection<string>();
 
-            foreach (var helpBook in SmM.BookXElements)
+            foreach (var helpBook in SiteMap.BookXElements)
             {
                 try
                 {
@@ -744,8 +744,8 @@ namespace HelpStandardizationBrick
                     //Install all Help
                     if (languageList == null && !_stopProgressAsap)
                     {
-                        HelpStandardization.Instance.TotalHelpBookCountChanged(SmM.BookXElements.Count);
-                        HelpChooserWindow();
+                        HelpStandardization.Instance.TotalHelpBookCountChanged(SiteMap.BookXElements.Count);
+                        ProcessHelpBook();
                     }
 
                     //Only Install languages, which are included in languageList
@@ -758,7 +758,7 @@ namespace HelpStandardizationBrick
                             //Check if language is in helpbook path to install only help of the language, not from all languages
                             if (relativeHelpBookPath.Contains("\\" + language + "\\"))
                             {
-                                HelpChooserWindow();
+                                ProcessHelpBook();
                             }
                         }
                     }
@@ -771,13 +771,13 @@ namespace HelpStandardizationBrick
                             //Check if language is in helpbook path (because all helpbooks are in a list) & contained in Helpbooklist (which is needed because not all helpbooks are concerned, but only single helpbooks)
                             if (relativeHelpBookPath.Contains("\\" + language + "\\") && helpBookList.Contains(name))
                             {
-                                HelpChooserWindow();
+                                ProcessHelpBook();
                             }
                         }
                     }
                     // This local function is shared by the three selection modes. It captures the
                     // per-book values of the current loop iteration.
-                    void HelpChooserWindow()
+                    void ProcessHelpBook()
                     {
                         HelpStandardization.Instance.CurrentHelpLanguageChanged(currentLanguage);
                         HelpStandardization.Instance.CurrentHelpBookNumberChanged(numberOfProcessedHelpBookItem);
@@ -850,7 +850,7 @@ namespace HelpStandardizationBrick
         private void MergeIndexAndSearchFiles()
         {
             var helpStruct = new ObservableCollection<HelpStructItem>();
-            foreach (var languageCollection in SmM.LanguageStructItems)
+            foreach (var languageCollection in SiteMap.LanguageStructItems)
             {
                 if (languageCollection.Language.Equals(HelpStandardization.Instance.HelpLanguage))
                 {
@@ -862,9 +862,8 @@ namespace HelpStandardizationBrick
             // language matches HelpLanguage, the merge runs on an empty set.
             if (helpStruct != null)
             {
-                var sm = new MergeLocalSearch();
-                sm.MergeHelpForHelpStruct(helpStruct);
-                SmM.SaveLocalSiteMap();
+                new MergeLocalSearch().MergeHelpForHelpStruct(helpStruct);
+                SiteMap.SaveLocalSiteMap();
             }
         }
 
@@ -874,13 +873,12 @@ namespace HelpStandardizationBrick
                 new Uri(HelpStandardization.Instance.OfflineHelpSourcePath, new Uri(relativeHelpBookPath, UriKind.Relative)) : 
                 new Uri(HelpStandardization.Instance.BaseWebUri, new Uri(relativeHelpBookPath, UriKind.Relative));
 
-            var helpBookDestination = destinationPath;
-            var isDownloading = false;
+            var isDownloaded = false;
             HelpStandardization.Instance.ProgressedHelpBookStatusSuccessfullyDownloadedChanged(false);
 
             ServicePointManager.SecurityProtocol |= SecurityProtocolType.Tls12;
 
-            _dc.StartDownload(helpBookSource, helpBookDestination.LocalPath);
+            _dc.StartDownload(helpBookSource, destinationPath.LocalPath);
             // Blocks until the download channel is idle. The download counts as successful only if
             // the file is ready and no exception was recorded.
             while (_dc.IsBusy)
@@ -889,11 +887,11 @@ namespace HelpStandardizationBrick
             }
             if (_dc.IsLocalFileReadyToUse && _dc.ExceptionCaughtDuringLastDownload == null)
             {
-                isDownloading = true;
+                isDownloaded = true;
                 HelpStandardization.Instance.ProgressedHelpBookStatusSuccessfullyDownloadedChanged(true);
             }
 
-            return isDownloading;
+            return isDownloaded;
         }
         /// <summary>
         /// Runs extraction off the calling thread and deletes the zip afterwards. The name stays in

@@ -457,12 +457,12 @@ namespace HelpStandardizationBrick
                 {
                     // Parts come from splitting on backslashes. A path with fewer than three parts
                     // throws when indexed, and the catch below logs it.
-                    var relativePath = helpBook.RelativePath.Split('\\');
+                    var relativePathParts = helpBook.RelativePath.Split('\\');
 
                     var isLandingPage = false;
 
                     // Check if the help book is a landing page
-                    foreach (var relativePart in relativePath)
+                    foreach (var relativePart in relativePathParts)
                     {
                         if (relativePart.Contains("LandingPages")) isLandingPage = true;
                     }
@@ -473,9 +473,9 @@ namespace HelpStandardizationBrick
 
                         // The saved URI in help structure contains of baseURI + language + offlinedata + virtualLadningPage + URI
                         // If more foldernames are in Front of the language there is a problem parsing this.
-                        for (var i = 3; i < relativePath.Length; i++)
+                        for (var i = 3; i < relativePathParts.Length; i++)
                         {
-                            virtualLandingPageURI = virtualLandingPageURI + relativePath[i] + @"\";
+                            virtualLandingPageURI = virtualLandingPageURI + relativePathParts[i] + @"\";
                         }
 
                         HelpStandardization.Instance.DisplayVirtualLandingPage(virtualLandingPageURI);
@@ -483,7 +483,7 @@ namespace HelpStandardizationBrick
                     else
                     {
                         // For a normal book, the third path part is taken as the book name.
-                        HelpStandardization.Instance.DisplayHelpBook(relativePath[2]);
+                        HelpStandardization.Instance.DisplayHelpBook(relativePathParts[2]);
                     }
                 }
             }

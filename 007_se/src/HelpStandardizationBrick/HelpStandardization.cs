@@ -315,7 +315,7 @@ namespace HelpStandardizationBrick
         {
             _helpManagement.EnsurePrerequisitesFulfilled();
             double size = 0;
-            foreach (var helpBook in _helpManagement.SmM.BookXElements.Values)
+            foreach (var helpBook in _helpManagement.SiteMap.BookXElements.Values)
             {
                 var relativePath = helpBook.Descendants("RelativePath").First().Value;
                 if (!string.IsNullOrEmpty(language) && !relativePath.Contains("\\" + language + "\\"))

@@ -383,8 +383,7 @@ namespace JaldeMex.Installer.Manifest.PackageCompatibility
         [SuppressMessage("Microsoft.Globalization", "CA1303:DoNotPassLiteralsAsLocalizedParameters", MessageId = "Valvilia.Common.Diagnostics.Trace.WriteLine(System.String)", Justification = "Nothing to localize.")]
         public bool IsPackageCompatible(Manifest.CDSPackage.Package package, string product, System.Version productVersion)
         {
-            var packages = GetEntriesForPackage(package);
-            foreach (ElreviaPackage p in packages)
+            foreach (ElreviaPackage p in GetEntriesForPackage(package))
             {
                 // Product names are compared ignoring case, unlike CanInstallPackages.
                 if (p.CompatibleProducts.Any(cp =>
@@ -408,7 +407,7 @@ namespace JaldeMex.Installer.Manifest.PackageCompatibility
         {
             // Ignores package Id and version; true if any entry lists this product in range. The
             // name comparison is case-sensitive.
-            return ElreviaPackages.Any(cp => cp.CompatibleProducts.Any(p => { return p.Name == product && p.VersionRange.IsMatch(productVersion); }));
+            return ElreviaPackages.Any(p => p.CompatibleProducts.Any(cp => { return cp.Name == product && cp.VersionRange.IsMatch(productVersion); }));
         }
 
         /// <summary>

@@ -213,9 +213,9 @@ namespace JaldeMex.Installer.Manifest.ValviliaPackage
             if (Locations.Count == 0)
                 throw new Exception("DiscSpace must contain at least one DiscSpaceLocation");
 
-            foreach (DiscSpaceLocation dspace in this.Locations)
+            foreach (DiscSpaceLocation location in this.Locations)
             {
-                dspace.Validate();
+                location.Validate();
             }
         }
         /// <summary>
@@ -557,11 +557,11 @@ namespace JaldeMex.Installer.Manifest.ValviliaPackage
             // DTDs are prohibited and external resolution is disabled, so the manifest text cannot
             // pull in outside entities.
             XmlReader xr = XmlReader.Create(fr, new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null });
-            ValviliaPackage sp = (ValviliaPackage)(XmlSerializer.Deserialize(xr));
+            ValviliaPackage package = (ValviliaPackage)(XmlSerializer.Deserialize(xr));
             xr.Close();
             fr.Close();
 
-            return sp;
+            return package;
         }
         /// <summary>
         /// Writes without an XML declaration and with the default namespace emptied, so the root
@@ -603,10 +603,10 @@ namespace JaldeMex.Installer.Manifest.ValviliaPackage
         {
             FileStream fs = new FileStream(FilePath, FileMode.Open, FileAccess.Read);
             XmlReader xr = XmlReader.Create(fs, new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null });
-            ValviliaPackage sp = (ValviliaPackage)(XmlSerializer.Deserialize(xr));
+            ValviliaPackage package = (ValviliaPackage)(XmlSerializer.Deserialize(xr));
             xr.Close();
             fs.Close();
-            return sp;
+            return package;
         }
         /// <summary>
         /// FileMode.Create truncates any existing file first.

@@ -28,8 +28,8 @@ namespace HelpStandardizationBrick.BL
         private const string XEleTitle                = "Title";
         private const string XEleHelpBookDownloadPath = "RelativePath";
         private const string XEleHelpBookFolderSize   = "FolderSize";
-        private const string XEleHelpbookVersion        = "HelpBookReferenceNumber";
-        private const string XEleHelpbookNewestVersion  = "HelpBookNewestReferenceNumber";
+        private const string XEleHelpBookReferenceNumber = "HelpBookReferenceNumber";
+        private const string XEleHelpBookNewestReferenceNumber = "HelpBookNewestReferenceNumber";
         private const string XEleVersion              = "Version";
         private const string XAttrValue               = "value";
         private const string XEleProduct              = "HelpProduct";
@@ -286,7 +286,7 @@ namespace HelpStandardizationBrick.BL
             if (IsLocallyDownloaded(localHelpBook))
             {
                 SetVisibility(localHelpBook, true);
-                CompareBookReleaseDate(serverStructureElement, localHelpBook, bookStructItem);
+                CompareBookReferenceNumbers(serverStructureElement, localHelpBook, bookStructItem);
             }
             else
             {
@@ -340,15 +340,15 @@ namespace HelpStandardizationBrick.BL
             }
         }
 
-        private static void TryMapFolderElementPropertiesToStructItemProperty(XElement serverFolderElement, HelpStructItem structItem)
+        private static void TryMapFolderElementPropertiesToStructItemProperty(XElement folderElement, HelpStructItem structItem)
         {
-            structItem.Name = serverFolderElement.Element(XEleTitle)?.Value;
-            structItem.Description = serverFolderElement.Element(XEleShortDescription)?.Value;
+            structItem.Name = folderElement.Element(XEleTitle)?.Value;
+            structItem.Description = folderElement.Element(XEleShortDescription)?.Value;
             structItem.HelpItemType = HelpStructItem.ItemType.Folder;
             structItem.IsChecked = false;
             structItem.IsUpdateAvailable = false;
 
-            var relativePath = serverFolderElement.Element(XEleHelpBookDownloadPath)?.Value;
+            var relativePath = folderElement.Element(XEleHelpBookDownloadPath)?.Value;
             structItem.RelativePath = RemoveVersionFromPath(relativePath);
         }
 
@@ -389,24 +389,24 @@ namespace HelpStandardizationBrick.BL
         /// <param name="serverHelpBook">server help book sitemap element</param>
         /// <param name="localHelpBook">local help book sitemap element</param>
         /// <param name="bookStructItem">HelpStructItem sitemap item</param>
-        private void CompareBookReleaseDate(XElement serverHelpBook, XElement localHelpBook, HelpStructItem bookStructItem)
+        private void CompareBookReferenceNumbers(XElement serverHelpBook, XElement localHelpBook, HelpStructItem bookStructItem)
         {
             // Reference numbers are compared as culture-invariant strings, not numerically. A null
             // sorts before any value, so a server number with no local one counts as an update.
-            int result = string.Compare(serverHelpBook.Element(XEleHelpbookVersion)?.Value, localHelpBook.Element(XEleHelpbookVersion)?.Value, StringComparison.InvariantCulture);
+            int result = string.Compare(serverHelpBook.Element(XEleHelpBookReferenceNumber)?.Value, localHelpBook.Element(XEleHelpBookReferenceNumber)?.Value, StringComparison.InvariantCulture);
             bookStructItem.IsUpdateAvailable = result > 0;
             if(bookStructItem.IsUpdateAvailable)
             {
-                if (localHelpBook.Element(XEleHelpbookNewestVersion) == null)
+                if (localHelpBook.Element(XEleHelpBookNewestReferenceNumber) == null)
                 {
                     // Records the server number so that UpdateBookReferenceNumber can promote it
                     // after a download.
-                    var element = new XElement(XEleHelpbookNewestVersion) {Value = serverHelpBook.Element(XEleHelpbookVersion).Value};
+                    var element = new XElement(XEleHelpBookNewestReferenceNumber) {Value = serverHelpBook.Element(XEleHelpBookReferenceNumber).Value};
                     localHelpBook.Add(element);
                 }
                 else
                 {
-                    localHelpBook.Element(XEleHelpbookNewestVersion).Value = serverHelpBook.Element(XEleHelpbookVersion).Value;
+                    localHelpBook.Element(XEleHelpBookNewestReferenceNumber).Value = serverHelpBook.Element(XEleHelpBookReferenceNumber).Value;
                 }
             }
         }
@@ -415,10 +415,10 @@ namespace HelpStandardizationBrick.BL
         {
             // "." plus the trimmed path yields a relative path such as ".\\Manuals\\BookA",
             // resolved under the product/version folder.
-            var uri = new Uri("." + RemoveVersionFromPath(localHelpBook.Element(XEleHelpBookDownloadPath)?.Value),
+            var relativeBookUri = new Uri("." + RemoveVersionFromPath(localHelpBook.Element(XEleHelpBookDownloadPath)?.Value),
                          UriKind.Relative);
-            var uri2 = new Uri(_localHelpVersionPath, uri);
-            var folderLocation = uri2.LocalPath;
+            var bookUri = new Uri(_localHelpVersionPath, relativeBookUri);
+            var folderLocation = bookUri.LocalPath;
             var pdfLocation = folderLocation + ".pdf";
             // A book counts as present either as an unpacked folder or as a sibling PDF with the
             // same base name.
@@ -487,7 +487,7 @@ namespace HelpStandardizationBrick.BL
                 BookXElements.TryGetValue(helpBookId,out var helpBook);
                 // Throws if the book has no newest-number element, which is only added when an
                 // update was detected.
-                helpBook.Element(XEleHelpbookVersion).Value = helpBook.Element(XEleHelpbookNewestVersion).Value;
+                helpBook.Element(XEleHelpBookReferenceNumber).Value = helpBook.Element(XEleHelpBookNewestReferenceNumber).Value;
             }
         }
 
@@ -591,13 +591,13 @@ namespace HelpStandardizationBrick.BL
 
                             // Products are matched by id attribute alone. Versions below also
                             // match on value.
-                            var localProuctEle = localRoot.Elements()
+                            var localProductEle = localRoot.Elements()
                                 .Where(x => x.Attribute(XAttrId)?.Value == serverProduct.Attribute(XAttrId)?.Value);
                             XElement localProduct;
 
-                            if (localProuctEle.Any())
+                            if (localProductEle.Any())
                             {
-                                localProduct = localProuctEle.First();
+                                localProduct = localProductEle.First();
                             }
                             else
                             {

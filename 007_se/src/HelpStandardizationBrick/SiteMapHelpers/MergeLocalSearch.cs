@@ -45,7 +45,7 @@ namespace HelpStandardizationBrick.SiteMapHelpers
                     var bookFolder = Path.Combine(versionFolder, item.RelativePath.TrimStart('\\').Replace('\\', Path.DirectorySeparatorChar));
                     var onDisk = Directory.Exists(bookFolder) || File.Exists(bookFolder + ".pdf");
                     item.IsDownloaded = onDisk;
-                    HelpStandardization.Instance._helpManagement.SmM?.SetBookVisibility(item.Id, onDisk);
+                    HelpStandardization.Instance._helpManagement.SiteMap?.SetBookVisibility(item.Id, onDisk);
                     if (onDisk)
                     {
                         booksOnDisk++;

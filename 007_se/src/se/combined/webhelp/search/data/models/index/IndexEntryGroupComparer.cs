@@ -24,13 +24,13 @@ namespace se.combined.webhelp.search.data.models.index
             }
 
             string gx = x.GroupName;
-            if (gx == "[&!?]")
+            if (gx == IndexEntryGroupingRules.SYMBOLS_GROUP_NAME)
             {
                 // This character sorts after most group names, so the symbol group sorts after the
                 // other groups.
                 gx = "ﻼ"; // Unicode defined 'ARABIC LIGATURE LAM WITH ALEF FINAL FORM' (0xFEFC)
             }
-            else if (gx == "[0-9]")
+            else if (gx == IndexEntryGroupingRules.NUMBERS_GROUP_NAME)
             {
                 // This character is one below the symbol group's replacement, so digits come just
                 // before symbols.
@@ -38,11 +38,11 @@ namespace se.combined.webhelp.search.data.models.index
             }
 
             string gy = y.GroupName;
-            if (gy == "[&!?]")
+            if (gy == IndexEntryGroupingRules.SYMBOLS_GROUP_NAME)
             {
                 gy = "ﻼ"; // Unicode defined 'ARABIC LIGATURE LAM WITH ALEF FINAL FORM' (0xFEFC)
             }
-            else if (gy == "[0-9]")
+            else if (gy == IndexEntryGroupingRules.NUMBERS_GROUP_NAME)
             {
                 gy = "ﻻ"; // Unicode defined 'ARABIC LIGATURE LAM WITH ALEF ISOLATED FORM' (0xFEFB).
             }

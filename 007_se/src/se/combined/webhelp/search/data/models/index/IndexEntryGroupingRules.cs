@@ -53,8 +53,8 @@ namespace se.combined.webhelp.search.data.models.index
             }
             var charsToRemove = new List<char>("'\"′".ToCharArray());
             // Both bounds are inclusive.
-            charsToRemove.AddRange(this.BuildUnicodeCharaterList(8216, 8223));
-            charsToRemove.AddRange(this.BuildUnicodeCharaterList(8242, 8247));
+            charsToRemove.AddRange(this.BuildUnicodeCharacterList(8216, 8223));
+            charsToRemove.AddRange(this.BuildUnicodeCharacterList(8242, 8247));
             // Quote marks are stripped before taking the first character, so a key like "'Hello'"
             // groups under H.
             var entryWithFuzzyCharactersRemoved = this.Entry.Key.Replace(charsToRemove, "");
@@ -69,7 +69,7 @@ namespace se.combined.webhelp.search.data.models.index
             if (this.IsInSymbolRange(firstChar)) {
                 return SYMBOLS_GROUP_NAME;
             }
-            if (this.IsInNumbericRange(firstChar)) {
+            if (this.IsInNumericRange(firstChar)) {
                 return NUMBERS_GROUP_NAME;
             }
             if (firstChar > 255) {
@@ -79,7 +79,7 @@ namespace se.combined.webhelp.search.data.models.index
             
         }
 
-        private IEnumerable<char> BuildUnicodeCharaterList(int from, int to) {
+        private IEnumerable<char> BuildUnicodeCharacterList(int from, int to) {
             for (int i = from; i <= to; i++) {
                 yield return (char) i;
             }
@@ -134,7 +134,7 @@ namespace se.combined.webhelp.search.data.models.index
             }
             // Must run before the '< A' test, since the digits lie below 'A' and would otherwise
             // land in the symbols group.
-            if (this.IsInNumbericRange(groupName)) {
+            if (this.IsInNumericRange(groupName)) {
                 return false;
             }
             if (groupName < 'A') {
@@ -153,7 +153,7 @@ namespace se.combined.webhelp.search.data.models.index
             return false;
         }
 
-        private bool IsInNumbericRange(char groupName) {
+        private bool IsInNumericRange(char groupName) {
             return Char.IsNumber(groupName);
         }
     }
