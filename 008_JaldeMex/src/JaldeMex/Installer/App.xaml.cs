@@ -48,7 +48,7 @@ namespace JaldeMex.Installer
                 RegistryKey key = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32).OpenSubKey("Software\\JaldeMex\\Machine Expert Installer");
                 if (key == null)
                 {
-                    pcLanguageID = 9; // Set default language as English
+                    pcLanguageID = (int)Language.SCMLanguage.English; // Set default language as English
                 }
                 else
                 {
@@ -65,8 +65,8 @@ namespace JaldeMex.Installer
             catch (Exception e)
             {
                 UpdateLog.Error(e.Message + "\n" + e.StackTrace);
-                System.Threading.Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo(9);
-                System.Globalization.CultureInfo.DefaultThreadCurrentCulture = new System.Globalization.CultureInfo(9);
+                System.Threading.Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo((int)Language.SCMLanguage.English);
+                System.Globalization.CultureInfo.DefaultThreadCurrentCulture = new System.Globalization.CultureInfo((int)Language.SCMLanguage.English);
             }
         }
 

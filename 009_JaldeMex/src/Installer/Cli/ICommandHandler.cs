@@ -33,11 +33,7 @@ namespace JaldeMex.Installer.Cli
         void InstallFullProduct(InstallProduct installProductOptions);
         void InstallLatestComponents(IInstallableComponents installLatestComponentsOptions, SortTypeDto sortType);
         void InstallSets(InstallSets installSetsOptions);
-        /// <summary>
-        /// Parameter named name but typed as a sort type, like the other uninstall and install
-        /// batch members.
-        /// </summary>
-        void UnInstallAddOns(IUnInstallAddOns unInstallAddOns, SortTypeDto name);
+        void UnInstallAddOns(IUnInstallAddOns unInstallAddOns, SortTypeDto sortType);
         void UnInstallComponents(IUnInstallComponents unInstallComponents, SortTypeDto sortType);
         void UnInstallFullProduct(UnInstallProduct unInstallProductOptions);
         void UnInstallSets(UnInstallSets unInstallSetsOptions);

@@ -23,14 +23,14 @@ namespace JaldeMex.Installer.Cli
     /// </summary>
     public class Program
     {
-        private CommandHandler _base;
+        private CommandHandler _commandHandler;
         /// <summary>
         /// Mutex name that limits the tool to one running copy. Without a "Global\" prefix, Windows
         /// creates a named mutex in the current session's namespace.
         /// </summary>
         private const string UniqueId = @"Machine_Expert_Installer_FDB75AD6-089B-4BE3-B338-0175C3FD681C";
         private ConsoleTable _consoleTable;
-        private bool _showErrorTypes;
+        private bool _exitOnParseError;
 
         public static void Main(string[] args)
         {
@@ -71,8 +71,8 @@ namespace JaldeMex.Installer.Cli
                     // The raw command line is logged exactly as typed, before any parsing.
                     UpdateLog.Info("Command Line input: " + string.Join(" ", args));
 
-                    // _base must be set before Run, because every verb handler calls through it.
-                    var program = new Program { _base = container.Resolve<CommandHandler>() };
+                    // _commandHandler must be set before Run, because every verb handler calls through it.
+                    var program = new Program { _commandHandler = container.Resolve<CommandHandler>() };
                     program.Run(args);
                 }
                 else
@@ -95,7 +95,7 @@ namespace JaldeMex.Installer.Cli
             {
                 // With this flag false, HandleParseError does not exit. The second and third
                 // parsers therefore still run after the first one reports "no verb" or "help".
-                _showErrorTypes = false;
+                _exitOnParseError = false;
                 ProductActionParser(args);
                 CDSPackageActionParser(args);
                 ParseDefaultCommands(args);
@@ -103,7 +103,7 @@ namespace JaldeMex.Installer.Cli
             else
             {
                 // From here on, any parse failure ends the process with exit code -1.
-                _showErrorTypes = true;
+                _exitOnParseError = true;
 
                 // Dashes are removed before matching, so a verb such as "install-product" is
                 // checked as "installproduct". Enum.IsDefined is case-sensitive, so the stripped
@@ -138,7 +138,7 @@ namespace JaldeMex.Installer.Cli
         private void ParseDefaultCommands(IReadOnlyList<string> args) =>
             Parser.Default.ParseArguments<Helper, MeiVersion, InstalledProducts, AvailableProducts, AvailableVersions,
                     ProductComponentsStatus, OfflineMediumCreator, LocalOfferCode, AvailableSets, AvailableComponents>(args)
-                .WithParsed<Helper>(RunOptionsAndReturnExitCode)
+                .WithParsed<Helper>(PrintPassedOptions)
                 .WithParsed<MeiVersion>(GetMeiVersion)
                 .WithParsed<InstalledProducts>(GetInstalledProducts)
                 .WithParsed<AvailableProducts>(GetAvailableProducts)
@@ -165,7 +165,7 @@ namespace JaldeMex.Installer.Cli
             {
                 // Only BaseException is caught here. Any other exception type propagates out of
                 // Run.
-                var setsList = _base.GetAvailableSets(obj);
+                var setsList = _commandHandler.GetAvailableSets(obj);
                 // A null result is treated the same as an empty list: headers only.
                 if (setsList != null)
                 {
@@ -194,7 +194,7 @@ namespace JaldeMex.Installer.Cli
             AddConsoleTableHeaders("Component Name", "Component Version", "Component Build", "Component Label");
             try
             {
-                var componentsInfoDto = _base.GetAvailableComponents(obj);
+                var componentsInfoDto = _commandHandler.GetAvailableComponents(obj);
                 if (componentsInfoDto != null)
                 {
                     foreach (var component in componentsInfoDto)
@@ -218,7 +218,7 @@ namespace JaldeMex.Installer.Cli
         /// <param name="obj"></param>
         private void ActivateLocalOfferCode(LocalOfferCode obj)
         {
-            _base.ActivateLocalOfferCode(obj);
+            _commandHandler.ActivateLocalOfferCode(obj);
         }
 
         /// <summary>
@@ -240,7 +240,7 @@ namespace JaldeMex.Installer.Cli
                 .WithParsed<InstallSets>(InstallSets)
                 .WithParsed<UnInstallSets>(UnInstallSets)
                 .WithParsed<InstallLatestComponents>(InstallLatestComponents)
-                .WithParsed<InstallComponents>(InstalledComponents)
+                .WithParsed<InstallComponents>(InstallComponents)
                 .WithParsed<UnInstallLatestComponents>(UnInstallLatestComponents)
                 .WithParsed<UnInstallComponents>(UnInstallComponents)
                 .WithParsed<UpdateProduct>(UpdateProduct)
@@ -254,7 +254,7 @@ namespace JaldeMex.Installer.Cli
         /// </summary>
         /// <param name="obj"></param>
         private void UnInstallLatestAddOns(UnInstallLatestAddOns obj) =>
-            _base.UnInstallAddOns(obj, SortTypeDto.Name);
+            _commandHandler.UnInstallAddOns(obj, SortTypeDto.Name);
 
         /// <summary>
         /// Get Available AddOns
@@ -267,7 +267,7 @@ namespace JaldeMex.Installer.Cli
             AddConsoleTableHeaders("AddOn", "Version", "Build", "Label");
             // There is no null check or catch here. A null result or a BaseException ends the
             // command without printing a table.
-            var addOnInfoDtos = _base.GetAvailableAddOns(obj);
+            var addOnInfoDtos = _commandHandler.GetAvailableAddOns(obj);
             if (addOnInfoDtos.Count > 0)
             {
                 foreach (var addOn in addOnInfoDtos)
@@ -287,7 +287,7 @@ namespace JaldeMex.Installer.Cli
         {
             // Same facade call as InstallAddOns below, but ordered by label, so add-ons are picked
             // by file name.
-            _base.InstallAddOns(obj, SortTypeDto.Label);
+            _commandHandler.InstallAddOns(obj, SortTypeDto.Label);
         }
 
         /// <summary>
@@ -295,14 +295,14 @@ namespace JaldeMex.Installer.Cli
         /// </summary>
         /// <param name="obj"></param>
         private void InstallAddOns(InstallLatestAddOns obj) =>
-            _base.InstallAddOns(obj, SortTypeDto.Name);
+            _commandHandler.InstallAddOns(obj, SortTypeDto.Name);
 
         /// <summary>
         /// Install AddOn
         /// </summary>
         /// <param name="obj"></param>
         private void InstallAddOn(InstallAddOn obj) =>
-            _base.InstallAddOn(obj);
+            _commandHandler.InstallAddOn(obj);
 
         /// <summary>
         /// Update the Product
@@ -310,7 +310,7 @@ namespace JaldeMex.Installer.Cli
         /// <param name="obj"></param>
         private void UpdateProduct(UpdateProduct obj)
         {
-            _base.UpdateProduct(obj);
+            _commandHandler.UpdateProduct(obj);
         }
 
         /// <summary>
@@ -318,28 +318,28 @@ namespace JaldeMex.Installer.Cli
         /// </summary>
         /// <param name="obj"></param>
         private void UnInstallComponents(UnInstallComponents obj) =>
-            _base.UnInstallComponents(obj, SortTypeDto.Label);
+            _commandHandler.UnInstallComponents(obj, SortTypeDto.Label);
 
         /// <summary>
         /// UnInstall latest Components
         /// </summary>
         /// <param name="obj"></param>
         private void UnInstallLatestComponents(UnInstallLatestComponents obj) =>
-            _base.UnInstallComponents(obj, SortTypeDto.Name);
+            _commandHandler.UnInstallComponents(obj, SortTypeDto.Name);
 
         /// <summary>
         /// Install Components
         /// </summary>
         /// <param name="obj"></param>
-        private void InstalledComponents(InstallComponents obj) =>
-            _base.InstallLatestComponents(obj, SortTypeDto.Label);
+        private void InstallComponents(InstallComponents obj) =>
+            _commandHandler.InstallLatestComponents(obj, SortTypeDto.Label);
 
         /// <summary>
         /// Install Latest Components
         /// </summary>
         /// <param name="obj"></param>
         private void InstallLatestComponents(InstallLatestComponents obj) =>
-            _base.InstallLatestComponents(obj, SortTypeDto.Name);
+            _commandHandler.InstallLatestComponents(obj, SortTypeDto.Name);
 
         /// <summary>
         /// UnInstall Sets
@@ -347,7 +347,7 @@ namespace JaldeMex.Installer.Cli
         /// <param name="obj"></param>
         private void UnInstallSets(UnInstallSets obj)
         {
-            _base.UnInstallSets(obj);
+            _commandHandler.UnInstallSets(obj);
         }
 
         /// <summary>
@@ -356,7 +356,7 @@ namespace JaldeMex.Installer.Cli
         /// <param name="obj"></param>
         private void InstallSets(InstallSets obj)
         {
-            _base.InstallSets(obj);
+            _commandHandler.InstallSets(obj);
         }
 
         /// <summary>
@@ -365,7 +365,7 @@ namespace JaldeMex.Installer.Cli
         /// <param name="obj"></param>
         private void UnInstallFullProduct(UnInstallProduct obj)
         {
-            _base.UnInstallFullProduct(obj);
+            _commandHandler.UnInstallFullProduct(obj);
         }
 
         /// <summary>
@@ -374,7 +374,7 @@ namespace JaldeMex.Installer.Cli
         /// <param name="obj"></param>
         private void InstallFullProduct(InstallProduct obj)
         {
-            _base.InstallFullProduct(obj);
+            _commandHandler.InstallFullProduct(obj);
         }
 
         /// <summary>
@@ -385,7 +385,7 @@ namespace JaldeMex.Installer.Cli
         {
             // Blocks until offline media creation finishes. A failure in the task surfaces here as
             // an AggregateException.
-            _base.CreateOfflineMedium(obj).Wait();
+            _commandHandler.CreateOfflineMedium(obj).Wait();
         }
 
         /// <summary>
@@ -394,7 +394,7 @@ namespace JaldeMex.Installer.Cli
         /// <param name="obj"></param>
         private void UnInstallAddOns(UnInstallAddOns obj)
         {
-            _base.UnInstallAddOns(obj, SortTypeDto.Label);
+            _commandHandler.UnInstallAddOns(obj, SortTypeDto.Label);
         }
 
         /// <summary>
@@ -405,7 +405,7 @@ namespace JaldeMex.Installer.Cli
         {
             // For each installed product, the command prints a product line, then its components
             // table, then its sets table. Each table replaces the previous one in _consoleTable.
-            var installedVersions = _base.GetInstalledVersions();
+            var installedVersions = _commandHandler.GetInstalledVersions();
             if (installedVersions.Count > 0)
             {
                 foreach (var installedProduct in installedVersions)
@@ -458,7 +458,7 @@ namespace JaldeMex.Installer.Cli
 
             // The installed product's VersionInfoDto is passed as the filter for the set lookup.
             // Unlike GetAvailableSets above, there is no null check or catch here.
-            var setsList = _base.GetAvailableSets(installedProduct);
+            var setsList = _commandHandler.GetAvailableSets(installedProduct);
             foreach (var set in setsList)
             {
                 AddValuesToConsoleRow(set.Name, set.InstallationStatus);
@@ -473,7 +473,7 @@ namespace JaldeMex.Installer.Cli
         /// <param name="obj"></param>
         private void GetAvailableVersions(AvailableVersions obj)
         {
-            var versions = _base.GetVersions(obj);
+            var versions = _commandHandler.GetVersions(obj);
 
             Console.WriteLine(Environment.NewLine + Resources.AvailbleVersions + Environment.NewLine);
             AddConsoleTableHeaders("Product Name", "Product Version", "Product Build", "IsInstalled");
@@ -499,7 +499,7 @@ namespace JaldeMex.Installer.Cli
             Console.WriteLine(Environment.NewLine + Resources.AvailableProducts + Environment.NewLine);
 
             AddConsoleTableHeaders("ProductName", "ProductId");
-            var products = _base.GetProducts(obj);
+            var products = _commandHandler.GetProducts(obj);
             if (products != null && products.Count > 0)
             {
                 foreach (var product in products)
@@ -548,7 +548,7 @@ namespace JaldeMex.Installer.Cli
         /// <param name="obj"></param>
         private void GetInstalledProducts(InstalledProducts obj)
         {
-            var installedPackages = _base.GetInstalledVersions();
+            var installedPackages = _commandHandler.GetInstalledVersions();
 
             Console.WriteLine(Environment.NewLine + Resources.InstalledProducts + Environment.NewLine);
             AddConsoleTableHeaders("Product Name", "Product Id", "Product Version", "Product Build");
@@ -598,7 +598,7 @@ namespace JaldeMex.Installer.Cli
         /// <param name="obj"></param>
         private void ImportCDSPackage(ImportCDSPackage obj)
         {
-            _base.ImportCDSPackage(obj);
+            _commandHandler.ImportCDSPackage(obj);
         }
 
         /// <summary>
@@ -607,7 +607,7 @@ namespace JaldeMex.Installer.Cli
         /// <param name="obj"></param>
         private void RemoveCDSPackage(RemoveCDSPackage obj)
         {
-            _base.RemoveCDSPackage(obj);
+            _commandHandler.RemoveCDSPackage(obj);
         }
 
         /// <summary>
@@ -619,7 +619,7 @@ namespace JaldeMex.Installer.Cli
             Console.WriteLine(Environment.NewLine + Resources.AvailableCDSPackages + Environment.NewLine);
 
             AddConsoleTableHeaders("CDSPackage", "Version", "Vendor", "Label");
-            var cdsPackagesInfo = _base.GetAvailableCDSPackages(obj);
+            var cdsPackagesInfo = _commandHandler.GetAvailableCDSPackages(obj);
 
             if (cdsPackagesInfo.Count > 0)
             {
@@ -640,7 +640,7 @@ namespace JaldeMex.Installer.Cli
         /// <param name="obj"></param>
         private void InstallCDSPackage(InstallCDSPackage obj)
         {
-            _base.InstallCDSPackage(obj);
+            _commandHandler.InstallCDSPackage(obj);
         }
 
         /// <summary>
@@ -649,7 +649,7 @@ namespace JaldeMex.Installer.Cli
         /// <param name="obj"></param>
         private void UnInstallCDSPackage(UnInstallCDSPackage obj)
         {
-            _base.UnInstallCDSPackage(obj);
+            _commandHandler.UnInstallCDSPackage(obj);
         }
 
         /// <summary>
@@ -658,7 +658,7 @@ namespace JaldeMex.Installer.Cli
         /// <param name="obj">import and install CDSPackage</param>
         private void ImportAndInstallCDSPackage(ImportAndInstallCDSPackage obj)
         {
-            _base.ImportAndInstallCDSPackage(obj);
+            _commandHandler.ImportAndInstallCDSPackage(obj);
         }
 
         /// <summary>
@@ -667,17 +667,15 @@ namespace JaldeMex.Installer.Cli
         /// <param name="obj"></param>
         private void CollectLogFiles(CollectLogFiles obj)
         {
-            _base.CollectLogFiles(obj);
+            _commandHandler.CollectLogFiles(obj);
         }
 
         /// <summary>
-        /// RunOptionsAndReturnExitCode
+        /// PrintPassedOptions
         /// </summary>
         /// <param name="opts"></param>
-        private void RunOptionsAndReturnExitCode(Helper opts)
+        private void PrintPassedOptions(Helper opts)
         {
-            // Prints the parsed Helper options. The method name suggests an exit code, but nothing
-            // is returned.
             Console.WriteLine(Resources.PassedOptions + opts);
         }
 
@@ -690,7 +688,7 @@ namespace JaldeMex.Installer.Cli
             // CommandLineParser has already written the help or error text by this point. This
             // method only decides whether the process exits. In help mode it returns so that the
             // remaining parsers can print their help too.
-            if (_showErrorTypes)
+            if (_exitOnParseError)
             {
                 Environment.Exit(-1);
             }

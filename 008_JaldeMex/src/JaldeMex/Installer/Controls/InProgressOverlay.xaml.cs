@@ -18,11 +18,11 @@ namespace JaldeMex.Installer.Controls
             // LoadingRectangle bars receive the same sender and arguments.
             if (e.WidthChanged)
             {
-                H.SizeChange(sender, e);
-                A.SizeChange(sender, e);
-                C.SizeChange(sender, e);
-                K.SizeChange(sender, e);
-                Y.SizeChange(sender, e);
+                Bar1.SizeChange(sender, e);
+                Bar2.SizeChange(sender, e);
+                Bar3.SizeChange(sender, e);
+                Bar4.SizeChange(sender, e);
+                Bar5.SizeChange(sender, e);
             }
         }
     }

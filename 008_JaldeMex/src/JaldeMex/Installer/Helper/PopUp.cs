@@ -18,23 +18,17 @@ namespace JaldeMex.Installer.Helper
         /// </summary>
         internal static MessageBoxResult Warning(string message, MessageBoxOption messageBoxOption = MessageBoxOption.YesNo)
         {
-            var response = GetResponse(message, SharedStrings.Warning, messageBoxOption);
-
-            return response;
+            return GetResponse(message, SharedStrings.Warning, messageBoxOption);
         }
 
         internal static MessageBoxResult Error(string message, MessageBoxOption messageBoxOption = MessageBoxOption.Ok)
         {
-            var response = GetResponse(message, SharedStrings.Error, messageBoxOption);
-
-            return response;
+            return GetResponse(message, SharedStrings.Error, messageBoxOption);
         }
 
         internal static MessageBoxResult Info(string message, MessageBoxOption messageBoxOption = MessageBoxOption.Ok)
         {
-            var response = GetResponse(message, SharedStrings.Info, messageBoxOption);
-
-            return response;
+            return GetResponse(message, SharedStrings.Info, messageBoxOption);
         }
 
         /// <summary>
@@ -42,9 +36,7 @@ namespace JaldeMex.Installer.Helper
         /// </summary>
         public static MessageBoxResult Custom(string message, string title, MessageBoxOption messageBoxOption = MessageBoxOption.Ok)
         {
-            var response = GetResponse(message, title, messageBoxOption);
-
-            return response;
+            return GetResponse(message, title, messageBoxOption);
         }
 
         private static MessageBoxResult GetResponse(string message, string title, MessageBoxOption messageBoxOption)

@@ -54,14 +54,14 @@ namespace JaldeMex.Installer.Helper
             bool avoidRecursiveCall)
         {
             _unAddedComponents = new List<ComponentInfoDto>();
-            foreach (var packages in components)
+            foreach (var component in components)
             {
-                if (packages.IsExternalComponent)
+                if (component.IsExternalComponent)
                     continue;
 
                 try
                 {
-                    foreach (var componentWrapper in packages.ClassPathes)
+                    foreach (var componentWrapper in component.ClassPathes)
                     {
                         for (int classPathElement = 0;
                             classPathElement < componentWrapper.ClassPathElement.Count;
@@ -74,21 +74,21 @@ namespace JaldeMex.Installer.Helper
                                 var classPathElementWeight = componentWrapper.ClassPathElement[classPathElement].Weight;
                                 // Translations are indexed in parallel with class path elements. A
                                 // shorter list throws, which is handled by the catch below.
-                                var translation = packages.Translations == null
+                                var translation = component.Translations == null
                                     ? null
                                     : Utility.GetTranslationForCurrentlySelectedLanguageFromDictionaryWithTranslations(
-                                        packages.Translations.Translation.ElementAt(classPathElement).Translations);
+                                        component.Translations.Translation.ElementAt(classPathElement).Translations);
 
                                 // The leaf always takes the package Name, because AddNode and
                                 // AddChildXmlToParentXmlNode match components by Name, not by
                                 // translation.
                                 if (translation == null ||
                                     classPathElement == componentWrapper.ClassPathElement.Count - 1)
-                                    translation = packages.Name;
+                                    translation = component.Name;
 
                                 var nodePath = isAddOn
                                     ? "treeview"
-                                    : GetNodePath(componentWrapper.ClassPathElement.Count, packages, classPathElement)
+                                    : GetNodePath(componentWrapper.ClassPathElement.Count, component, classPathElement)
                                         .TrimEnd('/');
 
                                 if (nodePath == "")
@@ -104,7 +104,7 @@ namespace JaldeMex.Installer.Helper
 
                                 if (parentNode != null && newNode == null)
                                 {
-                                    AddNode(translation, packages, parentNode, classPathElementWeight,
+                                    AddNode(translation, component, parentNode, classPathElementWeight,
                                         classPathElement);
                                     continue;
                                 }
@@ -119,10 +119,10 @@ namespace JaldeMex.Installer.Helper
                                     if (classPathElement == 0 && componentWrapper.ClassPathElement.Count == 1 ||
                                         classPathElement == componentWrapper.ClassPathElement.Count - 1)
                                     {
-                                        if (newNode.Attributes["Label"]?.Value != packages.Label ||
+                                        if (newNode.Attributes["Label"]?.Value != component.Label ||
                                             newNode.Attributes["Label"] == null)
                                         {
-                                            AddNode(translation, packages, parentNode,
+                                            AddNode(translation, component, parentNode,
                                                 classPathElementWeight, classPathElement);
                                         }
                                     }
@@ -207,7 +207,7 @@ namespace JaldeMex.Installer.Helper
             parentNode.InsertBefore(element, parentNode.FirstChild);
         }
 
-        private void VerifyExternalComponents(ComponentInfoDto component, string traslations, XmlNode pNode,
+        private void VerifyExternalComponents(ComponentInfoDto component, string translation, XmlNode parentNode,
             int weight)
         {
             try
@@ -224,7 +224,7 @@ namespace JaldeMex.Installer.Helper
                                                   where externalComponent.IsExternalComponent
                                                   select externalComponent)
                 {
-                    AddExternalComponents(externalComponent, traslations, pNode, weight);
+                    AddExternalComponents(externalComponent, translation, parentNode, weight);
                 }
             }
             catch (Exception ex)
@@ -233,11 +233,11 @@ namespace JaldeMex.Installer.Helper
             }
         }
 
-        private void AddExternalComponents(ComponentInfoDto component, string traslations, XmlNode pNode, int weight)
+        private void AddExternalComponents(ComponentInfoDto component, string translation, XmlNode parentNode, int weight)
         {
-            var element = _xmlDocument.CreateElement(Regex.Replace(traslations, "[^0-9A-Za-z]", ""));
-            element.SetAttribute("UniqueName", Regex.Replace(traslations, "[^0-9A-Za-z]", ""));
-            element.SetAttribute("Name", traslations);
+            var element = _xmlDocument.CreateElement(Regex.Replace(translation, "[^0-9A-Za-z]", ""));
+            element.SetAttribute("UniqueName", Regex.Replace(translation, "[^0-9A-Za-z]", ""));
+            element.SetAttribute("Name", translation);
             element.SetAttribute("Label", component.Label);
             element.SetAttribute("Weight", weight.ToString());
             element.SetAttribute("Type", NodeType.ExternalComponent.ToString());
@@ -245,7 +245,7 @@ namespace JaldeMex.Installer.Helper
 
             // The OuterXml comparison covers every attribute, so an identical external entry is
             // not inserted twice. New entries go right after the first child.
-            foreach (XmlNode item in pNode.ChildNodes)
+            foreach (XmlNode item in parentNode.ChildNodes)
             {
                 if (item.OuterXml == element.OuterXml)
                 {
@@ -255,22 +255,22 @@ namespace JaldeMex.Installer.Helper
             }
 
             if (!exist)
-                pNode.InsertAfter(element, pNode.FirstChild);
+                parentNode.InsertAfter(element, parentNode.FirstChild);
 
             Save();
         }
 
-        private void AddChildXmlToParentXmlNode(XmlNode pNode, ComponentInfoDto component, int classPathElementWeight,
-            string traslations, XmlElement element)
+        private void AddChildXmlToParentXmlNode(XmlNode parentNode, ComponentInfoDto component, int classPathElementWeight,
+            string translation, XmlElement element)
         {
             try
             {
-                if (_components.Count(x => x.Name == traslations) == 0)
-                    AddDummyNode(traslations, pNode, element);
-                else if (component.Name == traslations)
+                if (_components.Count(x => x.Name == translation) == 0)
+                    AddDummyNode(translation, parentNode, element);
+                else if (component.Name == translation)
                 {
-                    element.SetAttribute("UniqueName", Regex.Replace(traslations, "[^0-9A-Za-z]", ""));
-                    element.SetAttribute("Name", traslations);
+                    element.SetAttribute("UniqueName", Regex.Replace(translation, "[^0-9A-Za-z]", ""));
+                    element.SetAttribute("Name", translation);
                     element.SetAttribute("Label", component.Label);
                     element.SetAttribute("Type", NodeType.ProductComponent.ToString());
                     element.SetAttribute("Weight", classPathElementWeight.ToString());
@@ -281,7 +281,7 @@ namespace JaldeMex.Installer.Helper
                     // siblings weighted 30 and 10, a new 20 lands between them. If no sibling
                     // qualifies, it goes before the first child. Every element child needs a Type
                     // attribute here.
-                    foreach (XmlNode child in pNode.ChildNodes)
+                    foreach (XmlNode child in parentNode.ChildNodes)
                     {
                         if (child.Attributes == null || child.Attributes["Type"].Value ==
                             NodeType.Header.ToString()) continue;
@@ -294,12 +294,12 @@ namespace JaldeMex.Installer.Helper
                         }
                     }
 
-                    pNode.InsertBefore(element, last ?? pNode.FirstChild);
-                    VerifyExternalComponents(component, traslations, pNode, classPathElementWeight);
+                    parentNode.InsertBefore(element, last ?? parentNode.FirstChild);
+                    VerifyExternalComponents(component, translation, parentNode, classPathElementWeight);
                 }
 
-                else if (_components.Count(x => x.Name == traslations) == 0)
-                    AddDummyNode(traslations, pNode, element);
+                else if (_components.Count(x => x.Name == translation) == 0)
+                    AddDummyNode(translation, parentNode, element);
                 else
                 {
                     // Another component owns this name, so this one is deferred to the retry pass
@@ -325,7 +325,7 @@ namespace JaldeMex.Installer.Helper
                 "Helper", "ValviliaTree.xml"));
         }
 
-        private string GetNodePath(int count, ComponentInfoDto packages, int level)
+        private string GetNodePath(int count, ComponentInfoDto component, int level)
         {
             // Builds the path from the translations of levels before `level`, falling back to
             // Name. For example, level 2 with "Tools" and "Add-Ons" gives
@@ -334,8 +334,8 @@ namespace JaldeMex.Installer.Helper
             for (int i = 0; i < level; i++)
             {
                 var translation = Utility.GetTranslationForCurrentlySelectedLanguageFromDictionaryWithTranslations(
-                                      packages.Translations.Translation.ElementAt(i).Translations) ??
-                                  packages.Name;
+                                      component.Translations.Translation.ElementAt(i).Translations) ??
+                                  component.Name;
                 if (i == count - 1)
                     result += Regex.Replace(translation, "[^0-9A-Za-z]", "");
                 else
@@ -363,10 +363,10 @@ namespace JaldeMex.Installer.Helper
                         if (parentNode.SubOrdinates.Count(x => x.Name == childNode.Attributes["Name"].Value) == 0)
                         {
                             parentNode.SubOrdinates.Add(dummyNode);
-                            var node1 = GetSingleNode(childNode);
+                            var childTreeNode = GetSingleNode(childNode);
 
-                            if (node1 != null)
-                                dummyNode.SubOrdinates.Add(node1);
+                            if (childTreeNode != null)
+                                dummyNode.SubOrdinates.Add(childTreeNode);
                         }
                         else
                         {
@@ -374,24 +374,24 @@ namespace JaldeMex.Installer.Helper
                                 parentNode.SubOrdinates.FirstOrDefault(x =>
                                     x.Name == childNode.Attributes["Name"].Value);
 
-                            var node1 = GetSingleNode(childNode);
+                            var childTreeNode = GetSingleNode(childNode);
 
-                            if (node1 != null)
-                                dummyNode?.SubOrdinates.Insert(0, node1);
+                            if (childTreeNode != null)
+                                dummyNode?.SubOrdinates.Insert(0, childTreeNode);
                         }
 
                         if (!childNode.HasChildNodes) continue;
 
                         for (var i = 0; i < childNode.ChildNodes.Count; i++)
                         {
-                            var dummyNode2 = GetChildDummyNodeIfExists(childNode, dummyNode, i);
+                            var grandchildParent = GetChildDummyNodeIfExists(childNode, dummyNode, i);
 
-                            if (dummyNode == dummyNode2)
+                            if (dummyNode == grandchildParent)
                             {
-                                var child3 = GetSingleNode(childNode.ChildNodes.Item(i));
+                                var grandchildTreeNode = GetSingleNode(childNode.ChildNodes.Item(i));
 
-                                if (child3 != null)
-                                    dummyNode2?.SubOrdinates.Add(child3);
+                                if (grandchildTreeNode != null)
+                                    grandchildParent?.SubOrdinates.Add(grandchildTreeNode);
                             }
 
                             if (!childNode.ChildNodes.Item(i).HasChildNodes)
@@ -399,9 +399,9 @@ namespace JaldeMex.Installer.Helper
 
                             // Recursion continues only from the first XML child of each grandchild
                             // and into the first subordinate of the group.
-                            if (dummyNode2 != null)
+                            if (grandchildParent != null)
                                 AddXmlChildNodesToParentNode(childNode.ChildNodes.Item(i).ChildNodes.Item(0),
-                                    dummyNode2.SubOrdinates
+                                    grandchildParent.SubOrdinates
                                         .ElementAt(0));
                         }
                     }
@@ -415,30 +415,30 @@ namespace JaldeMex.Installer.Helper
 
                 try
                 {
-                    var node1 = GetSingleNode(childNode);
+                    var childTreeNode = GetSingleNode(childNode);
 
-                    if (node1 != null)
-                        parentNode.SubOrdinates.Add(node1);
+                    if (childTreeNode != null)
+                        parentNode.SubOrdinates.Add(childTreeNode);
 
                     if (!childNode.HasChildNodes)
                         continue;
 
                     for (var i = 0; i < childNode.ChildNodes.Count; i++)
                     {
-                        var node3 = GetChildDummyNodeIfExists(childNode, parentNode.SubOrdinates[parentNode.SubOrdinates.Count - 1],
+                        var grandchildParent = GetChildDummyNodeIfExists(childNode, parentNode.SubOrdinates[parentNode.SubOrdinates.Count - 1],
                             i);
-                        if (parentNode.SubOrdinates[parentNode.SubOrdinates.Count - 1] == node3)
+                        if (parentNode.SubOrdinates[parentNode.SubOrdinates.Count - 1] == grandchildParent)
                         {
-                            var child3 = GetSingleNode(childNode.ChildNodes.Item(i));
+                            var grandchildTreeNode = GetSingleNode(childNode.ChildNodes.Item(i));
 
-                            if (child3 != null)
-                                parentNode.SubOrdinates[parentNode.SubOrdinates.Count - 1].SubOrdinates.Add(child3);
+                            if (grandchildTreeNode != null)
+                                parentNode.SubOrdinates[parentNode.SubOrdinates.Count - 1].SubOrdinates.Add(grandchildTreeNode);
                         }
 
                         if (childNode.ChildNodes.Item(i).HasChildNodes)
                         {
                             AddXmlChildNodesToParentNode(childNode.ChildNodes.Item(i).ChildNodes.Item(0),
-                                (node3.SubOrdinates)
+                                (grandchildParent.SubOrdinates)
                                 .ElementAt(0));
                         }
                     }
@@ -450,19 +450,19 @@ namespace JaldeMex.Installer.Helper
             }
         }
 
-        private TreeModel GetChildDummyNodeIfExists(XmlNode childNode, TreeModel parentNode, int item)
+        private TreeModel GetChildDummyNodeIfExists(XmlNode childNode, TreeModel parentNode, int childIndex)
         {
             var dummyNode = parentNode;
 
-            if (childNode.SelectNodes(childNode.ChildNodes[item].Attributes["UniqueName"].Value).Count <= 1)
+            if (childNode.SelectNodes(childNode.ChildNodes[childIndex].Attributes["UniqueName"].Value).Count <= 1)
                 return dummyNode;
 
-            dummyNode = GetDummyNode(childNode.ChildNodes[item], parentNode);
-            if (parentNode.SubOrdinates.Count(x => x.Name == childNode.ChildNodes[item].Attributes["Name"].Value) ==
+            dummyNode = GetDummyNode(childNode.ChildNodes[childIndex], parentNode);
+            if (parentNode.SubOrdinates.Count(x => x.Name == childNode.ChildNodes[childIndex].Attributes["Name"].Value) ==
                 0)
             {
                 parentNode.SubOrdinates.Add(dummyNode);
-                var node = GetSingleNode(childNode.ChildNodes[item]);
+                var node = GetSingleNode(childNode.ChildNodes[childIndex]);
 
                 if (node != null)
                     dummyNode.SubOrdinates.Add(node);
@@ -471,9 +471,9 @@ namespace JaldeMex.Installer.Helper
             {
                 dummyNode =
                     parentNode.SubOrdinates.FirstOrDefault(x =>
-                        x.Name == childNode.ChildNodes[item].Attributes["Name"].Value);
+                        x.Name == childNode.ChildNodes[childIndex].Attributes["Name"].Value);
 
-                var node = GetSingleNode(childNode.ChildNodes[item]);
+                var node = GetSingleNode(childNode.ChildNodes[childIndex]);
 
                 if (node != null)
                     dummyNode?.SubOrdinates.Insert(0, node);

@@ -229,10 +229,10 @@ namespace JaldeMex.Installer.ViewModels
             // Removing before adding keeps a single subscription however often the view loads.
             _facade.PendingComponentStartDownloadConfirmationEvent -= Facade_PendingComponentStartDownloadConfirmationEvent;
             _facade.PendingComponentStartDownloadConfirmationEvent += Facade_PendingComponentStartDownloadConfirmationEvent;
-            this.PropertyChanged -= InstallProductsViewModel_PropertyChanged;
-            this.PropertyChanged += InstallProductsViewModel_PropertyChanged;
+            this.PropertyChanged -= CreateOfflineMediumViewModel_PropertyChanged;
+            this.PropertyChanged += CreateOfflineMediumViewModel_PropertyChanged;
 
-            var filePath = "Downloads";
+            var downloadsFolderName = "Downloads";
             // The parent of the Personal folder is taken, so a Documents folder under the user
             // profile gives the profile folder and the default becomes
             // profile\Downloads\OfflineMedium.
@@ -241,7 +241,7 @@ namespace JaldeMex.Installer.ViewModels
             // and no folder is created.
             if (SelectedDestinationPath != null)
             {
-                SelectedDestinationPath = Path.Combine(SelectedDestinationPath, filePath, "OfflineMedium");
+                SelectedDestinationPath = Path.Combine(SelectedDestinationPath, downloadsFolderName, "OfflineMedium");
                 if (!Directory.Exists(SelectedDestinationPath))
                 {
                     Directory.CreateDirectory(SelectedDestinationPath);
@@ -335,7 +335,7 @@ namespace JaldeMex.Installer.ViewModels
         /// Routes this view model's own property changes to the reload steps for source, product
         /// and version.
         /// </summary>
-        private void InstallProductsViewModel_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        private void CreateOfflineMediumViewModel_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
             if (e.PropertyName.Equals("SelectedSource")) SourcePropertyChanged();
             if (e.PropertyName.Equals("SelectedProduct")) ProductPropertyChanged();
@@ -418,7 +418,7 @@ namespace JaldeMex.Installer.ViewModels
                     {
                         if (_facade.GetServerResponse())
                         {
-                            DisableProductData(true);
+                            EnableProductData(true);
                         }
                         // Selecting the first product triggers the version list reload through the
                         // product change handler.
@@ -441,8 +441,8 @@ namespace JaldeMex.Installer.ViewModels
         {
              // Returns without changes when the user cancels the dialog, so the previous
              // destination stays.
-             System.Windows.Forms.FolderBrowserDialog dlg = new System.Windows.Forms.FolderBrowserDialog();
-             if (dlg.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+             System.Windows.Forms.FolderBrowserDialog folderBrowserDialog = new System.Windows.Forms.FolderBrowserDialog();
+             if (folderBrowserDialog.ShowDialog() != System.Windows.Forms.DialogResult.OK)
              {
                  return;
              
@@ -450,7 +450,7 @@ namespace JaldeMex.Installer.ViewModels
             EnableNextBtn = true;
             Url = CreateOfflineMediumStrings.ChangeDestinationFolder;
             IsPathSelected = true;
-            SelectedDestinationPath = dlg.SelectedPath;
+            SelectedDestinationPath = folderBrowserDialog.SelectedPath;
             
             // Passing the new folder to the facade lets it detect an earlier download and raise
             // the confirmation event.
@@ -528,7 +528,7 @@ namespace JaldeMex.Installer.ViewModels
             // Unregister ViewModel
             SimpleIoc.Default.Unregister<CreateOfflineMediumViewModel>();
             _facade.PendingComponentStartDownloadConfirmationEvent -= Facade_PendingComponentStartDownloadConfirmationEvent;
-            this.PropertyChanged -= InstallProductsViewModel_PropertyChanged;
+            this.PropertyChanged -= CreateOfflineMediumViewModel_PropertyChanged;
         }
 
         public void OnlineRefresh()
@@ -547,7 +547,7 @@ namespace JaldeMex.Installer.ViewModels
                         EnableNextBtn = true;
                     else
                         EnableNextBtn = false;
-                    DisableProductData(true);
+                    EnableProductData(true);
                 }
             });
         }
@@ -556,7 +556,7 @@ namespace JaldeMex.Installer.ViewModels
         /// true shows the lists as usable and clears the wait label; false hides them behind the
         /// busy state and keeps the label.
         /// </summary>
-        private void DisableProductData(bool status)
+        private void EnableProductData(bool status)
         {
             WaitLabelStatus = status? string.Empty: WaitLabelStatus;
             IsBusy = !status;
@@ -569,7 +569,7 @@ namespace JaldeMex.Installer.ViewModels
             if (_facade.GetServerResponse())
             {
                 EnableNextBtn = false;
-                DisableProductData(false);
+                EnableProductData(false);
                 IsBusy = true;
                 WaitLabelStatus = SharedStrings.TryToConnectCloudServer;
             }

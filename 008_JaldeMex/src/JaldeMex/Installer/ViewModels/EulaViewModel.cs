@@ -62,28 +62,28 @@ namespace JaldeMex.Installer.ViewModels
 
                 // The value is used as a Windows LCID, so an unknown id throws
                 // CultureNotFoundException and no licence text is shown.
-                var blaseDecideLanguage = new System.Globalization.CultureInfo(languageId);
+                var licenseCulture = new System.Globalization.CultureInfo(languageId);
 
                 // Walks up to the neutral culture, so for example de-DE becomes de and one file
                 // serves all regions of a language.
-                while (!string.IsNullOrEmpty(blaseDecideLanguage.Parent.Name))
+                while (!string.IsNullOrEmpty(licenseCulture.Parent.Name))
                 {
-                    blaseDecideLanguage = blaseDecideLanguage.Parent;
+                    licenseCulture = licenseCulture.Parent;
                 }
                 if (IsCDSPackage)
                 {
                     var directoryInfo = new DirectoryInfo(Path.Combine(_facade.ExtractCDSPackageFromPackageRepositoryToTempDirectory(CDSPackageLabel), "Html"));
                     // Package licence files are named with a _language suffix; only the first
                     // match is used.
-                    var searchPattern = "*_" + blaseDecideLanguage.Name + ".*";
+                    var searchPattern = "*_" + licenseCulture.Name + ".*";
                     var fileInfo = directoryInfo.GetFiles(searchPattern);
                     if (fileInfo.Length == 0)
-                        throw new Exception(EulaStrings.NoEulaAvailableForCoDeSysPackage + CDSPackageLabel + " " + blaseDecideLanguage.Name);
+                        throw new Exception(EulaStrings.NoEulaAvailableForCoDeSysPackage + CDSPackageLabel + " " + licenseCulture.Name);
 
                     string filecontent;
-                    using (var testStream = new StreamReader(new FileStream(fileInfo[0].FullName, FileMode.Open, FileAccess.Read), Encoding.UTF8))
+                    using (var reader = new StreamReader(new FileStream(fileInfo[0].FullName, FileMode.Open, FileAccess.Read), Encoding.UTF8))
                     {
-                        filecontent = testStream.ReadToEnd();
+                        filecontent = reader.ReadToEnd();
                     }
 
                     // transcode html to rtf
@@ -99,17 +99,17 @@ namespace JaldeMex.Installer.ViewModels
                     return;
                 }
 
-                var directoryPath = Path.Combine(Path.GetDirectoryName(System.Reflection.Assembly.GetCallingAssembly().Location), "Release Documents", "EULA", "EULA." + blaseDecideLanguage.Name + ".rtf");
+                var eulaFilePath = Path.Combine(Path.GetDirectoryName(System.Reflection.Assembly.GetCallingAssembly().Location), "Release Documents", "EULA", "EULA." + licenseCulture.Name + ".rtf");
                 // Falls back to the English licence when no file exists for the language; if that
                 // is missing too, the read throws and is only logged.
-                if (!File.Exists(directoryPath))
+                if (!File.Exists(eulaFilePath))
                 {
-                    directoryPath = Path.Combine(Path.GetDirectoryName(System.Reflection.Assembly.GetCallingAssembly().Location), "Release Documents", "EULA", "EULA.EN.rtf");
+                    eulaFilePath = Path.Combine(Path.GetDirectoryName(System.Reflection.Assembly.GetCallingAssembly().Location), "Release Documents", "EULA", "EULA.EN.rtf");
                 }
                 string content;
-                using (var testStream = new StreamReader(new FileStream(directoryPath, FileMode.Open, FileAccess.Read), Encoding.UTF8))
+                using (var reader = new StreamReader(new FileStream(eulaFilePath, FileMode.Open, FileAccess.Read), Encoding.UTF8))
                 {
-                    content = testStream.ReadToEnd();
+                    content = reader.ReadToEnd();
                 }
 
                 Conditions = content;

@@ -792,11 +792,11 @@ namespace JaldeMex.Installer.ViewModels
         {
             _facade.SetSelectedHelpLanguagesForInstallation(AvailableLanguages.Where(x => x.IsSelected).Select(x => x.LanguageKey).ToList());
             List<string> installedLanguages = new List<string>();
-            foreach (var lannguage in AvailableLanguages.Where(x => !x.IsSelected).ToList())
+            foreach (var language in AvailableLanguages.Where(x => !x.IsSelected).ToList())
             {
-                if (_installedHelpLanguages.Contains(lannguage.LanguageKey))
+                if (_installedHelpLanguages.Contains(language.LanguageKey))
                 {
-                    installedLanguages.Add(lannguage.LanguageKey);
+                    installedLanguages.Add(language.LanguageKey);
                 }
             }
             _facade.SetSelectedHelpLanguagesForUninstallation(installedLanguages);
@@ -910,11 +910,11 @@ namespace JaldeMex.Installer.ViewModels
                 }
 
                 IndividualComponents = new ObservableCollection<TreeModel>();
-                var id = _facade.GetInstalledVersions().First(x => x.Label.Equals(_facade.GetSelectedVersion().Label));
-                _xmlTreeViewCreator = new XmlTreeViewCreator(id);
+                var installedVersion = _facade.GetInstalledVersions().First(x => x.Label.Equals(_facade.GetSelectedVersion().Label));
+                _xmlTreeViewCreator = new XmlTreeViewCreator(installedVersion);
                 // Add-ons are left out of the tree unless they are already installed; locked ones
                 // become visible later through offer codes.
-                _rootNodes = _xmlTreeViewCreator.CreateXmlTreeView(id.Components
+                _rootNodes = _xmlTreeViewCreator.CreateXmlTreeView(installedVersion.Components
                     .Where(c => (!c.IsAddOn || (c.IsAddOn && c.IsInstalled))).Select(component => component).ToList(),
                     false, false);
                 UpdateLayout();
@@ -1002,11 +1002,11 @@ namespace JaldeMex.Installer.ViewModels
         {
             var selectedPath = string.Empty;
 
-            var fb = new System.Windows.Forms.FolderBrowserDialog();
+            var folderBrowserDialog = new System.Windows.Forms.FolderBrowserDialog();
 
-            if (fb.ShowDialog().Equals(System.Windows.Forms.DialogResult.OK))
+            if (folderBrowserDialog.ShowDialog().Equals(System.Windows.Forms.DialogResult.OK))
             {
-                selectedPath = fb.SelectedPath;
+                selectedPath = folderBrowserDialog.SelectedPath;
             }
 
             return selectedPath;
@@ -1103,22 +1103,22 @@ namespace JaldeMex.Installer.ViewModels
         /// unchecked by the user goes to uninstallation, an uninstalled checked one to
         /// installation, and any other case clears the set's selection.
         /// </summary>
-        private void UpdateSetSelectionList(FeatureSetModel component)
+        private void UpdateSetSelectionList(FeatureSetModel featureSet)
         {
             InstalledSetList = new ObservableCollection<FeatureSetModel>();
             SelectedSetList = new List<FeatureSetModel>();
-            if (component.InstallationStatus == InstallationStatus.Installed && component.IsInstall &&
-                !component.IsChecked && component.WasSelected)
+            if (featureSet.InstallationStatus == InstallationStatus.Installed && featureSet.IsInstall &&
+                !featureSet.IsChecked && featureSet.WasSelected)
             {
-                _facade.SelectSetForUninstallation(component.Name);
+                _facade.SelectSetForUninstallation(featureSet.Name);
             }
-            else if (!component.IsInstall && component.IsChecked && component.WasSelected)
+            else if (!featureSet.IsInstall && featureSet.IsChecked && featureSet.WasSelected)
             {
-                _facade.SelectSetForInstallation(component.Name);
+                _facade.SelectSetForInstallation(featureSet.Name);
             }
             else
             {
-                _facade.UnselectSet(component.Name);
+                _facade.UnselectSet(featureSet.Name);
             }
 
             UpdateTreeNodeStatus();
@@ -1204,7 +1204,7 @@ namespace JaldeMex.Installer.ViewModels
                     {
                         // Children is assumed to be an ObservableCollection of TreeModel; the cast
                         // throws for any other collection type.
-                        var filteredComponent = (ObservableCollection<TreeModel>) (object) component.Children;
+                        var filteredComponent = (ObservableCollection<TreeModel>) component.Children;
                         filteredComponent.Clear();
                         foreach (TreeModel filteredChild in filteredChildren)
                         {
@@ -1237,7 +1237,7 @@ namespace JaldeMex.Installer.ViewModels
                     List<ITreeListViewModel> filteredChildrenOfChild = GetChildrenThatContainFilteredText(child);
                     if (filteredChildrenOfChild.Count() > 0)
                     {
-                        var filteredChild = (ObservableCollection<TreeModel>) (object) child.Children;
+                        var filteredChild = (ObservableCollection<TreeModel>) child.Children;
                         filteredChild.Clear();
                         foreach (TreeModel filteredChildOfChild in filteredChildrenOfChild)
                         {

@@ -177,7 +177,7 @@ namespace JaldeMex.Installer.ViewModels
             _facade.ProductUninstallationCompletedEvent += Facade_UninstallationCompletedEvent;
             _facade.DowngradeProcessStartedEvent += Facade_DowngradeProcessStartedEvent;
             _facade.UpgradeProcessStartedEvent += Facade_UpgradeProcessStartedEvent;
-            _facade.PendingActionsCompletedEvent += _componentService_PendingActionsCompletedEvent;
+            _facade.PendingActionsCompletedEvent += Facade_PendingActionsCompletedEvent;
             _facade.WrongChecksumOrSignatureEvent += Facade_WrongChecksumOrSignatureEvent;
             _facade.UninstallationCompletedEvent += Facade_UninstallationCompletedEvent;
         }
@@ -185,7 +185,7 @@ namespace JaldeMex.Installer.ViewModels
         /// <summary>
         ///  Checks the result of pending action completion status.
         /// </summary>
-        private void _componentService_PendingActionsCompletedEvent(object sender, ActionCompletedEventArgs e)
+        private void Facade_PendingActionsCompletedEvent(object sender, ActionCompletedEventArgs e)
         {
             if (e.IsActionSuccessfully)
             {
@@ -211,7 +211,7 @@ namespace JaldeMex.Installer.ViewModels
             _facade.ProductUninstallationCompletedEvent -= Facade_UninstallationCompletedEvent;
             _facade.DowngradeProcessStartedEvent -= Facade_DowngradeProcessStartedEvent;
             _facade.UpgradeProcessStartedEvent -= Facade_UpgradeProcessStartedEvent;
-            _facade.PendingActionsCompletedEvent -= _componentService_PendingActionsCompletedEvent;
+            _facade.PendingActionsCompletedEvent -= Facade_PendingActionsCompletedEvent;
             _facade.WrongChecksumOrSignatureEvent -= Facade_WrongChecksumOrSignatureEvent;
             _facade.UninstallationCompletedEvent -= Facade_UninstallationCompletedEvent;
         }
@@ -654,8 +654,7 @@ namespace JaldeMex.Installer.ViewModels
             aboutView.Height = 450;
             aboutView.Width = 450;
             aboutView.ShowInTaskbar = false;
-            var window = System.Windows.Application.Current.MainWindow;
-            aboutView.Owner = window;
+            aboutView.Owner = System.Windows.Application.Current.MainWindow;
             aboutView.ShowDialog();
         }
 
@@ -680,21 +679,21 @@ namespace JaldeMex.Installer.ViewModels
         /// </summary>
         private void CollectAndZipLogFiles()
         {
-            var zipFilePath = new System.Windows.Forms.SaveFileDialog()
+            var saveFileDialog = new System.Windows.Forms.SaveFileDialog()
             {
                 Filter = @"Zip File|*.zip",
                 Title = HelpMenuStrings.SaveLogFilesDialogTitle,
                 InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Desktop),
                 FileName = @"MachineExpertInstallerLog.zip"
             };
-            var dialogResult = zipFilePath.ShowDialog();
+            var dialogResult = saveFileDialog.ShowDialog();
             // An empty file name is treated like cancelling. Errors from collecting or writing the
             // zip are logged and reported, never rethrown.
-            if (dialogResult == System.Windows.Forms.DialogResult.OK && !zipFilePath.FileName.Equals(string.Empty))
+            if (dialogResult == System.Windows.Forms.DialogResult.OK && !saveFileDialog.FileName.Equals(string.Empty))
             {
                 try
                 {
-                    _facade.CollectZipAndSaveLogFiles(zipFilePath.FileName);
+                    _facade.CollectZipAndSaveLogFiles(saveFileDialog.FileName);
                 }
                 catch (Exception except)
                 {

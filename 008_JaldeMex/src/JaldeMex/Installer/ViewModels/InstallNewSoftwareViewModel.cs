@@ -540,8 +540,8 @@ namespace JaldeMex.Installer.ViewModels
             // The returned path is checked as a directory and opened through the shell.
             if (Directory.Exists(path))
             {
-                var notepad = new Process { StartInfo = { FileName = path, UseShellExecute = true } };
-                notepad.Start();
+                var process = new Process { StartInfo = { FileName = path, UseShellExecute = true } };
+                process.Start();
             }
         }
 

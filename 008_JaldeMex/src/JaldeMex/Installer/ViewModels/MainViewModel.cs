@@ -76,7 +76,7 @@ namespace JaldeMex.Installer.ViewModels
                 // The verbs are tried in this order, and only the handler for the parsed type
                 // runs; any parse failure falls back to the default page.
                 Parser.Default.ParseArguments<Options, OpenAddOnPage, OpenCustomizePage, FullInstall>(
-                        (IEnumerable<string>)(obj.Content))
+                        obj.Content)
                     .WithParsed<Options>(OpenViaDoubleClick)
                     .WithParsed<OpenAddOnPage>(OpenAddOnPage)
                     .WithParsed<OpenCustomizePage>(OpenCustomizePage)
@@ -328,8 +328,7 @@ namespace JaldeMex.Installer.ViewModels
         /// </summary>
         private void Facade_MsiInstallerProgressEvent(object sender, MsiProgressEventArgs e)
         {
-            MessageBoxResult result = PopUp.Custom(e.Message, GetMsiProgressEventTitle(e.ProgressEventType), e.Option);
-            e.Result = result;
+            e.Result = PopUp.Custom(e.Message, GetMsiProgressEventTitle(e.ProgressEventType), e.Option);
         }
 
         private string GetMsiProgressEventTitle(MsiProgressEventType e)
@@ -397,9 +396,9 @@ namespace JaldeMex.Installer.ViewModels
         /// </summary>
         private bool OpenPage(string productId, string version)
         {
-            var versionInfoDto = _facade.GetInstalledVersions()
+            var matchingVersionCount = _facade.GetInstalledVersions()
                 .Count(x => x.Id == productId && x.Version == version);
-            if (versionInfoDto < 1)
+            if (matchingVersionCount < 1)
             {
                 ChangeState();
                 return false;

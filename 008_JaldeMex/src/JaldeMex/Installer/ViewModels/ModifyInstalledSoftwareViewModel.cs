@@ -348,10 +348,10 @@ namespace JaldeMex.Installer.ViewModels
         /// </summary>
         private string SourceTypeConverter(string path)
         {
-            var list = _facade.GetSourceList();
+            var sources = _facade.GetSourceList();
             if (!string.Equals(Path.GetFullPath(path), Path.GetFullPath(_facade.GetDefaultPath().LocalPath), StringComparison.CurrentCultureIgnoreCase))
             {
-                if (list.Count(x => Path.GetFullPath(x) == Path.GetFullPath(path)) == 0)
+                if (sources.Count(x => Path.GetFullPath(x) == Path.GetFullPath(path)) == 0)
                 {
                     return SourceMode.Custom.ToString();
                 }
@@ -428,8 +428,8 @@ namespace JaldeMex.Installer.ViewModels
         private async void SelectedVersionPropertyChanged()
         {
             IsBusy = true;
-            var availableProducts = _facade.GetInstalledVersions();
-            var version = availableProducts.First(x => x.Label.Equals(SelectedVersion.Label));
+            var installedVersions = _facade.GetInstalledVersions();
+            var version = installedVersions.First(x => x.Label.Equals(SelectedVersion.Label));
             SourceList = new ObservableCollection<Source>();
             SourceList.Add(new Source(SourceTypeConverter(version.InstallationPath), _facade.GetProductSourceMode(version.InstallationPath)));
             if (SourceList.Count(x => x.SourceModeType == SourceMode.Online) == 0)
@@ -476,7 +476,7 @@ namespace JaldeMex.Installer.ViewModels
             System.Windows.Application.Current.Dispatcher.Invoke(() =>
             {
 
-                OpenFileDialog r = new OpenFileDialog
+                OpenFileDialog openFileDialog = new OpenFileDialog
                 {
                     DefaultExt = ".sepl",
                     Filter = "Sepl files|ProductList.sepl"
@@ -484,9 +484,9 @@ namespace JaldeMex.Installer.ViewModels
 
                 // The filter restricts the file name to ProductList.sepl; the parent directory is
                 // what the installer uses as the repository.
-                if (r.ShowDialog().Equals(DialogResult.OK) && File.Exists(r.FileName))
+                if (openFileDialog.ShowDialog().Equals(DialogResult.OK) && File.Exists(openFileDialog.FileName))
                 {
-                    localRepositoryPath = Directory.GetParent(r.FileName).ToString();
+                    localRepositoryPath = Directory.GetParent(openFileDialog.FileName).ToString();
                 }
             });
 
@@ -569,12 +569,12 @@ namespace JaldeMex.Installer.ViewModels
             var result = PopUp.Warning(InstallProductStrings.UninstallCompleteProduct);
             if (result == MessageBoxResult.Yes)
             {
-                var list = _facade.IsSharedComponentSelectedForUninstallation(productLabel);
+                var sharedComponents = _facade.IsSharedComponentSelectedForUninstallation(productLabel);
                 var updateSharedComponents = false;
-                if ( list.Any())
+                if ( sharedComponents.Any())
                 {
                     var res= PopUp.Warning(HelpMenuStrings.SharedComponentUninstallation + Environment.NewLine +
-                                              string.Join(Environment.NewLine, list),
+                                              string.Join(Environment.NewLine, sharedComponents),
                                           MessageBoxOption.YesNoCancel);
                     if (res == MessageBoxResult.Yes)
                     {

@@ -33,7 +33,7 @@ namespace JaldeMex.Installer.ViewModels
         private string _installationStatus;
         private string _installValviliaLabel;
         private bool _isInstallProgressBarEnabled;
-        private bool _isIsDownloadProgressBarEnable;
+        private bool _isDownloadProgressBarEnabled;
         private bool _progressFinished;
         private InstallerProgressEventArgs _currentActionProgressEventArgs;
 
@@ -81,10 +81,10 @@ namespace JaldeMex.Installer.ViewModels
 
         public bool IsDownloadProgressBarEnabled
         {
-            get => _isIsDownloadProgressBarEnable;
+            get => _isDownloadProgressBarEnabled;
             set
             {
-                _isIsDownloadProgressBarEnable = value;
+                _isDownloadProgressBarEnabled = value;
                 RaisePropertyChanged("IsDownloadProgressBarEnabled");
             }
         }
@@ -758,7 +758,7 @@ namespace JaldeMex.Installer.ViewModels
         public void UpdateInstallProgressBarValue(InstallerProgressEventArgs args, int installerActionSteps,
             int currentStep)
         {
-            var totalPercentage = 100 / ((float) InstallTotal * (float) installerActionSteps);
+            var totalPercentage = 100 / ((float) InstallTotal * installerActionSteps);
             var perPercentageValue = args.ProgressValue * totalPercentage / 100;
             InstallProgress = Math.Round(totalPercentage * currentStep + perPercentageValue, 1);
             if (args.IsActionCompleted)
@@ -831,7 +831,7 @@ namespace JaldeMex.Installer.ViewModels
             // The wait polls every 100 ms until the running action reports completion. It
             // therefore must not run on the UI thread, or the progress events that end it could
             // never be handled.
-            var waitForCancelationTask = System.Threading.Tasks.Task.Factory.StartNew(() =>
+            System.Threading.Tasks.Task.Factory.StartNew(() =>
             {
                 WaitUntilCurrentBackgroundWorkerComplete();
                 ProgressFinished = true;

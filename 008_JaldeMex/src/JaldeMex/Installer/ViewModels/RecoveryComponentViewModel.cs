@@ -159,14 +159,14 @@ namespace JaldeMex.Installer.ViewModels
         {
             System.Windows.Application.Current.Dispatcher.Invoke(() =>
             {
-                var wndPopupService = SimpleIoc.Default.GetInstance<PopupWindowViewModel>();
-                var wndPopupVM = SimpleIoc.Default.GetInstance<MessageViewModel>();
-                wndPopupVM.Message = message;
-                wndPopupService.UpdateState(wndPopupVM);
-                wndPopupService.CancelBtnName = RecoveryComponentStrings.RetryOtherSourceMedium;
-                wndPopupService.UpdateView(MessageBoxOption.YesNo);
-                wndPopupService.DialogTitle = SharedStrings.Warning;
-                if (WindowPoPUpService.Service.OpenDialog(wndPopupService) == MessageBoxResult.Yes)
+                var popUpDialog = SimpleIoc.Default.GetInstance<PopupWindowViewModel>();
+                var messageViewModel = SimpleIoc.Default.GetInstance<MessageViewModel>();
+                messageViewModel.Message = message;
+                popUpDialog.UpdateState(messageViewModel);
+                popUpDialog.CancelBtnName = RecoveryComponentStrings.RetryOtherSourceMedium;
+                popUpDialog.UpdateView(MessageBoxOption.YesNo);
+                popUpDialog.DialogTitle = SharedStrings.Warning;
+                if (WindowPoPUpService.Service.OpenDialog(popUpDialog) == MessageBoxResult.Yes)
                 {
                     _productHandler.InstallationType = InstallationType.Customize;
                     // Pending actions are cleared before switching. This lets Customize start

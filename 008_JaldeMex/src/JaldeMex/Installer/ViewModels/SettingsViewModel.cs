@@ -49,8 +49,8 @@ namespace JaldeMex.Installer.ViewModels
                 }
                 else
                 {
-                    // With no key or no value, the code falls back to LCID 9.
-                    langKey = 9;
+                    // With no key or no value, the code falls back to English.
+                    langKey = (int)ViewModels.Language.SCMLanguage.English;
                 }
                 Language = new CultureInfo(langKey);
                 // Collapses a specific culture to its neutral parent when only the parent has

@@ -13,7 +13,7 @@ namespace JaldeMex.Installer.ViewModels
     /// </summary>
     public abstract class StateViewModel : ViewModelBase
     {
-        private RelayCommand _lastCommand;
+        private RelayCommand _navigateBackCommand;
         private RelayCommand _navigateCancelCommand;
         private RelayCommand _navigateNextCommand;
         /// <summary>
@@ -35,7 +35,7 @@ namespace JaldeMex.Installer.ViewModels
 
         public RelayCommand NavigateBackCommand
         {
-            get { return _lastCommand ?? (_lastCommand = new RelayCommand(NavigateBack)); }
+            get { return _navigateBackCommand ?? (_navigateBackCommand = new RelayCommand(NavigateBack)); }
         }
 
         public virtual RelayCommand NavigateCancelCommand
