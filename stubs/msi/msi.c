@@ -1,6 +1,6 @@
 /*
  * Stand-in for Windows Installer (msi.dll), built as libmsi.so so that the project's own
- * P/Invoke declarations (019 Msi.cs: DllImport "msi.dll" / "Msi") run under Mono on Linux.
+ * P/Invoke declarations (JaldeMex.Installer.WindowsApi Msi.cs: DllImport "msi.dll" / "Msi") run under Mono on Linux.
  * Only the functions the code calls are here, exported under their msi.dll names
  * (W = UTF-16, A = UTF-8).
  *

@@ -6,7 +6,7 @@ namespace JaldeMex.Tests.Cli
     /// <summary>
     /// The CDS package verbs through the command line, on the sample package (stubs/server/CDSPackages) and the
     /// sample product it is compatible with (Sample Suite 2.1.0), installed once for the collection; the package's library
-    /// goes through the repository service (014), which the engine starts for the CDS verbs too.
+    /// goes through the repository service, which the engine starts for the CDS verbs too.
     /// </summary>
     [Collection("CliCds")]
     public class CdsPackageTests
@@ -19,9 +19,9 @@ namespace JaldeMex.Tests.Cli
             _cli = cli;
             if (!_cli.Cli("Get-InstalledProductList").Output.Contains("SampleSuite"))
             {
-                // The installer's own repository-service package, as recorded by the msi stand-in, tells the engine where 014 is.
+                // The installer's own repository-service package, as recorded by the msi stand-in, tells the engine where the repository service is.
                 Assert.Equal(0, _cli.Run("msiexec.exe", "/i \"" + Path.Combine(_cli.RepoRoot, "stubs", "msi", "RepositoryService.msi") + "\" INSTALLDIR=\"" +
-                    Path.Combine(_cli.RepoRoot, "014_JaldeMexRepositoryService", "bin", "Debug", "RepositoryService", "CoDeSysV3.5SP10") + "\" /qn").ExitCode);
+                    Path.Combine(_cli.RepoRoot, "JaldeMex.RepositoryService", "bin", "Debug", "RepositoryService", "CoDeSysV3.5SP10") + "\" /qn").ExitCode);
                 string output = _cli.Cli("Install-Product", "--productId", "SampleSuite", "--productVersion", "2.1.0").Output;
                 Assert.True(output.Contains("Installation Completed Successfully"), output);
             }

@@ -7,7 +7,7 @@ using Xunit;
 namespace JaldeMex.Tests.Cli
 {
     /// <summary>
-    /// Runs the installer command line (009's build output) under Mono as a user would, in a home and data
+    /// Runs the installer command line (JaldeMex.Installer.Cli's build output) under Mono as a user would, in a home and data
     /// folder of its own, against the download-server stand-in over stubs/server (started here on the port that
     /// the program's App.config names, when nothing listens there yet).
     /// </summary>
@@ -78,7 +78,7 @@ namespace JaldeMex.Tests.Cli
             }
         }
 
-        private string Bin => Path.Combine(RepoRoot, "009_JaldeMex", "bin", "Debug");
+        private string Bin => Path.Combine(RepoRoot, "JaldeMex.Installer.Cli", "bin", "Debug");
 
         public void Dispose()
         {

@@ -7,7 +7,7 @@ namespace JaldeMex.Tests.Cli
     /// <summary>
     /// Installs, updates and uninstalls the sample products, sets and components through the command line, in a
     /// home of its own where the msi stand-in records the installer's own repository-service package (so the
-    /// engine finds and starts 014 for the repository items). Each test leaves the machine as it found it.
+    /// engine finds and starts the repository service for the repository items). Each test leaves the machine as it found it.
     /// </summary>
     [Collection("CliInstall")]
     public class InstallTests
@@ -20,9 +20,9 @@ namespace JaldeMex.Tests.Cli
         public InstallTests(CliFixture cli)
         {
             _cli = cli;
-            // The installer's own repository-service package, as recorded by the msi stand-in, tells the engine where 014 is.
+            // The installer's own repository-service package, as recorded by the msi stand-in, tells the engine where the repository service is.
             Assert.Equal(0, _cli.Run("msiexec.exe", "/i \"" + Path.Combine(_cli.RepoRoot, "stubs", "msi", "RepositoryService.msi") + "\" INSTALLDIR=\"" +
-                Path.Combine(_cli.RepoRoot, "014_JaldeMexRepositoryService", "bin", "Debug", "RepositoryService", "CoDeSysV3.5SP10") + "\" /qn").ExitCode);
+                Path.Combine(_cli.RepoRoot, "JaldeMex.RepositoryService", "bin", "Debug", "RepositoryService", "CoDeSysV3.5SP10") + "\" /qn").ExitCode);
         }
 
         private string Data => Path.Combine(_cli.Home, "data");

@@ -29,7 +29,7 @@ namespace JaldeMex.Tests.Engine
         public void SetLeftOutIsInstalledFromTheSourceOfTheVersionOpenedFromItsStoredFiles()
         {
             // The installer's own repository-service package, as the msi stand-in records it, for the library set.
-            string repositoryService = Path.Combine(_fixture.RepoRoot, "014_JaldeMexRepositoryService", "bin", "Debug", "RepositoryService", "CoDeSysV3.5SP10");
+            string repositoryService = Path.Combine(_fixture.RepoRoot, "JaldeMex.RepositoryService", "bin", "Debug", "RepositoryService", "CoDeSysV3.5SP10");
             Msiexec($"/i \"{Path.Combine(_fixture.RepoRoot, "stubs", "msi", "RepositoryService.msi")}\" INSTALLDIR=\"{repositoryService}\" /qn");
             string library = Path.Combine(SpecialFolders.SoMachineSharedSettingsPath.FullName, "SampleSuite", "Managed Libraries", "Sample Vendor", "SampleLib", "1.0.0.0", "SampleLib.library");
             var facade = _fixture.NewFacade();

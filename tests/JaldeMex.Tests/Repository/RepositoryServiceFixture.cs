@@ -8,7 +8,7 @@ using Xunit;
 namespace JaldeMex.Tests.Repository
 {
     /// <summary>
-    /// Starts the repository service (014's build output) the way the engine does, through
+    /// Starts the repository service (JaldeMex.RepositoryService's build output) the way the engine does, through
     /// RepositoryServiceHandler.StartUp, and shuts it down after the collection. Every run works in
     /// a version folder of its own below the special folders, removed afterwards.
     /// </summary>
@@ -17,7 +17,7 @@ namespace JaldeMex.Tests.Repository
         public RepositoryServiceFixture()
         {
             RepoRoot = AppDomain.CurrentDomain.BaseDirectory;
-            while (!Directory.Exists(Path.Combine(RepoRoot, "014_JaldeMexRepositoryService")))
+            while (!Directory.Exists(Path.Combine(RepoRoot, "JaldeMex.RepositoryService")))
             {
                 RepoRoot = Path.GetDirectoryName(RepoRoot.TrimEnd(Path.DirectorySeparatorChar));
             }
@@ -28,7 +28,7 @@ namespace JaldeMex.Tests.Repository
             WorkPath = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(WorkPath);
 
-            RepositoryServiceHandler.StartUp(Path.Combine(RepoRoot, "014_JaldeMexRepositoryService", "bin", "Debug"), "Repository Tests", new Version(1, 0, 0, 0));
+            RepositoryServiceHandler.StartUp(Path.Combine(RepoRoot, "JaldeMex.RepositoryService", "bin", "Debug"), "Repository Tests", new Version(1, 0, 0, 0));
             Assert.True(RepositoryServiceHandler.WaitForRepositoryServiceIsPresent(60000));
         }
 

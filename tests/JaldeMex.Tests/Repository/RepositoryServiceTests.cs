@@ -54,7 +54,7 @@ namespace JaldeMex.Tests.Repository
         [Fact]
         public void ServiceStartedAgainForAnotherProductInThisProcessIsPresent()
         {
-            string path = Path.Combine(fixture.RepoRoot, "014_JaldeMexRepositoryService", "bin", "Debug");
+            string path = Path.Combine(fixture.RepoRoot, "JaldeMex.RepositoryService", "bin", "Debug");
             RepositoryServiceHandler.StartUp(path, "Other Product", new System.Version(2, 0));
             Assert.True(RepositoryServiceHandler.WaitForRepositoryServiceIsPresent(60000));
             RepositoryServiceHandler.StartUp(path, "Repository Tests", new System.Version(1, 0, 0, 0));
