@@ -57,31 +57,28 @@ namespace JaldeMex.RepositoryService.CoDeSys
          int pid = Process.GetCurrentProcess().Id;
          string profilePath = Path.Combine(Path.GetTempPath(), "DynamicProfiles", pid.ToString());
 
-         // The access list is applied only when the folder is created here. A folder that already
-         // exists at this path, such as one left behind by an earlier process with the same pid,
-         // is removed first so that the folder is always created here.
+         // A folder left behind at this path, such as one from an earlier process with the same
+         // pid, is removed first, so the folder is always created here with the access list below.
          if (Directory.Exists(profilePath))
          {
             Directory.Delete(profilePath, true);
          }
-         if (!Directory.Exists(profilePath))
-         {
-            // Three rules follow, each granting FullControl: to Creator Owner,
-            // Local System and Builtin Administrators. ContainerInherit plus ObjectInherit
-            // carries every rule down to all subfolders and files created later in the profile.
-            System.Security.Principal.SecurityIdentifier sec = new System.Security.Principal.SecurityIdentifier(System.Security.Principal.WellKnownSidType.CreatorOwnerSid, null);
-            System.Security.AccessControl.DirectorySecurity acl = new System.Security.AccessControl.DirectorySecurity();
-            acl.SetAccessRuleProtection(true, false);
-            acl.AddAccessRule(new System.Security.AccessControl.FileSystemAccessRule(sec, System.Security.AccessControl.FileSystemRights.FullControl, System.Security.AccessControl.InheritanceFlags.ContainerInherit | System.Security.AccessControl.InheritanceFlags.ObjectInherit, System.Security.AccessControl.PropagationFlags.None, System.Security.AccessControl.AccessControlType.Allow));
-            sec = new System.Security.Principal.SecurityIdentifier(System.Security.Principal.WellKnownSidType.LocalSystemSid, null);
-            acl.AddAccessRule(new System.Security.AccessControl.FileSystemAccessRule(sec, System.Security.AccessControl.FileSystemRights.FullControl, System.Security.AccessControl.InheritanceFlags.ContainerInherit | System.Security.AccessControl.InheritanceFlags.ObjectInherit, System.Security.AccessControl.PropagationFlags.None, System.Security.AccessControl.AccessControlType.Allow));
-            sec = new System.Security.Principal.SecurityIdentifier(System.Security.Principal.WellKnownSidType.BuiltinAdministratorsSid, null);
-            acl.AddAccessRule(new System.Security.AccessControl.FileSystemAccessRule(sec, System.Security.AccessControl.FileSystemRights.FullControl, System.Security.AccessControl.InheritanceFlags.ContainerInherit | System.Security.AccessControl.InheritanceFlags.ObjectInherit, System.Security.AccessControl.PropagationFlags.None, System.Security.AccessControl.AccessControlType.Allow));
 
-            // CreateDirectory also creates any missing DynamicProfiles parent folder. The access
-            // list is applied only to the pid folder itself.
-            Directory.CreateDirectory(profilePath, acl);
-         }
+         // Three rules follow, each granting FullControl: to Creator Owner,
+         // Local System and Builtin Administrators. ContainerInherit plus ObjectInherit
+         // carries every rule down to all subfolders and files created later in the profile.
+         System.Security.Principal.SecurityIdentifier sec = new System.Security.Principal.SecurityIdentifier(System.Security.Principal.WellKnownSidType.CreatorOwnerSid, null);
+         System.Security.AccessControl.DirectorySecurity acl = new System.Security.AccessControl.DirectorySecurity();
+         acl.SetAccessRuleProtection(true, false);
+         acl.AddAccessRule(new System.Security.AccessControl.FileSystemAccessRule(sec, System.Security.AccessControl.FileSystemRights.FullControl, System.Security.AccessControl.InheritanceFlags.ContainerInherit | System.Security.AccessControl.InheritanceFlags.ObjectInherit, System.Security.AccessControl.PropagationFlags.None, System.Security.AccessControl.AccessControlType.Allow));
+         sec = new System.Security.Principal.SecurityIdentifier(System.Security.Principal.WellKnownSidType.LocalSystemSid, null);
+         acl.AddAccessRule(new System.Security.AccessControl.FileSystemAccessRule(sec, System.Security.AccessControl.FileSystemRights.FullControl, System.Security.AccessControl.InheritanceFlags.ContainerInherit | System.Security.AccessControl.InheritanceFlags.ObjectInherit, System.Security.AccessControl.PropagationFlags.None, System.Security.AccessControl.AccessControlType.Allow));
+         sec = new System.Security.Principal.SecurityIdentifier(System.Security.Principal.WellKnownSidType.BuiltinAdministratorsSid, null);
+         acl.AddAccessRule(new System.Security.AccessControl.FileSystemAccessRule(sec, System.Security.AccessControl.FileSystemRights.FullControl, System.Security.AccessControl.InheritanceFlags.ContainerInherit | System.Security.AccessControl.InheritanceFlags.ObjectInherit, System.Security.AccessControl.PropagationFlags.None, System.Security.AccessControl.AccessControlType.Allow));
+
+         // CreateDirectory also creates any missing DynamicProfiles parent folder. The access
+         // list is applied only to the pid folder itself.
+         Directory.CreateDirectory(profilePath, acl);
 
          return profilePath;
       }
