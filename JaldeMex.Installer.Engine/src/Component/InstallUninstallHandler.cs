@@ -531,18 +531,14 @@ namespace JaldeMex.Installer.Engine.Component
 
             if (!_componentService.InstallableComponents[componentIndex].ComponentFileResponse.IsFileExisted &&
                 _componentService.InstallableComponents[componentIndex].ComponentFileResponse.Exception == null)
-            {
                 while (!_componentService.InstallableComponents[componentIndex].ComponentFileResponse.IsFileExisted &&
                        _componentService.InstallableComponents[componentIndex]
                            .ComponentFileResponse.Exception == null)
                     Thread.Sleep(100);
-                var downloadException = _componentService.InstallableComponents[componentIndex]
-                    .ComponentFileResponse.Exception;
-                if (!_componentService.InstallableComponents[componentIndex].ComponentFileResponse.IsFileExisted &&
-                    downloadException != null && downloadException.GetType() != typeof(TaskCanceledException))
-                    throw downloadException;
-            }
-            else if (_componentService.InstallableComponents[componentIndex].ComponentFileResponse.IsFileExisted)
+
+            // After the wait, a download that ended in an error is handled like one that had
+            // already failed: a cancel returns, any other error is thrown.
+            if (_componentService.InstallableComponents[componentIndex].ComponentFileResponse.IsFileExisted)
                 return;
             else
             {
