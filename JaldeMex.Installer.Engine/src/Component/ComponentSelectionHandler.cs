@@ -614,6 +614,8 @@ namespace JaldeMex.Installer.Engine.Component
 
             var selectedComponents = _productHandler.AvailableProducts.First(x => x.Label.Equals(productLabel)).Components;
 
+            // Every component is reset before any flag check, so that the IsInstall tests, here and
+            // in the dependency check, read the cleared state.
             foreach (var component in selectedComponents)
             {
                 component.ResetActions();
@@ -621,10 +623,6 @@ namespace JaldeMex.Installer.Engine.Component
 
             foreach (var component in selectedComponents)
             {
-                // The reset must happen before the flag check, so that the IsInstall test reads
-                // the cleared state.
-                component.ResetActions();
-
                 if (component.IsInstalled || component.IsInstall)
                 {
                     component.IsDependency = IsRequiredComponentRequiredByOtherComponents(productLabel, component);
