@@ -105,7 +105,15 @@ namespace JaldeMex.Installer.Engine.Component
                             _componentService.RaiseDownloadProgressStartEvent(this, new DownloadProgressEventArgs(100, Utility.GetTranslatedComponentNameForCurrentlySelectedLanguage(_componentService.InstallableComponents[index]), 0, DownloadStatus.Downloaded));
                             if (_componentService.InstallableComponents[index].IsContainerValvilia)
                             {
-
+                                var valviliaPackageInformation = JaldeMex.Installer.Data.Structures.ComponentInfo
+                                    .ReadManifestFromString(ZipHandler.GetManifest(new FileInfo(componentFilePath)));
+                                if (!Signing.ValidateXmlSignatureOfXmlString(valviliaPackageInformation.Manifest, _productService.SelectedVersion.PublicKey) &&
+                                    !_componentService.RaiseWrongChecksumOrSignatureEvent(this, new WrongChecksumOrSignatureEventArgs(valviliaPackageInformation.Name)))
+                                {
+                                    _componentService.InstallableComponents[index].ComponentFileResponse =
+                                        new ComponentFileResponse(false, string.Empty, new SignatureException(string.Format(Properties.Resources.SignatureOfCmponentNotCorrect, valviliaPackageInformation.Name)));
+                                    return false;
+                                }
                                 _componentService.ExtractContainerValvilia(componentFilePath);
                                 Utility.DeleteDirectory(Path.Combine(SpecialFolders.TempPathAllUsers.FullName, Path.GetFileName(componentFilePath)));
                             }
