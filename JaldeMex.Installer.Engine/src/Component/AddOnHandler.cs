@@ -96,7 +96,6 @@ namespace JaldeMex.Installer.Engine.Component
                 UpdateLog.Error(string.Format(Resources.ImportedFileNotFound, componentPath));
                 return new Result(false, string.Format(Resources.ImportedFileNotFound, importedFile.Name));
             }
-            this.DeleteFile(valviliaRepositoryPath);
 
             ComponentInfo component = this.GetManifest(componentPath);
             bool isValidProductVersion = false;
@@ -158,6 +157,7 @@ namespace JaldeMex.Installer.Engine.Component
                 {
                     return new Result(false, string.Format(Resources.ComponentIsAlreadyImported, component.Label));
                 }
+                this.DeleteFile(valviliaRepositoryPath);
                 importedFile.CopyTo(valviliaRepositoryPath, true);
                 this._databaseService.AddProductComponent(this._databaseService.AddOnDatabaseText, component);
                 foreach (var childComponent in component.ContainedComponents)
