@@ -119,7 +119,7 @@ namespace JaldeMex.Installer.Engine.Component
                     break;
                 }
 
-                if (component.Requirements[1].RequiresType == RequiresType.all)
+                if (component.Requirements[1].RequiresType == RequiresType.any)
                 {
                     break;
                 }
