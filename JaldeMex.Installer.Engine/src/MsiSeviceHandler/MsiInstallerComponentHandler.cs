@@ -329,8 +329,8 @@ namespace JaldeMex.Installer.Engine.MsiSeviceHandler
                 unInstallMotionSizer.Start();
                 unInstallMotionSizer.WaitForExit();
 
-                // Always reports success once msiexec exits; its exit code is not checked.
-                return MsiError.SuccessCompletion;
+                // msiexec exits with the Windows Installer error code of the uninstall.
+                return (MsiError)unInstallMotionSizer.ExitCode;
             }
             catch (Exception ex)
             {
