@@ -555,9 +555,9 @@ namespace HelpStandardizationBrick
                                 Directory.Delete(localHelpBook.LocalPath, true);
                             }
                             //Directory doesn't exist --> check for pdf with that name&& delete it
-                            else if (File.Exists(localHelpBook + ".pdf"))
+                            else if (File.Exists(localHelpBook.LocalPath.TrimEnd(Path.DirectorySeparatorChar) + ".pdf"))
                             {
-                                File.Delete(localHelpBook + ".pdf");
+                                File.Delete(localHelpBook.LocalPath.TrimEnd(Path.DirectorySeparatorChar) + ".pdf");
                             }
 
                             if (Directory.Exists(localLandingPage.LocalPath))
