@@ -37,6 +37,11 @@ namespace JaldeMex.Tests.Cli
             Assert.True(File.Exists(Path.Combine(GlobalRepository, AddOnLabel + ".valvilia")));
             Assert.True(File.Exists(Path.Combine(GlobalRepository, ToolLabel + ".valvilia")));
             Assert.True(IsInstalled(AddOnLabel) && IsInstalled(ToolLabel));
+
+            // importing it again is refused and keeps the stored copy
+            (exitCode, output) = _cli.Cli("Install-AddOn", "--productId", "SampleSuite", "--productVersion", "2.1.0", "--componentPath", AddOnFile);
+            Assert.Contains(AddOnLabel + " is already imported.", output);
+            Assert.True(File.Exists(Path.Combine(GlobalRepository, AddOnLabel + ".valvilia")));
         }
 
         [Fact]
@@ -57,6 +62,27 @@ namespace JaldeMex.Tests.Cli
             Assert.True(exitCode == 0, output);
             Assert.Contains("Add-On Uninstallation Completed", output);
             Assert.False(IsInstalled(AddOnLabel) || IsInstalled(ToolLabel));
+
+            // a stored container whose manifest no longer matches its signature is refused from a folder source too
+            string stored = Path.Combine(GlobalRepository, AddOnLabel + ".valvilia");
+            byte[] original = File.ReadAllBytes(stored);
+            using (var zip = new ZipFile(stored))
+            {
+                ZipEntry manifest = zip.Cast<ZipEntry>().First(e => e.Name.ToLowerInvariant() == "meta-inf/manifest.xml");
+                string altered = Path.Combine(_cli.Home, "manifest.xml");
+                using (var reader = new StreamReader(zip.GetInputStream(manifest)))
+                {
+                    File.WriteAllText(altered, reader.ReadToEnd().Replace("Sample add-on container", "Altered add-on container"));
+                }
+                zip.BeginUpdate();
+                zip.Add(altered, manifest.Name);
+                zip.CommitUpdate();
+            }
+            (exitCode, output) = _cli.Cli("Install-AddOns", "--productId", "SampleSuite", "--productVersion", "2.1.0", "--addOns", AddOnLabel, "--source", _cli.SourceFile);
+            File.WriteAllBytes(stored, original);
+            Assert.NotEqual(0, exitCode);
+            Assert.Contains("The signature of component SampleAddOn is not correct.", output);
+            Assert.False(IsInstalled(AddOnLabel));
 
             // the tool brings the container that holds it
             (exitCode, output) = _cli.Cli("Install-AddOns", "--productId", "SampleSuite", "--productVersion", "2.1.0", "--addOns", ToolLabel);

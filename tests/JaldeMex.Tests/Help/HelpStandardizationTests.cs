@@ -82,9 +82,12 @@ namespace JaldeMex.Tests.Help
         {
             _help.InstallLanguageSpecificHelp(new List<string> { "en" });
 
-            _help.DeleteLocalHelpBooks("en", new List<string> { "BookA" });
+            File.WriteAllText(Version("en", "BookC.pdf"), "%PDF");
+
+            _help.DeleteLocalHelpBooks("en", new List<string> { "BookA", "BookC" });
 
             Assert.False(Directory.Exists(Version("en", "BookA")));
+            Assert.False(File.Exists(Version("en", "BookC.pdf")));
             Assert.True(Directory.Exists(Version("en", "BookB")));
             var search = File.ReadAllText(Version("en", "HelpBrick-search.js"));
             Assert.DoesNotContain("\"project\"", search);
