@@ -178,6 +178,7 @@ namespace JaldeMex.Installer.ViewModels
                             UpdateLog.Error(e.ToString());
                             PopUp.Error(SharedStrings.InstallationWasNotSuccessful +" "+ e.Message, Engine.Component.MessageBoxOption.Ok);
                             StateService.SwitchState<AddOnViewModel>();
+                            SimpleIoc.Default.GetInstance<AddOnViewModel>().CDSPackageEulaWaitHandle.Set();
                         }
                     }
                     else
