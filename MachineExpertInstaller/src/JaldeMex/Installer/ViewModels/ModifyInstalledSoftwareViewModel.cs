@@ -41,6 +41,7 @@ namespace JaldeMex.Installer.ViewModels
         public string SelectedAction;
         private RelayCommand<object> _action;
         private bool _showInstalledProductSourceList;
+        private bool _specificationFileRejected;
         private RelayCommand _viewLoaded;
         private RelayCommand _selectPath;
   
@@ -249,11 +250,9 @@ namespace JaldeMex.Installer.ViewModels
                 SelectedProduct = ProductList.First();
             }
             VersionList = new ObservableCollection<VersionInfoDto>(_facade.GetInstalledVersions().Where(x => x.Id.Equals(SelectedProduct.Id)));
-            // Matching checks Label but the pick below compares Name, so a label match with no
-            // name match throws.
             if (VersionList.Count(x => x.Label.Equals(_facade.GetSelectedVersion()?.Label)) > 0)
             {
-                SelectedVersion = VersionList.First(x => x.Name.Equals(_facade.GetSelectedVersion()?.Name));
+                SelectedVersion = VersionList.First(x => x.Label.Equals(_facade.GetSelectedVersion()?.Label));
             }
             else
             {
@@ -276,7 +275,8 @@ namespace JaldeMex.Installer.ViewModels
             _facade.UpdateProductList(Path.Combine("C:\\ProgramData\\JaldeMex\\WebInstaller\\", SelectedVersion.Label));
 
             // A signature or checksum failure lets the user decide whether to continue; only a Yes
-            // is logged.
+            // is logged, and a No keeps Next disabled.
+            _specificationFileRejected = false;
             try
             {
                 _facade.CreateService(SelectedVersion.Label, SelectedVersion.Id);
@@ -286,6 +286,7 @@ namespace JaldeMex.Installer.ViewModels
             {
                 var result = PopUp.Warning(HelpMenuStrings.SpecificationFile + SharedStrings.ComponentDoesNotContainValidSignatureAskUserToContinue);
                 EnableNextBtn = result == MessageBoxResult.Yes;
+                _specificationFileRejected = result != MessageBoxResult.Yes;
                 if (result == MessageBoxResult.Yes)
                 {
                     UpdateLog.Info("User accepted wrong signature of specification file :" + SelectedVersion.Label);
@@ -300,7 +301,8 @@ namespace JaldeMex.Installer.ViewModels
             // so a repeated load adds another handler; Cleanup removes one.
             PropertyChanged += ModifyInstalledSoftwareViewModel_PropertyChanged;
             // This runs after the CreateService result has set EnableNextBtn, so the page always
-            // starts with Next disabled until an action is picked in ActionChanged.
+            // starts with Next disabled until an action is picked in ActionChanged, and stays so
+            // while the specification file is rejected.
             EnableNextBtn = false;
             IsBusy = false;
         }
@@ -338,7 +340,7 @@ namespace JaldeMex.Installer.ViewModels
                 ShowOfflineMediumSelectedPath = false;
             }
               
-            EnableNextBtn = true;
+            EnableNextBtn = !_specificationFileRejected;
         }
 
         /// <summary>
@@ -422,8 +424,8 @@ namespace JaldeMex.Installer.ViewModels
         }
 
         /// <summary>
-        /// async void: exceptions after the first await do not reach the PropertyChanged handler's
-        /// catch.
+        /// async void: exceptions from the awaited reload do not reach the PropertyChanged
+        /// handler's catch, so they are logged here.
         /// </summary>
         private async void SelectedVersionPropertyChanged()
         {
@@ -441,27 +443,36 @@ namespace JaldeMex.Installer.ViewModels
             SelectedSource = SourceList.First();
             // Loading the product list and creating the service run off the UI thread; the
             // properties read inside may change meanwhile, hence the null check.
-            await Task.Factory.StartNew(() =>
+            try
             {
-                if (SelectedSource == null || SelectedProduct == null || SelectedVersion == null)
+                await Task.Factory.StartNew(() =>
                 {
-                    return;
-                }
-                _facade.UpdateProductList(Path.Combine("C:\\ProgramData\\JaldeMex\\WebInstaller\\", SelectedVersion.Label));
-                try
-                {
-                    _facade.CreateService(SelectedVersion.Label, SelectedVersion.Id);
-                }
-                catch (SignatureOrChecksumException ex)
-                {
-                    var result = PopUp.Warning(HelpMenuStrings.SpecificationFile + SharedStrings.ComponentDoesNotContainValidSignatureAskUserToContinue);
-                    EnableNextBtn = result == MessageBoxResult.Yes;
-                    if (result == MessageBoxResult.Yes)
+                    if (SelectedSource == null || SelectedProduct == null || SelectedVersion == null)
                     {
-                        UpdateLog.Info("User accepted wrong signature of specification file :" + SelectedVersion.Label);
+                        return;
                     }
-                }
-             });
+                    _facade.UpdateProductList(Path.Combine("C:\\ProgramData\\JaldeMex\\WebInstaller\\", SelectedVersion.Label));
+                    _specificationFileRejected = false;
+                    try
+                    {
+                        _facade.CreateService(SelectedVersion.Label, SelectedVersion.Id);
+                    }
+                    catch (SignatureOrChecksumException ex)
+                    {
+                        var result = PopUp.Warning(HelpMenuStrings.SpecificationFile + SharedStrings.ComponentDoesNotContainValidSignatureAskUserToContinue);
+                        EnableNextBtn = result == MessageBoxResult.Yes;
+                        _specificationFileRejected = result != MessageBoxResult.Yes;
+                        if (result == MessageBoxResult.Yes)
+                        {
+                            UpdateLog.Info("User accepted wrong signature of specification file :" + SelectedVersion.Label);
+                        }
+                    }
+                 });
+            }
+            catch (Exception ex)
+            {
+                UpdateLog.Error(ex.Message + "\n" + ex.StackTrace);
+            }
 
             IsBusy = false;
         }
