@@ -160,6 +160,7 @@ namespace JaldeMex.WebInstaller.Cli
         private void SubscribeComponentServiceEvents()
         {      
             _componentService.MSIInstallerProgressEvent += ComponentServiceMsiInstallerProgressEvent;
+            _componentService.InstallerProgressEvent += ComponentServiceInstallerProgressEvent;
             _componentService.DownloadActionStartEvent += ComponentService_DownloadActionStartEvent;
             _componentService.InstallActionStartEvent += ComponentService_InstallActionStartEvent;
             _componentService.InstallationStartedEvent += ComponentService_InstallationStartedEvent;
@@ -175,6 +176,11 @@ namespace JaldeMex.WebInstaller.Cli
             _productHandler.ProductUninstallationCompletedEvent += ProductHandler_ProductUninstallationCompletedEvent;
         }
 
+        private void ComponentServiceInstallerProgressEvent(object sender, InstallerProgressEventArgs e)
+        {
+            _currentActionProgressEventArgs = e;
+        }
+
         private void ComponentServiceMsiInstallerProgressEvent(object sender, MsiProgressEventArgs e)
         {
             // MSI prompts are answered automatically with the default for that option, so no
@@ -186,6 +192,7 @@ namespace JaldeMex.WebInstaller.Cli
         {
             _componentService.DownloadActionStartEvent -= ComponentService_DownloadActionStartEvent;
             _componentService.MSIInstallerProgressEvent -= ComponentServiceMsiInstallerProgressEvent;
+            _componentService.InstallerProgressEvent -= ComponentServiceInstallerProgressEvent;
             _componentService.InstallActionStartEvent -= ComponentService_InstallActionStartEvent;
             _componentService.InstallationStartedEvent -= ComponentService_InstallationStartedEvent;
             _componentService.UninstallActionStartEvent -= ComponentServiceUninstallActionStartEvent;
@@ -1058,9 +1065,8 @@ namespace JaldeMex.WebInstaller.Cli
             Console.WriteLine(Resources.ClosingMainWindowPopUp);
             _componentService.CancelInstallerAction();
             _downloadManagerService.CancelCurrentProcess();
-            // Waits in 100 ms steps until the action started last reports completion. Nothing in
-            // this class sets that flag to true, so this loop depends on the event args object
-            // being updated elsewhere. It stops right away when no action has started yet.
+            // Waits in 100 ms steps until the action started last reports completion through the
+            // installer progress event. It stops right away when no action has started yet.
             while (_currentActionProgressEventArgs != null && !_currentActionProgressEventArgs.IsActionCompleted)
             {
                 System.Threading.Thread.Sleep(100);
